@@ -1,0 +1,10 @@
+namespace DeliverynoteOnGlass.Interfaces
+{
+    public interface IAppInformation
+    {
+        /// <summary>
+        /// The app's package name.
+        /// </summary>
+        string PackageName { get; }
+    }
+}

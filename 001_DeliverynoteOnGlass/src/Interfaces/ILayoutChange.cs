@@ -1,0 +1,10 @@
+namespace DeliverynoteOnGlass.Interfaces
+{
+    public interface ILayoutChange
+    {
+        /// <summary>
+        /// Title text supplied by the page.
+        /// </summary>
+        string CustomTitle { get; }
+    }
+}

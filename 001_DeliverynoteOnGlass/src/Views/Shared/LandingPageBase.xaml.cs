@@ -1,0 +1,178 @@
+using DeliveryNoteWebService.Common.Enums;
+using DeliverynoteOnGlass.Dtos;
+using DeliverynoteOnGlass.Extensions;
+using DeliverynoteOnGlass.Helpers;
+using DeliverynoteOnGlass.Interfaces;
+using DeliverynoteOnGlass.Model;
+using DeliverynoteOnGlass.Service;
+using DeliverynoteOnGlass.Views.SignatureRequest;
+using Serilog.Events;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace DeliverynoteOnGlass.Views.Shared
+{
+	public class LandingPageBase : ContentPage, IDetailLandingPage
+	{
+		#region Fields
+
+		internal ViewModels.LandingPageViewModel Model { get; set; }
+		/// <summary>
+		/// Static, so every instance shares it, and each SetData call replaces it for all of them.
+		/// </summary>
+		private static DeliverynoteOnGlass.ViewModels.DetailPageViewModel _dataModel;
+
+		#endregion
+
+		#region Properties
+
+		public static ViewModels.DetailPageViewModel DataModel
+		{
+			get { return _dataModel; }
+			set { _dataModel = value; }
+		}
+
+		public ViewModels.DetailPageViewModel DetailPageModel { get; set; }
+
+		#endregion
+
+		#region Constructor
+
+		public LandingPageBase()
+		{
+			Model = new ViewModels.LandingPageViewModel(ConnectionManager.Instance, App.LocalizationManager);
+			BindingContext = Model;
+		}
+
+		public LandingPageBase(LocalNote localNote, SignatureStatus argSelectedItemOperatorSignatureStatus, SignatureStatus argSelectedItemDriverSignatureStatus, SignatureStatus argSelectedItemCustomerSignatureStatus, bool signatureClicked = false, int index = 0)
+		{
+			Model = new ViewModels.LandingPageViewModel(ConnectionManager.Instance, App.LocalizationManager);
+			SetData(localNote, argSelectedItemOperatorSignatureStatus, argSelectedItemDriverSignatureStatus, argSelectedItemCustomerSignatureStatus, signatureClicked, index);
+			BindingContext = Model;
+		}
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Does nothing unless signatureClicked is true. It reads the static model, so SetData must
+		/// create it first.
+		/// </summary>
+		public void SetRightSignatureTabIndex(LocalNote localNote, bool signatureClicked, int index)
+		{
+			if (signatureClicked)
+			{
+				// Destination deliveries always open the first tab on both models.
+				if (_dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType is not null
+				    && _dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType == DeliveryType.Destination)
+				{
+					Model.SelectedViewModelIndex = 0;
+					Model.CurrentTabIndex = 0;
+					DataModel.CurrentTabIndex = 0;
+				}
+				else
+				{
+					// Defaults to 3. The listed note types use 2, and ProofOfDelivery does so only
+					// when collective signatures are off. For example, ProofOfPickUp gives 2, and
+					// ProofOfDelivery with collective signatures on gives 3.
+					int tabIndex = 3;
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.ProofOfPickUp)
+					{
+						tabIndex = 2;
+					}
+
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.ProofOfDelivery && _dataModel.CollectiveSignature.AllowCollectiveSignatures is false)
+					{
+						tabIndex = 2;
+					}
+
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.CollectionOrder)
+					{
+						tabIndex = 2;
+					}
+
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Fueling)
+					{
+						tabIndex = 2;
+					}
+
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Maintenance)
+					{
+						tabIndex = 2;
+					}
+
+					Model.SelectedViewModelIndex = tabIndex;
+					Model.CurrentTabIndex = tabIndex;
+					// The detail tab takes the caller's index, not tabIndex.
+					DataModel.CurrentTabIndex = index;
+				}
+
+				OnPropertyChanged(nameof(Model.SelectedViewModelIndex));
+			}
+		}
+
+		public Task SetData(LocalNote localNote, SignatureStatus argSelectedItemOperatorSignatureStatus, SignatureStatus argSelectedItemDriverSignatureStatus, SignatureStatus argSelectedItemCustomerSignatureStatus, bool signatureClicked = false, int index = 0)
+		{
+			try
+			{
+				AvailabilityHelper.Instance.ShowProfileImage = false;
+				AvailabilityHelper.Instance.ShowFenronixImage = false;
+				// The model is rebuilt on every call before the tab index is chosen, because that
+				// choice reads it.
+				DataModel = new DeliverynoteOnGlass.ViewModels.DetailPageViewModel(_connectionManager: ConnectionManager.Instance, _localizationManager: App.LocalizationManager, _contentManager: ContentManager.Instance, _behaviour: localNote.DeliveryNote.Behaviors);
+				DataModel.SetData(localNote, argSelectedItemOperatorSignatureStatus, argSelectedItemDriverSignatureStatus, argSelectedItemCustomerSignatureStatus);
+				SetRightSignatureTabIndex(localNote, signatureClicked, index);
+				if (!signatureClicked)
+				{
+					Model.SelectedViewModelIndex = 0;
+					Model.CurrentTabIndex = 0;
+
+					// Collection starts on tab 2, but the driver status check below can still move
+					// it to 1.
+					if (DataModel.SelectedLocalNote.NoteType == DeliveryNoteType.Collection)
+					{
+						DataModel.CurrentTabIndex = 2;
+					}
+
+					if (argSelectedItemCustomerSignatureStatus == SignatureStatus.Stored)
+					{
+						DataModel.CurrentTabIndex = 2;
+					}
+					else
+					{
+						// These checks rely on the enum's numeric order, where any value above
+						// Stored counts. The driver check wins over the customer check. When
+						// neither applies, the current index stays.
+						if ((int)argSelectedItemDriverSignatureStatus > (int)SignatureStatus.Stored)
+						{
+							DataModel.CurrentTabIndex = 1;
+						}
+						else if ((int)argSelectedItemCustomerSignatureStatus > (int)SignatureStatus.Stored)
+						{
+							DataModel.CurrentTabIndex = 2;
+						}
+					}
+
+					OnPropertyChanged(nameof(Model.SelectedViewModelIndex));
+				}
+
+				// Model, DetailPageModel and the static field all end up holding the same
+				// instance.
+				Model.DataModel = _dataModel;
+				DetailPageModel = DataModel;
+				OnPropertyChanged(nameof(DataModel));
+			}
+			catch (Exception e)
+			{
+				// The exception is logged and rethrown synchronously, so the returned Task never
+				// faults.
+				e.LogError("SetData");
+				throw;
+			}
+			return Task.CompletedTask;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,23 @@
+using Newtonsoft.Json;
+
+namespace DeliveryNoteWebService.Common.SchemaItems
+{
+    /// <summary>
+    /// Gibt das Kundenortschema wieder.
+    /// </summary>
+    [JsonObject("KundeOrt")]
+    public class CustomerLocation
+    {
+        /// <summary>
+        /// Ruft die Postleitzahl ab oder legt sie fest.
+        /// </summary>
+        [JsonProperty("Plz")]
+        public string ZipCode { get; set; }
+
+        /// <summary>
+        /// Ruft die Ortsbezeichnung ab oder legt sie fest.
+        /// </summary>
+        [JsonProperty("Bez")]
+        public string Name { get; set; }
+    }
+}

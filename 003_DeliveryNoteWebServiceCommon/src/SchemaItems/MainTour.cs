@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace DeliveryNoteWebService.Common.SchemaItems
+{
+    public class MainTour
+    {
+        [JsonProperty("AuftragDaten")]
+        public TourOrder TourOrder { get; set; } = new TourOrder();
+    }
+}

@@ -1,0 +1,16 @@
+namespace DeliveryNoteWebService.Common.Security.BarcodeValidators
+{
+    public sealed class BarcodeType
+    {
+        private BarcodeType(string regex, IRegexValidator validator)
+        {
+            this.Regex = regex;
+            this.Validator = validator;
+        }
+
+        public string Regex { get; }
+        public IRegexValidator Validator { get; }
+
+        public static BarcodeType SimpleAppBarcode = new BarcodeType(@"([A-Za-z:0-9.@!<>""§$% &\/ ()\[]*)", new SimpleBarcodeValidator());
+    }
+}
