@@ -3,7 +3,6 @@ using System.IO;
 using System.Security.Authentication;
 using System.Security.Cryptography;
 using System.Text;
-using DeliveryNoteWebService.Common.Cipher;
 
 namespace DeliveryNoteWebService.Common.Security
 {
