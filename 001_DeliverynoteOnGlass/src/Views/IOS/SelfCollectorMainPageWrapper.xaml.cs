@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 namespace DeliverynoteOnGlass.Views.IOS
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("Views/IOS/SelfCollectorMainPageWrapper.xaml")]
     public partial class SelfCollectorMainPageWrapper : BaseDetailPage, ILayoutChange
     {
         public SelfCollectorMainPageWrapper()

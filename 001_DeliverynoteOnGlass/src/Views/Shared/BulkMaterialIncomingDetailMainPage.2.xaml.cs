@@ -18,7 +18,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BulkMaterialIncomingDetailMainPage : BaseDetailTabPage, ILayoutChange
     {
         /// <summary>

@@ -10,16 +10,12 @@ using Xamarin.Essentials;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DetailMainPageForPumpNote : BaseDetailTabPage
     {
-        public DetailMainPageForPumpNote()
-        {
-            InitializeComponent();
-        }
-
         private sealed partial class PriceSupplementItemTemplate
         {
+            internal DetailMainPageForPumpNote root;
+
             private const string DeleteIconData = "M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM8 9h8v10H8V9zm7.5-5l-1-1h-5l-1 1H5v2h14V4z";
             private const string EditIconData = "M6 10c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2zm12 0c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2zm-6 0c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2z";
 

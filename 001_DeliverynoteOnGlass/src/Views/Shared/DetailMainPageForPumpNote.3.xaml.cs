@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DetailMainPageForPumpNote : BaseDetailTabPage
     {
         /// <summary>

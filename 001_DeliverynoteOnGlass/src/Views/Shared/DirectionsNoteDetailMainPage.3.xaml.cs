@@ -5,8 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
-  [XamlFilePath("Views/Shared/DirectionsNoteDetailMainPage.xaml")]
   public partial class DirectionsNoteDetailMainPage : BaseDetailTabPage, ILayoutChange
   {
     private const string DeleteIconData = "M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM8 9h8v10H8V9zm7.5-5l-1-1h-5l-1 1H5v2h14V4z";

@@ -7,6 +7,8 @@ namespace DeliverynoteOnGlass.Views.Shared {
 
     public partial class SiloDetailMainPage : BaseDetailTabPage {
         private sealed partial class iy {
+            internal SiloDetailMainPage root;
+
             internal object LoadDataTemplate() {
                 var swipeView = new SwipeView();
                 var nameScope = new NameScope();

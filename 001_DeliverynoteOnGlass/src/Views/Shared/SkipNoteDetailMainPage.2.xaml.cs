@@ -7,7 +7,6 @@ using DeliverynoteOnGlass.Service;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkipNoteDetailMainPage : BaseDetailTabPage, ILayoutChange
     {
 

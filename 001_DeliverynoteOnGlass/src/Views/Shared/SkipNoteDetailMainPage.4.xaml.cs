@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SkipNoteDetailMainPage : BaseDetailTabPage, ILayoutChange
     {
         private DataTemplate CreateCommentItemTemplate()

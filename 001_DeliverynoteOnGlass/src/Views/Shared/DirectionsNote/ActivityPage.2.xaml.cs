@@ -1,20 +1,12 @@
-using DeliverynoteOnGlass.Classes;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Models.Activities;
-using DeliverynoteOnGlass.Views.Shared.Communication;
-using SignaturePad.Forms;
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ActivityPage : BaseDetailTabPage, ILayoutChange
     {
         /// <summary>
@@ -184,153 +176,63 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
 
         #region methods
         /// <summary>
-        /// Each of the three activity buttons awaits the navigation it opens and reloads the table
-        /// afterwards, so the list reflects what was recorded there.
+        /// Builds one row of the activity list: activity, quantity with unit and the time it was
+        /// recorded. A tap or a swipe shows delete and edit, which get the row's activity.
         /// </summary>
-        protected async void OnActivityTabbed(object sender, EventArgs e)
+        private object LoadDataTemplate()
         {
-            await NavigationService.NavigateAsync(DeliverynoteModelFactory.Instance.CreateNewPause(DisplayService.Instance.CreateLocalFile()));
-
-            LoadTableData();
-        }
-
-        protected async void OnActivityWaitTabbed(object sender, EventArgs e)
-        {
-            await NavigationService.NavigateAsync(this.GetWaitTask());
-
-            LoadTableData();
-        }
-
-        protected async void OnActivityPauseTabbed(object sender, EventArgs e)
-        {
-            // Tablets use the working file, other devices the selected local file.
-            await NavigationService.NavigateAsync(this.GetPauseTask(Global.Settings.GetFileName(NavigationService.IsTablet ? FileType.Working : FileType.SelectedLocal)));
-
-            LoadTableData();
-        }
-
-        async void OnCancelTabbed(object sender, EventArgs e)
-        {
-            Busy(true);
-            // Leaving with a task still running first asks for confirmation. The busy flag is
-            // cleared while the popup is shown so the page is not hidden behind the indicator.
-            if ((DisplayService.CurrentLocalDeliverynoteDocument != null) && (DisplayService.CurrentLocalDeliverynoteDocument.ShouldSerializeAnyActiveTask()))
+            var swipeView = new SwipeView();
+            swipeView.SetDynamicResource(BackgroundColorProperty, "PrimaryBackgroundColor");
+            swipeView.RightItems = new SwipeItems
             {
-                Busy(false);
-                if (await DisplayService.ShowDisplayNoteActiveTaskWarningPopUp(DisplayService.CurrentLocalDeliverynoteDocument.DocumentNumber))
-                {
-                    // Confirming stops the running task through its working-file path, then a new
-                    // working file is created.
-                    await NavigationService.NavigateAsync(Global.Settings.GetFilePath(JobType.Stop, FileType.Working));
-                    DisplayService.CreateWorkingFile();
-                }
-                Busy(true);
-            }
-            Busy(false);
+                CreateSwipeItem("ActionDeleteColor", "M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM8 9h8v10H8V9zm7.5-5l-1-1h-5l-1 1H5v2h14V4z", OnSwipeViewDeleteItem),
+                CreateSwipeItem("ActionEditColor", "M6 10c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2zm12 0c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2zm-6 0c-1.1 0-2 .9-2 2s.9 2 2 2 2-.9 2-2-.9-2-2-2z", OnSwipeViewEditItem)
+            };
+            var rowTap = new TapGestureRecognizer();
+            rowTap.Tapped += OnSwipeViewTabbed;
+            swipeView.GestureRecognizers.Add(rowTap);
 
-            OnPropertyChanged();
-        }
+            var activityLabel = new Label { Margin = new Thickness(10, 5) };
+            activityLabel.SetBinding(Label.TextProperty, "Activity");
+            var quantityLabel = new Label { Margin = new Thickness(10, 5) };
+            quantityLabel.SetBinding(Label.TextProperty, new MultiBinding { StringFormat = "{0:0.##} {1}", Bindings = { new Binding("Quantity"), new Binding("LocalizedUnit") } });
+            var timeLabel = new Label { Margin = new Thickness(10, 5) };
+            timeLabel.SetBinding(Label.TextProperty, "Timestamp", stringFormat: "{0:HH:mm}");
 
-        protected override async void OnAppearingAsync()
-        {
-            IsBusy = true;
-            // The binding context is set and the table loaded on a worker thread. IsBusy stays
-            // true until that work ends, so the frame stays hidden and the indicator shows
-            // meanwhile.
-            await Task.Run(() =>
-            {
-                BindingContext = DisplayService.ViewModel;
-
-                LoadTableData();
-
-                OnPropertyChanged();
-            });
-
-            // The service is pointed at this page only after the data is loaded.
-            DisplayService.LocalNoteOverviewTabbpage = this;
-            DisplayService.DisplayNoteCurrentContentPage = this;
-
-            IsBusy = false;
-
-            base.OnAppearingAsync();
+            var grid = new Grid();
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+            grid.Children.Add(activityLabel, 0, 0);
+            grid.Children.Add(quantityLabel, 1, 0);
+            grid.Children.Add(timeLabel, 2, 0);
+            swipeView.Content = grid;
+            return swipeView;
         }
 
         /// <summary>
-        /// Rebuilds Activities as a fresh list on every call, one entry per TaskId. Where the
-        /// document, its RCModel or RCModel.Activities is null, the list stays empty.
+        /// One swipe action: a coloured tile with a white icon; a tap raises the handler with the
+        /// row's activity as parameter.
         /// </summary>
-        private void LoadTableData()
+        private static SwipeItemView CreateSwipeItem(string colorKey, string iconData, System.EventHandler tapped)
         {
-            Activities = new List<DM_APIActivity>();
-
-            if ((DisplayService.CurrentLocalDeliverynoteDocument != null) && (DisplayService.CurrentLocalDeliverynoteDocument.RCModel != null) && (DisplayService.CurrentLocalDeliverynoteDocument.RCModel.Activities != null))
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += tapped;
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
+            var icon = new Xamarin.Forms.Shapes.Path
             {
-                // With ImmediateSave on, the SignoutActivities list is shown instead of
-                // RCModel.Activities, although only RCModel.Activities is null-checked above.
-                List<RC_ModelActivity> sub = Global.Settings.ImmediateSave.ImmediateSave == true ? DisplayService.CurrentLocalDeliverynoteDocument.SignoutActivities : DisplayService.CurrentLocalDeliverynoteDocument.RCModel.Activities;
-
-                // Groups keep source order, so a task logged twice yields a single row. Its start
-                // comes from the first entry and its end from the last: entries 08:00–08:10 and
-                // 08:30–08:45 give one row from 08:00 to 08:45.
-                foreach (var item in sub.GroupBy(item => item.TaskId))
-                {
-                    var tempFirst = item.First();
-                    // Tasks whose resource text is empty get no row.
-                    if (!string.IsNullOrEmpty(Resources[$"{tempFirst.TaskResourceKey}"].ToString()))
-                    {
-                        var tempLast = item.Last();
-                        Activities.Add(new DM_APIActivity()
-                        {
-                            ActivityType = tempFirst.TaskId,
-                            Begin = tempFirst.Begin.Value,
-                            End = tempLast.End,
-                            PostCode = tempFirst.PostCode,
-                            City = tempFirst.City,
-                            Text = (Resources[$"{tempFirst.TaskResourceKey}"]).ToString()
-                        });
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Accepts both the plain and the clearable signature canvas. Any other sender, or one
-        /// without an RC_Signform context, does nothing.
-        /// </summary>
-        async void OnSignatureRecipientTapped(object sender, EventArgs e)
-        {
-            if ((sender is SignatureCanvasView signatureCanvasView) && (signatureCanvasView.BindingContext is RC_Signform signForm))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signatureCanvasView.BindingContext as RC_Signform));
-            }
-            else if ((sender is ClearableSignatureCanvasViewControl clearableSignatureCanvasView) && (clearableSignatureCanvasView.BindingContext is RC_Signform signform))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signform));
-            }
-        }
-
-        async void OnSignatureDriverTapped(object sender, EventArgs e)
-        {
-            if ((sender is SignatureCanvasView signatureCanvasView) && (signatureCanvasView.BindingContext is RC_Signform signForm))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signatureCanvasView.BindingContext as RC_Signform));
-            }
-            else if ((sender is ClearableSignatureCanvasViewControl clearableSignatureCanvasView) && (clearableSignatureCanvasView.BindingContext is RC_Signform signform))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signform));
-            }
-        }
-
-        async void OnSignatureFactoryTapped(object sender, EventArgs e)
-        {
-            if ((sender is SignatureCanvasView signatureCanvasView) && (signatureCanvasView.BindingContext is RC_Signform signForm))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signatureCanvasView.BindingContext as RC_Signform));
-            }
-            else if ((sender is ClearableSignatureCanvasViewControl clearableSignatureCanvasView) && (clearableSignatureCanvasView.BindingContext is RC_Signform signform))
-            {
-                await NavigationService.NavigateAsync(new SignPage(DocumentType.LocalDelivery, signform));
-            }
+                Fill = new SolidColorBrush(Color.White),
+                WidthRequest = 24,
+                HeightRequest = 24,
+                Aspect = Xamarin.Forms.Shapes.Stretch.Uniform,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = LayoutOptions.Center,
+                Data = (Xamarin.Forms.Shapes.Geometry)new Xamarin.Forms.Shapes.PathGeometryConverter().ConvertFromInvariantString(iconData)
+            };
+            var tile = new StackLayout { WidthRequest = 64, Children = { icon } };
+            tile.SetDynamicResource(BackgroundColorProperty, colorKey);
+            tile.GestureRecognizers.Add(tap);
+            return new SwipeItemView { Content = tile };
         }
 
         public void SetUIForViewMode() { }

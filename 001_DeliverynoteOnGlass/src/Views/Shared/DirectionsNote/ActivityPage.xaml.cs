@@ -15,11 +15,6 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ActivityPage : BaseDetailTabPage, ILayoutChange
     {
-        public ActivityPage()
-        {
-            InitializeComponent();
-        }
-
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();

@@ -13,8 +13,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace DeliverynoteOnGlass.Views.Shared.TransportOrder {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TransportOrderCreationPage : ContentPage {
+        private TransportOrderCreationPage _page;
+        private CollectionView galleryCollection;
 
         #region Methods
 

@@ -43,7 +43,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
 			});
 		}
 
-		void TransportOrderOverViewTabbed(object sender, EventArgs e)
+		internal void TransportOrderOverViewTabbed(object sender, EventArgs e)
 		{
 			var bindingContext = ((BindableObject)sender).BindingContext;
 
@@ -56,7 +56,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
 			});
 		}
 
-		async void OnNavigateToClicked(object sender, EventArgs e)
+		internal async void OnNavigateToClicked(object sender, EventArgs e)
 		{
 			var contextToLocation = ((StackLayout)sender).BindingContext as TransportOrderModel;
 			if (contextToLocation == null)

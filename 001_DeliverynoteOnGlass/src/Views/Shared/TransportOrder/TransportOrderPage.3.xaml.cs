@@ -9,7 +9,6 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
     using Xamarin.Forms.Xaml;
     using ZXing.Net.Mobile.Forms;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TransportOrderPage : ContentPage
     {
         private Action CreateOpenTransportOrderCreationAction(TransportOrderModel transportOrder)

@@ -21,6 +21,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
         public TransportOrderPage(List<TransportOrderModel> orders)
         {
             InitializeComponent();
+            galleryCollection.ItemTemplate = new DataTemplate(CreateTransportOrderView);
             // The view model is built from the passed orders and the shared manager instances.
             Model = new TransportOrderViewModel(orders, ConnectionManager.Instance, App.LocalizationManager, ContentManager.Instance);
             BindingContext = Model;
