@@ -32,8 +32,8 @@ namespace DeliverynoteOnGlass.Views.Droid
             this.Model.DataModel.AreSignaturesInitialized = true;
             // Both signature loaders yield null, so operator and driver signatures start empty
             // instead of being read from a stream.
-            this.Model.DataModel.OperatorSignatureFromStream = async () => { return await System.Threading.Tasks.Task.Run<byte[]>(() => { return null; }); };
-            this.Model.DataModel.DriverSignatureFromStream = async () => { return await System.Threading.Tasks.Task.Run<byte[]>(() => { return null; }); };
+            this.Model.DataModel.OperatorSignatureFromStream = async () => { return await System.Threading.Tasks.Task.Run<byte[]>(() => { return (byte[])null; }); };
+            this.Model.DataModel.DriverSignatureFromStream = async () => { return await System.Threading.Tasks.Task.Run<byte[]>(() => { return (byte[])null; }); };
 
             // Forwards every main tab switch to the data model.
             _LazyTabView.SelectionChanged += (s, e) => { this.Model.DataModel.RaiseMainTabChange(e); };

@@ -1,5 +1,3 @@
-using DeliveryNoteWebService.Common.Dtos.BulkMaterial;
-using DeliveryNoteWebService.Common.Dtos.BulkMaterial.Lookup;
 using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
@@ -63,7 +61,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                                          // This refreshes the HavePictures binding once the new
                                          // view model is set.
-                                         OnPropertyChanged(nameof(HavePictures));
+                                         OnPropertyChanged("HavePictures");
                                      };
         }
 

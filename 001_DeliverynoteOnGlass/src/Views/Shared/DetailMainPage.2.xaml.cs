@@ -1,4 +1,3 @@
-using DeliverynoteOnGlass.Services;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
@@ -214,8 +213,8 @@ namespace DeliverynoteOnGlass.Views.Shared
             swipeView.Content = new Grid
             {
                 Margin = new Thickness(0, 0, 0, 5),
-                ColumnDefinitions = { new ColumnDefinition(new GridLength(1, GridUnitType.Star)), new ColumnDefinition(new GridLength(1, GridUnitType.Auto)) },
-                RowDefinitions = { new RowDefinition(new GridLength(1, GridUnitType.Auto)), new RowDefinition(new GridLength(1)) },
+                ColumnDefinitions = { new ColumnDefinition { Width = GridLength.Star }, new ColumnDefinition { Width = GridLength.Auto } },
+                RowDefinitions = { new RowDefinition { Height = GridLength.Auto }, new RowDefinition { Height = new GridLength(1) } },
                 Children = { descriptionLabel, quantityLayout, separator }
             };
 

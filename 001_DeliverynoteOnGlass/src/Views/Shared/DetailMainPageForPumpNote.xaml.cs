@@ -1,10 +1,8 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
-using DeliverynoteOnGlass.ExportModels;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Views.PopUps;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
 using DeliverynoteOnGlass.Views.Shared.PriceSupplement;
 using DeliveryNoteWebService.Common.Enums;
@@ -58,7 +56,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                     }
                 };
 
-                OnPropertyChanged(nameof(HavePictures));
+                OnPropertyChanged("HavePictures");
 
                 // The page switches to the immediate-save template only when the model asks for
                 // it. If the resource is missing or not a ControlTemplate, the error is logged and

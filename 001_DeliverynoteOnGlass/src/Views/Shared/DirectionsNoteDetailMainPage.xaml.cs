@@ -1,18 +1,14 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
-using DeliveryNoteWebService.Common.Helper;
 using DeliverynoteOnGlass.Args;
-using DeliverynoteOnGlass.Constants;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
-using DeliverynoteOnGlass.Entity;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.ViewModels;
-using DeliverynoteOnGlass.WebApi;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
 using DeliverynoteOnGlass.Views.Shared.DirectionsNote;
 using DeliverynoteOnGlass.Views.Shared.PriceSupplement;
@@ -47,7 +43,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 return;
             }
 
-            OnPropertyChanged(nameof(HavePictures));
+            OnPropertyChanged("HavePictures");
 
             // The immediate-save layout is taken from application resources; a missing key is only
             // logged, and the default template stays.

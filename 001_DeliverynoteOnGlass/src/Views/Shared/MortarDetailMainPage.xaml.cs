@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 // HavePictures is re-raised after binding so the bound view reads it against the
                 // new view model instead of the value it had before binding.
-                OnPropertyChanged(nameof(HavePictures));
+                OnPropertyChanged("HavePictures");
             };
         }
         

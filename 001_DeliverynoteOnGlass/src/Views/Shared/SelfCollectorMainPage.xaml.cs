@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DeliverynoteOnGlass.Common.Resources;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Interfaces;
+using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
@@ -70,7 +70,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                     // same without queuing work on the thread pool.
                     return await Task.Run<byte[]>(() =>
                     {
-                        return null;
+                        return (byte[])null;
                     });
                 };
 
@@ -339,11 +339,11 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // The translated message is expected to hold a {0} placeholder for the limit. If it
             // has more placeholders than that, string.Format throws.
-            var dialogMessage = string.Format(model.LocalizationManager.GetTranslation(nameof(Translations.MaxNumberOfAttachmentsReachedMessage)), AppManager.Instance.MaxNumberOfAttachments);
+            var dialogMessage = string.Format(model.LocalizationManager.GetTranslation(nameof(AppResources.MaxNumberOfAttachmentsReachedMessage)), AppManager.Instance.MaxNumberOfAttachments);
             model.RaiseDisplayAlert(
-                model.LocalizationManager.GetTranslation(nameof(Translations.Attention)),
+                model.LocalizationManager.GetTranslation(nameof(AppResources.Attention)),
                 dialogMessage,
-                model.LocalizationManager.GetTranslation(nameof(Translations.OK)));
+                model.LocalizationManager.GetTranslation(nameof(AppResources.OK)));
         }
     }
 }

@@ -3,11 +3,8 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
     using System;
     using DeliverynoteOnGlass.Model;
     using DeliverynoteOnGlass.Resources;
-    using DeliverynoteOnGlass.Stores;
-    using DeliverynoteOnGlass.UI;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using ZXing.Net.Mobile.Forms;
 
     public partial class TransportOrderPage : ContentPage
     {
