@@ -19,6 +19,8 @@ namespace DeliverynoteOnGlass.Views.Shared
         public DetailMainPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_priceSupplements, new DataTemplate(LoadDataTemplate));
+            _comments.ItemTemplate = CreateCommentItemTemplate();
 
             // This runs on every BindingContext change. Each run subscribes again to the new view
             // model's OverlayVisibilityChanged, and a null context is skipped.
