@@ -1,6 +1,5 @@
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.AppBehaviors;
-using DeliverynoteOnGlass.AppBehaviors.AppBehaviors;
 using Serilog;
 using System;
 

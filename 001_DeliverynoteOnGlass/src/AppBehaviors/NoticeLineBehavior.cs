@@ -1,5 +1,4 @@
 using DeliverynoteOnGlass.AppBehaviors;
-using DeliverynoteOnGlass.AppBehaviors.AppBehaviors;
 using Serilog;
 
 namespace DeliverynoteOnGlass.AppBehaviors

@@ -1,6 +1,5 @@
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.AppBehaviors;
-using DeliverynoteOnGlass.AppBehaviors.AppBehaviors;
 using DeliverynoteOnGlass.AppBehaviors.Enums;
 using Serilog;
 using System.Collections.Generic;

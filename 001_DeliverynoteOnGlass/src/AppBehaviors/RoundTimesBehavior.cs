@@ -1,4 +1,3 @@
-using DeliverynoteOnGlass.AppBehaviors.AppBehaviors;
 using DeliverynoteOnGlass.AppBehaviors.Enums;
 using Serilog;
 using System;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using static DeliveryNoteWebService.Common.Enums.Constants;
 
 namespace DeliverynoteOnGlass.BarcodeValidator
 {

@@ -2556,6 +2556,24 @@ namespace DeliverynoteOnGlass.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to This transport order is planned for a later date. Do you still want to open it?.
+        /// </summary>
+        internal static string Warning_TransportNumberIsInFuture {
+            get {
+                return ResourceManager.GetString("Warning_TransportNumberIsInFuture", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to This transport order is not available. Do you still want to open it?.
+        /// </summary>
+        internal static string Warning_TransportNumberIsNotAvailable {
+            get {
+                return ResourceManager.GetString("Warning_TransportNumberIsNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Water addition.
         /// </summary>
         internal static string WaterAddition {
@@ -2588,6 +2606,15 @@ namespace DeliverynoteOnGlass.Resources {
         internal static string WeighingreferenceNo {
             get {
                 return ResourceManager.GetString("WeighingreferenceNo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        internal static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
             }
         }
         

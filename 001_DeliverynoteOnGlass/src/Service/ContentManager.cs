@@ -13,7 +13,6 @@ using DeliverynoteOnGlass.Repository;
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
 using DeliveryNoteWebService.Common.Serializers;
-using DeliveryNoteWebService.Common.Serializers.Json;
 using services.obreto.main.serializeProvider;
 using Xamarin.Essentials;
 

@@ -17,7 +17,6 @@ using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using DeliveryNoteWebService.Common.Properties;
 
 namespace DeliverynoteOnGlass.Service
 {

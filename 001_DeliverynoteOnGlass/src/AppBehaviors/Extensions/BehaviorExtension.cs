@@ -5,7 +5,6 @@ using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.Dtos;
 using DeliverynoteOnGlass.Extensions;
-using DeliverynoteOnGlass.Services;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.AppBehaviors.Enums;
 using DeliverynoteOnGlass.Service;

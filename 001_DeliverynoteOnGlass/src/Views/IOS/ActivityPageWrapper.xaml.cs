@@ -1,8 +1,6 @@
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Tools;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Shared;
-using DeliverynoteOnGlass.Views.Shared.HamburgerMainContainer;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,10 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DeliveryNoteWebService.Channel;
 using DeliveryNoteWebService.Models;
 
-using DeliverynoteOnGlass.Utilities;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Views.Shared;

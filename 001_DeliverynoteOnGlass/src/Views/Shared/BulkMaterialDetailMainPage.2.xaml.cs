@@ -1,10 +1,8 @@
 using DeliveryNoteWebService.Common;
-using DeliveryNoteWebService.Common.Entitys;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Enums;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Statics;
 using DeliverynoteOnGlass.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,5 +1,3 @@
-using DeliveryNoteWebService.Common.Dtos.BulkMaterial;
-using DeliveryNoteWebService.Common.Dtos.BulkMaterial.Lookup;
 using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;

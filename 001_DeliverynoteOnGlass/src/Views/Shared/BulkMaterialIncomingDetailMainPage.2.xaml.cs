@@ -1,18 +1,5 @@
 using DeliverynoteOnGlass.Controls;
-using DeliverynoteOnGlass.Controls.GraphicView;
-using DeliverynoteOnGlass.Controls.Interface;
-using DeliverynoteOnGlass.Models.MasterData.BulkMaterial;
-using DeliverynoteOnGlass.Repositories;
-using DeliverynoteOnGlass.Repositories.Interface;
-using DeliverynoteOnGlass.Services.ApiClient.BulkMaterial;
-using DeliverynoteOnGlass.Services.Interface.BulkMaterial;
-using DeliverynoteOnGlass.Stores.Frame;
-using DeliverynoteOnGlass.Stores.Frame.Interface;
-using DeliverynoteOnGlass.ViewModels.Shared;
-using DeliverynoteOnGlass.ViewModels.TabPageContent.GarvavoTabPageContent.WaybillForPerson;
-using DeliverynoteOnGlass.ActionSheets.Content.Interface;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Repositories.Repositories.MasterData.BulkMaterial;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using DeliverynoteOnGlass.Services;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;

@@ -1,4 +1,3 @@
-using DeliverynoteOnGlass.Views.Customer;
 using DeliverynoteOnGlass;
 using DeliverynoteOnGlass.Controls;
 using System.IdentityModel.Tokens.Jwt;

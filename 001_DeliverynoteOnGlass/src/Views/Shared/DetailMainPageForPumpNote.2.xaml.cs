@@ -2,10 +2,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using DeliverynoteWebService.Common;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Controls;
-using DeliverynoteOnGlass.Config;
 using Xamarin.Essentials;
 
 namespace DeliverynoteOnGlass.Views.Shared

@@ -1,10 +1,5 @@
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Enums;
-using DeliverynoteOnGlass.HelperService;
-using DeliverynoteOnGlass.Models;
-using DeliverynoteOnGlass.Models.Others;
-using DeliverynoteOnGlass.Models.Response;
-using DeliverynoteOnGlass.ViewModels.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

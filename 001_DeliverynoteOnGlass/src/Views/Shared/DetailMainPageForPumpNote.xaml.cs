@@ -1,10 +1,8 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
-using DeliverynoteOnGlass.ExportModels;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Views.PopUps;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
 using DeliverynoteOnGlass.Views.Shared.PriceSupplement;
 using DeliveryNoteWebService.Common.Enums;

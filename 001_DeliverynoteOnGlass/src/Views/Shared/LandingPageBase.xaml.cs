@@ -5,7 +5,6 @@ using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Views.SignatureRequest;
 using Serilog.Events;
 using System;
 using System.Threading.Tasks;

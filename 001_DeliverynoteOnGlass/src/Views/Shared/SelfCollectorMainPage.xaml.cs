@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DeliverynoteOnGlass.Common.Resources;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Extensions;

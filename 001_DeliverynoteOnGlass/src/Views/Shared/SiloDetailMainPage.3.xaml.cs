@@ -1,8 +1,3 @@
-using DeliverynoteOnGlass.DeliveryNoteExceptions;
-using DeliverynoteOnGlass.Translations;
-using DeliverynoteOnGlass.ViewModels.Shared;
-using DeliverynoteOnGlass.ViewModels.User;
-using DeliverynoteOnGlass.Views.User;
 
 using DeliveryNoteWebService.Common.Models;
 

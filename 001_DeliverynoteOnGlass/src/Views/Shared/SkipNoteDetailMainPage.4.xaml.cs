@@ -2,7 +2,6 @@ using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Services.Dao;
 using DeliverynoteOnGlass.Views.Shared.Controls;
 using System.Diagnostics.CodeAnalysis;
 using Xamarin.Forms;

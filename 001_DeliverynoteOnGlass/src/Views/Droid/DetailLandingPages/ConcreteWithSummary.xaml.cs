@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.Extensions;
-using DeliverynoteOnGlass.Extensions.CustomExceptions;
 using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Views.Shared;

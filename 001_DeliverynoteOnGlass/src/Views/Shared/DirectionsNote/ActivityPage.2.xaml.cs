@@ -1,9 +1,6 @@
-using DeliverynoteOnGlass.Classes;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Models.Activities;
-using DeliverynoteOnGlass.Views.Shared.Communication;
 using SignaturePad.Forms;
 using System;
 using System.Collections.Generic;

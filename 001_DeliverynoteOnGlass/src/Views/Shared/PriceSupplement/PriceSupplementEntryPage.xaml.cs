@@ -1,12 +1,8 @@
 using System;
 using DeliverynoteOnGlass.Args;
-using DeliverynoteOnGlass.Common.Interfaces;
-using DeliverynoteOnGlass.Common.Utils;
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Model;
-using DeliverynoteOnGlass.Model.Resources;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Views.Start;
 using DeliveryNoteWebService.Common;
 using DeliveryNoteWebService.Common.Enums;
 using DeliveryNoteWebService.Common.Extensions;

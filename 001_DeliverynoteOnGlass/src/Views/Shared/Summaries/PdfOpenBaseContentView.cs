@@ -1,7 +1,6 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.ViewModels;
-using DeliverynoteOnGlass.Models;
 using System;
 using Xamarin.Forms;
 

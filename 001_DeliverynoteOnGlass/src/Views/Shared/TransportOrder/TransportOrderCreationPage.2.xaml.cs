@@ -1,10 +1,6 @@
 using DeliverynoteOnGlass.Converters;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.ViewModels.Base;
-using DeliveryNoteWebService.Common.Constants;
 using DeliveryNoteWebService.Common.Enums;
-using DeliveryNoteWebService.Common.Helper;
-using DeliveryNoteWebService.Common.HelperModels;
 using Microsoft.AspNetCore.SignalR.Client;
 using System;
 using System.Net.NetworkInformation;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DeliverynoteOnGlass.Achievements;
-using DeliverynoteOnGlass.Architecture;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;

@@ -3,8 +3,6 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
     using System;
     using DeliverynoteOnGlass.Model;
     using DeliverynoteOnGlass.Resources;
-    using DeliverynoteOnGlass.Stores;
-    using DeliverynoteOnGlass.UI;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
     using ZXing.Net.Mobile.Forms;
