@@ -8,7 +8,6 @@ using DeliverynoteOnGlass.Controls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.IO;
-using Xamarin.CommunityToolkit.Extensions;
 using SignaturePad.Forms;
 using DeliverynoteOnGlass.Model;
 using DeliveryNoteWebService.Common.Enums;

@@ -1,5 +1,4 @@
 using DeliverynoteOnGlass.ViewModels;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DeliverynoteOnGlass.Interfaces;

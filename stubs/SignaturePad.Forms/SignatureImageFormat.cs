@@ -1,0 +1,9 @@
+// Stand-in for Xamarin.Controls.SignaturePad.Forms: the image formats of a signature.
+namespace SignaturePad.Forms
+{
+    public enum SignatureImageFormat
+    {
+        Png,
+        Jpeg
+    }
+}
