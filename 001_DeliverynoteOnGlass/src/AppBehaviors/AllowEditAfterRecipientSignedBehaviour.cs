@@ -18,7 +18,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
         /// Asks the caller's predicate about SignedByAll and returns its answer unchanged.
         /// AllowEditing is not consulted here.
         /// </summary>
-        public bool Check(Func<SignatureStatus, bool> signatureStatus) => signatureStatus(DeliveryNoteWebService.Common.Enums.SignatureStatus.SignedByAll);
+        public bool Check(Func<SignatureStatus, bool> signatureStatus) => signatureStatus(DeliveryNoteWebService.Common.Enums.SignatureStatus.Signed);
 
         public bool IsDefaultBehavior()
         {

@@ -20,7 +20,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
         /// </summary>
         public bool Check(Func<SignatureStatus, bool> signatureStatus)
         {
-            return signatureStatus(DeliveryNoteWebService.Common.Enums.SignatureStatus.SignedByAll);
+            return signatureStatus(DeliveryNoteWebService.Common.Enums.SignatureStatus.Signed);
         }
 
         public bool IsDefaultBehavior()

@@ -35,7 +35,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                         // This entry applies to LIEFERSCHEIN alone. InVisibleField hides the field
                         // always, while InVisibleWhenEmpty hides it only when it has no value.
                         DeliveryNoteTypes =
-                        DeliveryNoteTypeFlag.LIEFERSCHEIN,
+                        DeliveryNoteTypeFlag.Concrete,
                          PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                          {
                             new InvisiblePropertyBehaviorItem
@@ -87,9 +87,9 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                      new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.LIEFERSCHEIN
-                                                |DeliveryNoteTypeFlag.TRANSPORTSCHEIN
-                                                |DeliveryNoteTypeFlag.REGIEBON_COMBINATION),
+                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.Concrete
+                                                |DeliveryNoteTypeFlag.Gravel
+                                                |DeliveryNoteTypeFlag.HourlyPaidTaskDelivery),
                          PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                          {
                             new InvisiblePropertyBehaviorItem
@@ -103,9 +103,9 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.TRANSPORTSCHEIN |
+                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.Gravel |
                                                 DeliveryNoteTypeFlag.REGIEBON_MATERIAL |
-                                                DeliveryNoteTypeFlag.REGIEBON_COMBINATION),
+                                                DeliveryNoteTypeFlag.HourlyPaidTaskDelivery),
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -258,7 +258,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = DeliveryNoteTypeFlag.TRANSPORTSCHEIN,
+                        DeliveryNoteTypes = DeliveryNoteTypeFlag.Gravel,
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -283,7 +283,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
 
                     new InvisiblePropertyBehavior
                    {
-                       DeliveryNoteTypes = DeliveryNoteTypeFlag.REGIEBON_COMBINATION,
+                       DeliveryNoteTypes = DeliveryNoteTypeFlag.HourlyPaidTaskDelivery,
                        PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                        {
                            new InvisiblePropertyBehaviorItem
@@ -359,7 +359,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                    },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = DeliveryNoteTypeFlag.DRY_MATERIAL,
+                        DeliveryNoteTypes = DeliveryNoteTypeFlag.Silo,
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -421,12 +421,12 @@ namespace DeliverynoteOnGlass.AppBehaviors
             return new InvisiblePropertyBehavior
             {
                 _IsDefaultBehaviour = true,
-                DeliveryNoteTypes = DeliveryNoteTypeFlag.LIEFERSCHEIN
+                DeliveryNoteTypes = DeliveryNoteTypeFlag.Concrete
                     | DeliveryNoteTypeFlag.REGIEBON_VERBUND
-                    | DeliveryNoteTypeFlag.TRANSPORTSCHEIN
-                    | DeliveryNoteTypeFlag.REGIEBON_COMBINATION
+                    | DeliveryNoteTypeFlag.Gravel
+                    | DeliveryNoteTypeFlag.HourlyPaidTaskDelivery
                     | DeliveryNoteTypeFlag.REGIEBON_MATERIAL
-                       | DeliveryNoteTypeFlag.DRY_MATERIAL,
+                       | DeliveryNoteTypeFlag.Silo,
             };
         }
     }

@@ -52,7 +52,7 @@ namespace DeliverynoteOnGlass.Controls
                 // Self-collection is checked before the pump flag, so a self-collected pump note
                 // gets the self-collector page. That page always opens at index 0, whatever index
                 // the caller passed.
-                if (detailNote.DeliveryType.HasValue && detailNote.DeliveryType == DeliveryType.SelfCollection)
+                if (detailNote.DeliveryType.HasValue && detailNote.DeliveryType == DeliveryType.Collection)
                 {
                     if (DeviceInfo.Platform == DevicePlatform.iOS)
                     {
@@ -127,12 +127,12 @@ namespace DeliverynoteOnGlass.Controls
             bool signatureClicked,
             int index)
         {
-            if (DeliveryNote.DeliveryType == DeliveryType.SelfCollection)
+            if (DeliveryNote.DeliveryType == DeliveryType.Collection)
             {
                 DeliveryNote.DeliveryNote.Behaviors.GetBehaviorByType<CollectiveSignatureBehaviorSelfCollector>();
             }
 
-            if(DeliveryNote.NoteType == DeliveryNoteType.HourlyPayedOperation) //StundenNote
+            if(DeliveryNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery) //StundenNote
             {
                 return new HourlyPayed(DeliveryNote, operatorSignatureStatus, driverSignatureStatus, customerSignatureStatus, signatureClicked, index);
             }

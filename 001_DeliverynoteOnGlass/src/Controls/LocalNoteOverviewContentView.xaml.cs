@@ -198,7 +198,7 @@ namespace DeliverynoteOnGlass.Controls
             // SiloTypeName "T" and spec "C25" the header reads "<action>\nS1 • T\nC25". A silo
             // action value of zero counts as no action. If there is neither an action nor a spec
             // name, the earlier fallback is kept.
-            if (DeliveryNote.NoteType == DeliveryNoteType.SiloNote)
+            if (DeliveryNote.NoteType == DeliveryNoteType.Silo)
             {
                 SiloTransportActionType siloTransport = DeliveryNote.SiloNote.SiloTransportActionType;
                 string conSpecName = DeliveryNote.DeliveryNoteDetail.ConcreteSpecificationName;
@@ -254,7 +254,7 @@ namespace DeliverynoteOnGlass.Controls
                 case SiloTransportActionType.Reposition:
                     transportAction = AppResources.SiloAction_Reposition;
                     break;
-                case SiloTransportActionType.ReturnWeighingAfter:
+                case SiloTransportActionType.ReturnWeighingByBlowingIn:
                     transportAction = AppResources.SiloAction_ReturnWeighingAfter;
                     break;
             }
@@ -272,7 +272,7 @@ namespace DeliverynoteOnGlass.Controls
             }
             
             HeaderUnloadingPoint = DeliveryNote.DeliveryNoteDetail.ConstructionSiteAddressLine1;
-            if (DeliveryNote.NoteType == DeliveryNoteType.BulkMaterialNote)
+            if (DeliveryNote.NoteType == DeliveryNoteType.Gravel)
             {
                 // Bulk material notes with DeliveryDirection 1 show the factory name, or the plant
                 // name when the factory name is null, instead of the construction site address. A
@@ -880,13 +880,13 @@ namespace DeliverynoteOnGlass.Controls
 
             // Pump notes, whether flagged by IsPumpNote or by their type, always use the delivery
             // date.
-            if (DeliveryNote.IsPumpNote || DeliveryNote.NoteType == DeliveryNoteType.ConcretePumpNote)
+            if (DeliveryNote.IsPumpNote || DeliveryNote.NoteType == DeliveryNoteType.Pump)
             {
                 HeaderDateTime = DeliveryNote.DeliveryNoteDetail.DeliveryDate;
                 return;
             }
 
-            if (DeliveryNote.NoteType == DeliveryNoteType.BulkMaterialNote && DeliveryNote.DeliveryDirection == 1)
+            if (DeliveryNote.NoteType == DeliveryNoteType.Gravel && DeliveryNote.DeliveryDirection == 1)
             {
                 HeaderDateTime = DeliveryNote.DeliveryNoteDetail.ProductionDateTime;
                 return;
@@ -894,9 +894,9 @@ namespace DeliverynoteOnGlass.Controls
 
             // This permanently switches the shared note's detail to PCS before the date is chosen,
             // so any other view bound to the same note sees the changed unit as well.
-            if (DeliveryNote.NoteType == DeliveryNoteType.SiloNote)
+            if (DeliveryNote.NoteType == DeliveryNoteType.Silo)
             {
-                DeliveryNote.DeliveryNoteDetail.QuantityUnit = QuantityUnit.PCS;
+                DeliveryNote.DeliveryNoteDetail.QuantityUnit = QuantityUnit.Piece;
             }
 
             // When the delivered quantity equals the ordered quantity, the first site time is

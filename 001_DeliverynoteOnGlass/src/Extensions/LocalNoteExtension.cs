@@ -408,7 +408,7 @@ namespace DeliverynoteOnGlass.Extensions
                 // The null-conditional operators here are ineffective, because localNote was
                 // already dereferenced above. The && binds tighter than ||, so the rule reads as
                 // Bulk, or Summary with delivery direction 1.
-                if (localNote.NoteType == DeliveryNoteType.Bulk ||
+                if (localNote.NoteType == DeliveryNoteType.Gravel ||
                     localNote?.NoteType == DeliveryNoteType.Summary && localNote?.DeliveryDirection == 1)
                 {
                     equal &= localNote.DeliveryNote.DeliveryQuantity.Equals(note.DeliveryNote.DeliveryQuantity);
@@ -826,7 +826,7 @@ namespace DeliverynoteOnGlass.Extensions
             {
                 signatures.Add(new SignatureDto
                 {
-                    Role = SignatureRole.DRIVER,
+                    Role = SignatureRole.Driver,
                     Signature = detail.DriverSignature
                 });
             }
@@ -836,7 +836,7 @@ namespace DeliverynoteOnGlass.Extensions
             {
                 signatures.Add(new SignatureDto
                 {
-                    Role = SignatureRole.FACTORY,
+                    Role = SignatureRole.Operator,
                     Signature = detail.OperatorSignature
                 });
             }
@@ -846,7 +846,7 @@ namespace DeliverynoteOnGlass.Extensions
             {
                 signatures.Add(new SignatureDto
                 {
-                    Role = SignatureRole.CUSTOMER,
+                    Role = SignatureRole.Recipient,
                     Signature = detail.RecipientSignature
                 });
             }
@@ -919,7 +919,7 @@ namespace DeliverynoteOnGlass.Extensions
         {
             return new AttachmentDto
             {
-                AttachmentType = AttachmentType.PICTURE,
+                AttachmentType = AttachmentType.Image,
                 CustomerSystemId = attachment.CustomerSystemId,
                 CompanyNo = attachment.CompanyNo,
                 DeliverynoteNo = attachment.DeliveryNoteNo,

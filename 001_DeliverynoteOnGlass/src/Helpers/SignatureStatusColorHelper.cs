@@ -17,7 +17,7 @@ namespace DeliverynoteOnGlass.Helpers
         {
             switch (status)
             {
-                case SignatureStatus.MaynotSignedAnymore:
+                case SignatureStatus.MayNotSign:
                     return (Color)Application.Current.Resources[COLOR_RESOURCE_MAY_NOT_SIGNED];
 
                 case SignatureStatus.Signed:

@@ -401,7 +401,7 @@ namespace DeliverynoteOnGlass.Model
             var noteDetail = JsonConvert.DeserializeObject<DeliveryNoteDetailDto>(serializedNote);
 
             //Set Filter
-            note.DeliveryNoteType = DeliveryNoteType.HourlyPaidTaskSkip;
+            note.DeliveryNoteType = DeliveryNoteType.HourlyPaidTaskDelivery;
 
             noteDetail.OperatorSignatureStatus = hourlyPaidTaskDto.OperatorSignatureStatus;
             noteDetail.DriverSignatureStatus = hourlyPaidTaskDto.DriverSignatureStatus;
@@ -430,7 +430,7 @@ namespace DeliverynoteOnGlass.Model
             var noteDetail = JsonConvert.DeserializeObject<DeliveryNoteDetailDto>(serializedNote);
 
             //Set Filter
-            note.DeliveryNoteType = DeliveryNoteType.HourlyPaidTask;
+            note.DeliveryNoteType = DeliveryNoteType.HourlyPaidTaskDelivery;
 
             noteDetail.OperatorSignatureStatus = hourlyPaidTaskDto.OperatorSignatureStatus;
             noteDetail.DriverSignatureStatus = hourlyPaidTaskDto.DriverSignatureStatus;
@@ -463,7 +463,7 @@ namespace DeliverynoteOnGlass.Model
             var noteDetail = JsonConvert.DeserializeObject<DeliveryNoteDetailDto>(serializedNote);
 
             //Set Filter
-            note.DeliveryNoteType = DeliveryNoteType.EquipmentRental;
+            note.DeliveryNoteType = DeliveryNoteType.Gravel;
 
             noteDetail.OperatorSignatureStatus = bulkMaterialNote.OperatorSignatureStatus;
             noteDetail.DriverSignatureStatus = bulkMaterialNote.DriverSignatureStatus;
@@ -574,7 +574,7 @@ namespace DeliverynoteOnGlass.Model
             detailInformation.DriverSignatureStatus = note.DriverSignatureStatus;
             detailInformation.CustomerSignatureStatus = note.CustomerSignatureStatus;
             
-            note.DeliveryNoteType = DeliveryNoteType.PumpDeliveryNote;
+            note.DeliveryNoteType = DeliveryNoteType.Pump;
 
             var localNote = new LocalNote
             {
@@ -599,7 +599,7 @@ namespace DeliverynoteOnGlass.Model
             var noteDetail = JsonConvert.DeserializeObject<DeliveryNoteDetailDto>(serializedNote);
 
             //Set Filter
-            note.DeliveryNoteType = DeliveryNoteType.SiloNote;
+            note.DeliveryNoteType = DeliveryNoteType.Silo;
 
             noteDetail.OperatorSignatureStatus = siloNoteDto.OperatorSignatureStatus;
             noteDetail.DriverSignatureStatus = siloNoteDto.DriverSignatureStatus;
@@ -698,10 +698,10 @@ namespace DeliverynoteOnGlass.Model
         public bool ShowConcreteSpecification => true;
 
         [JsonIgnore]
-        public bool ShowPlantSignature => NoteType == DeliveryNoteType.Normal ||
-                                          NoteType == DeliveryNoteType.EquipmentRental ||
+        public bool ShowPlantSignature => NoteType == DeliveryNoteType.Concrete ||
+                                          NoteType == DeliveryNoteType.Gravel ||
                                           NoteType == DeliveryNoteType.Mortar ||
-                                          NoteType == DeliveryNoteType.SiloNote;
+                                          NoteType == DeliveryNoteType.Silo;
 
 
         /// <summary>
@@ -732,7 +732,7 @@ namespace DeliverynoteOnGlass.Model
                  
                 // Only HourlyPaidTask uses the task's times. HourlyPaidTaskSkip notes take the
                 // detail-based path below.
-                if (NoteType == DeliveryNoteType.HourlyPaidTask)
+                if (NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                 {
                     if (HourlyPaidTaskNote == null)
                     {
@@ -773,7 +773,7 @@ namespace DeliverynoteOnGlass.Model
                     return (DeliveryNote?.DeliveryNoteType).Value;
                 }
 
-                return DeliveryNoteType.Normal;
+                return DeliveryNoteType.Concrete;
             }
         }
         
@@ -787,7 +787,7 @@ namespace DeliverynoteOnGlass.Model
                 // Pump notes, hourly tasks, notes without a delivery type, and EquipmentRental
                 // notes with DeliveryDirection 1 never show the operator signature.
                 if (DeliveryNoteDetail == null || !DeliveryNoteDetail.DeliveryType.HasValue || IsPumpNote ||
-                    NoteType == DeliveryNoteType.HourlyPaidTask || (NoteType == DeliveryNoteType.EquipmentRental && DeliveryDirection == 1))
+                    NoteType == DeliveryNoteType.HourlyPaidTaskDelivery || (NoteType == DeliveryNoteType.Gravel && DeliveryDirection == 1))
                 {
                     return false;
                 }
@@ -821,7 +821,7 @@ namespace DeliverynoteOnGlass.Model
         {
             get
             {
-                if (NoteType == DeliveryNoteType.HourlyPaidTask)
+                if (NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                 {
                     // String concatenation turns null parts into empty strings, so a missing task
                     // gives a single space.
@@ -944,7 +944,7 @@ namespace DeliverynoteOnGlass.Model
         [JsonIgnore]
         [Ignore]
         public string Material => DeliveryNoteDetail?.Articles
-            .Where(x => x.ArticleType == ArticleType.Concrete).Select(x => x.No)
+            .Where(x => x.ArticleType == ArticleType.ConcreteSpecification).Select(x => x.No)
             .FirstOrDefault();
 
         [JsonIgnore]
@@ -953,7 +953,7 @@ namespace DeliverynoteOnGlass.Model
         {
             get
             {
-                return DeliveryNoteDetail?.DeliveryType == DeliveryType.SelfCollector;
+                return DeliveryNoteDetail?.DeliveryType == DeliveryType.Collection;
             }
         }
 

@@ -252,7 +252,7 @@ namespace DeliverynoteOnGlass.Repository
 
                 // Every linked self-collector note is rewritten and marked changed, so the whole
                 // group syncs with the same done flag and signature status.
-                if (localNote.DeliveryType == DeliveryType.SelfCollector && selfCollectorNoteCollection.Any())
+                if (localNote.DeliveryType == DeliveryType.Collection && selfCollectorNoteCollection.Any())
                 {
                     foreach (var selfCollectorNote in selfCollectorNoteCollection)
                     {

@@ -275,7 +275,7 @@ namespace DeliverynoteOnGlass.Service
 
             // Notes marked as done sync into the List view and the others into the Portable view,
             // the same mapping used for DataChanged below.
-            return await _SynchronizationManager.SynchronizationDataAsync(smallNotes, isMarkedAsDone ? WorkType.List : WorkType.Portable, mailAddress);
+            return await _SynchronizationManager.SynchronizationDataAsync(smallNotes, isMarkedAsDone ? WorkType.Finished : WorkType.Ongoing, mailAddress);
         }
 
         public async Task<IEnumerable<LocalNote>> GetDeliveryNoteFromDatabaseAsync(string email, bool onlyMarkedAsDone)
@@ -301,21 +301,21 @@ namespace DeliverynoteOnGlass.Service
         public async Task<int> UpdateLocalNote(LocalNote localNote, DeliveryNoteDetailDto detail, List<LocalNotePriceSupplement> priceSupplements, bool signCollective = false)
         {
             int result = await _NoteRepository.UpdateLocalNoteInDatabase(localNote, detail, priceSupplements, signCollective);
-            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.List : WorkType.Portable);
+            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.Finished : WorkType.Ongoing);
             return result;
         }
 
         public async Task<int> UpdateLocalNotes(LocalNote localNote, DeliveryNoteDetailDto detail, List<LocalNotePriceSupplement> priceSupplements, List<LocalNote> selfCollectorNoteCollection)
         {
             int result = await _NoteRepository.UpdateLocalNoteInDatabase(localNote, detail, priceSupplements, selfCollectorNoteCollection);
-            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.List : WorkType.Portable);
+            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.Finished : WorkType.Ongoing);
             return result;
         }
 
         public async Task<int> UpdateLocalNote(LocalNote localNote, DeliveryNoteDetailDto detail, bool signedAll)
         {
             int result = await _NoteRepository.UpdateLocalNoteInDatabase(localNote, detail, signedAll);
-            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.List : WorkType.Portable);
+            DataChanged?.Invoke(this, localNote.IsMarkedAsDone ? WorkType.Finished : WorkType.Ongoing);
             return result;
         }
 
@@ -538,7 +538,7 @@ namespace DeliverynoteOnGlass.Service
             double deliveredQuantity = 0;
             foreach (LocalNote transportOrder in transportOrders)
             {
-                if (transportOrder.NoteType == DeliveryNoteType.TransportOrder && transportOrder.DayOrderNo == order.OrderNumber)
+                if (transportOrder.NoteType == DeliveryNoteType.Gravel && transportOrder.DayOrderNo == order.OrderNumber)
                 {
                     // The summary header (times, note number, signature flag, unit) comes from the
                     // first note whose type and order number match, before the date, site,
@@ -624,7 +624,7 @@ namespace DeliverynoteOnGlass.Service
                 // Unlike the material count, this overview does not require DayOrderNo to equal
                 // the order number, so with included orders it lists notes from every included
                 // order that pass the date, site and vehicle filters.
-                if (transportOrder.NoteType == DeliveryNoteType.TransportOrder && transportOrder.DeliveryNoteDetail is not null)
+                if (transportOrder.NoteType == DeliveryNoteType.Gravel && transportOrder.DeliveryNoteDetail is not null)
                 {
                     if (transportOrder.DeliveryNoteDetail.ProductionDateTime.Date != order.OrderFrom.Date && transportOrder.DeliveryNoteDetail.ProductionDateTime.Date != order.OrderTil.Date)
                     {

@@ -210,7 +210,7 @@ namespace DeliverynoteOnGlass.Service
 
             // Silo-cube notes take their offsets from the silo note and likewise replace the DTO
             // built so far.
-            if (localNote.NoteType == DeliveryNoteType.SiloCube)
+            if (localNote.NoteType == DeliveryNoteType.Silo)
             {
                 ut = localNote.SiloNote.ToDateTimeOffsetDto(localNote);
             }
@@ -263,7 +263,7 @@ namespace DeliverynoteOnGlass.Service
 
             // These branches write straight into ut. If no earlier step created it, ut is null
             // here and the assignment throws.
-            if (localNote?.NoteType == DeliveryNoteType.SiloCube)
+            if (localNote?.NoteType == DeliveryNoteType.Silo)
             {
                 ut.ConstructionSiteIdleTime = localNote.ConstructionSiteIdleTime;
             }
@@ -276,7 +276,7 @@ namespace DeliverynoteOnGlass.Service
 
             if (localNote?.NoteType == DeliveryNoteType.TownshipReturns)
             {
-                if (localNote?.DeliveryDirection == ConcreteDeliveryDirection.TruckPump)
+                if (localNote?.DeliveryDirection == DeliveryDirection.TruckPump)
                 {
                     ut.DeliveryQuantity = localNote.DeliveryNote.DeliveryQuantity;
                 }

@@ -159,11 +159,11 @@ namespace DeliverynoteOnGlass.Service
             }
             else if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 12)
             {
-                return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Active : WorkType.Archived, _loginManager.LogedInUser.Email);
+                return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
             else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 1)
             {
-                return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Active : WorkType.Archived, _loginManager.LogedInUser.Email);
+                return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
 
             return SynchronizationResult.NoDataAvailable;
@@ -446,7 +446,7 @@ namespace DeliverynoteOnGlass.Service
                         args.ConstructionSiteDischargingDateTimeEnd = concrete.ConstructionSiteDischargingDateTimeEnd;
                     }
 
-                    if (dto.NoteType == DeliveryNoteType.BulkMaterial)
+                    if (dto.NoteType == DeliveryNoteType.Gravel)
                     {
                         BulkMaterialNoteDto concrete = HelperExtension.GetDto<BulkMaterialNoteDto>(dto);
 
@@ -469,7 +469,7 @@ namespace DeliverynoteOnGlass.Service
                         args.ConstructionSiteDischargingDateTimeEnd = concrete.ConstructionSiteDischargingDateTimeEnd;
                     }
 
-                    if (dto.NoteType == DeliveryNoteType.HourlyPaidTask)
+                    if (dto.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                     {
                         HourlyPaidTaskDto concrete = HelperExtension.GetDto<HourlyPaidTaskDto>(dto);
 
@@ -493,7 +493,7 @@ namespace DeliverynoteOnGlass.Service
                     }
 
 
-                    if (dto.NoteType == DeliveryNoteType.SkipTask)
+                    if (dto.NoteType == DeliveryNoteType.Skip)
                     {
                         // Skip tasks arrive with the same shape as hourly paid tasks but are
                         // mapped through ToLocalNoteSkip.
@@ -595,7 +595,7 @@ namespace DeliverynoteOnGlass.Service
             note.ModifiedDate = dto.ModifiedDate;
             // The done state comes from the list that was requested, not from the server data:
             // everything fetched for the archived list counts as done.
-            note.IsMarkedAsDone = workType == WorkType.Archived;
+            note.IsMarkedAsDone = workType == WorkType.Finished;
 
             // The same user check as the caller makes. Returning 0 here also makes the caller stop
             // its loop.
@@ -606,7 +606,7 @@ namespace DeliverynoteOnGlass.Service
 
             int modifiedItemsCount = 0;
 
-            if (dto.ActionType == DeliveryNoteWebService.Common.Enums.ActionType.Create ||
+            if (dto.ActionType == DeliveryNoteWebService.Common.Enums.ActionType.Insert ||
                 dto.ActionType == DeliveryNoteWebService.Common.Enums.ActionType.Update)
             {
                 //check if note needs Update
@@ -680,7 +680,7 @@ namespace DeliverynoteOnGlass.Service
 
                         note.IsActualPumpedQuantityPressed = localNote.IsActualPumpedQuantityPressed;
                     }
-                    else if (note.NoteType == DeliveryNoteType.HourlyPaidTask || (note?.NoteType == DeliveryNoteType.BulkMaterial && note?.DeliveryDirection == Enums.DeliveryDirection.Out))
+                    else if (note.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery || (note?.NoteType == DeliveryNoteType.Gravel && note?.DeliveryDirection == DeliveryDirection.Out))
                     {
                         note.IsActualPumpedQuantityPressed = localNote.IsActualPumpedQuantityPressed;
                     }
@@ -738,7 +738,7 @@ namespace DeliverynoteOnGlass.Service
 
                 foreach (LocalNotePriceSupplement supplement in supplements)
                 {
-                    if (supplement.Type != ArticleType.Activity)
+                    if (supplement.Type != ArticleType.SkipArticle)
                     {
                         await _deliveryNoteSupplements.DeleteAsync(supplement);
                     }
@@ -755,7 +755,7 @@ namespace DeliverynoteOnGlass.Service
 
                 foreach (LocalNotePriceSupplement supplement in supplements)
                 {
-                    if (supplement.Type != ArticleType.Activity)
+                    if (supplement.Type != ArticleType.SkipArticle)
                     {
                         var deliveryNoteArticleDto = localNote.DeliveryNoteDetail.Articles.FirstOrDefault(x => x.Name == supplement.ArticleDescription);
 
@@ -893,7 +893,7 @@ namespace DeliverynoteOnGlass.Service
                     var anyDelete = await _noteRepository.DeleteDeliveryNotesAsync(_loginManager.LogedInUser.Email, true).ConfigureAwait(false);
                     if (anyDelete > 0)
                     {
-                        RaiseDataChangedOnMainThread(WorkType.Archived);
+                        RaiseDataChangedOnMainThread(WorkType.Finished);
                     }
 
                     // DoneAndDataChanged is returned even when nothing was deleted; only the event
@@ -927,7 +927,7 @@ namespace DeliverynoteOnGlass.Service
 
                 if (modifiedItemsCount > 0)
                 {
-                    RaiseDataChangedOnMainThread(WorkType.Archived);
+                    RaiseDataChangedOnMainThread(WorkType.Finished);
                 }
 
                 return SynchronizationResult.DoneAndDataChanged;
@@ -966,7 +966,7 @@ namespace DeliverynoteOnGlass.Service
                         .ConfigureAwait(false);
                     if (anyDelete > 0)
                     {
-                        RaiseDataChangedOnMainThread(WorkType.Active);
+                        RaiseDataChangedOnMainThread(WorkType.Ongoing);
                     }
 
                     return SynchronizationResult.DoneAndDataChanged;
@@ -995,7 +995,7 @@ namespace DeliverynoteOnGlass.Service
 
                 if (modifiedItemsCount > 0)
                 {
-                    RaiseDataChangedOnMainThread(WorkType.Active);
+                    RaiseDataChangedOnMainThread(WorkType.Ongoing);
                 }
 
                 return SynchronizationResult.DoneAndDataChanged;
@@ -1355,7 +1355,7 @@ namespace DeliverynoteOnGlass.Service
 
                 // Action types are checked one by one and not as else-if; any other value is
                 // ignored.
-                if (activity.ActionType == ActionType.Create)
+                if (activity.ActionType == ActionType.Insert)
                 {
                     insertResult = await _activityTemplateRepository.InsertAsync(activity.Article);
                     result += insertResult;
@@ -1477,7 +1477,7 @@ namespace DeliverynoteOnGlass.Service
             foreach (ArticleActionDto skip in template)
             {
                 int tempResult;
-                if (skip.ActionType == ActionType.Create)
+                if (skip.ActionType == ActionType.Insert)
                 {
                     tempResult = await _skipTemplateRepository.InsertAsync(skip.Article);
                     result += tempResult;
@@ -1519,9 +1519,9 @@ namespace DeliverynoteOnGlass.Service
                     nameof(SynchronizeSurchargeToBackendAsync)).SafeFireAndForget(false);
                 // Entries of type Activity are separated from the rest and sent through the skip
                 // endpoint; everything else goes as price surcharges.
-                await _manager.SynchronizePriceSupplementsToBackendAsync(noteId, data.Where(x => x.Type != ArticleType.Activity).Select(x => x.ToModel()).ToArray());
+                await _manager.SynchronizePriceSupplementsToBackendAsync(noteId, data.Where(x => x.Type != ArticleType.SkipArticle).Select(x => x.ToModel()).ToArray());
 
-                var dataSkip = data.Where(x => x.Type == ArticleType.Activity).ToList();
+                var dataSkip = data.Where(x => x.Type == ArticleType.SkipArticle).ToList();
                 if (dataSkip.Any())
                 {
                     // The skip result is not checked. A failure there is logged inside that
@@ -1561,7 +1561,7 @@ namespace DeliverynoteOnGlass.Service
             foreach (ArticleActionDto priceSupplements in template)
             {
                 int tempResult;
-                if (priceSupplements.ActionType == ActionType.Create)
+                if (priceSupplements.ActionType == ActionType.Insert)
                 {
                     tempResult = await _priceSupplementTemplateRepository.InsertAsync(priceSupplements.Article);
                     result += tempResult;

@@ -266,14 +266,14 @@ namespace DeliverynoteOnGlass.ViewModels
                     // Only pump notes take pump begin, pump end and departure time from the
                     // changed note. Silo notes take only the departure time. Every note type then
                     // takes the arrival and unloading times.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.PumpNote)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Pump)
                     {
                         PumpBeginBehavior.Value = e.PumpBegin;
                         PumpEndBehavior.Value = e.PumpEnd;
                         ConstructionSiteDepartureDateTime = e.ConstructionSiteDepartureDateTime;
                     }
 
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.SiloNote)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                     {
                         ConstructionSiteDepartureDateTime = e?.ConstructionSiteDepartureDateTime;
                     }

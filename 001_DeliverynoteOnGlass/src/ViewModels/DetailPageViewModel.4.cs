@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.ViewModels
                     TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaisePumpPropertyChanges();
                 }
-                else if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+                else if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                 {
                     TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaiseSiloPropertyChanges();
@@ -84,7 +84,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 {
                     // For silo notes the value is stored, but no correction, refresh or save check
                     // happens. There is no silo case for discharge begin here.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.Begin, SelectedLocalNote);
@@ -114,7 +114,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 else
                 {
                     // For silo notes, as with discharge begin, only the raw value is stored.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.End, SelectedLocalNote);
@@ -140,7 +140,7 @@ namespace DeliverynoteOnGlass.ViewModels
                     TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Wait, SelectedLocalNote);
                     RaisePumpPropertyChanges();
                 }
-                else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+                else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                 {
                     TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Wait, SelectedLocalNote);
                     RaiseSiloPropertyChanges();
@@ -166,12 +166,12 @@ namespace DeliverynoteOnGlass.ViewModels
         {
             get
             {
-                if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcretePump)
+                if (SelectedLocalNote.NoteType == DeliveryNoteType.Pump)
                 {
                     return SelectedPumpNote?.ConstructionSiteDepartureDateTime;
                 }
 
-                return SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo
+                return SelectedLocalNote.NoteType == DeliveryNoteType.Silo
                     ? SelectedSiloNote?.ConstructionSiteDepartureDateTime
                     : null;
             }
@@ -184,7 +184,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
                 switch (SelectedLocalNote.NoteType)
                 {
-                    case DeliveryNoteType.ConcretePump:
+                    case DeliveryNoteType.Pump:
                     {
                         // An equal value returns before the correction and the save check.
                         if (SelectedPumpNote.ConstructionSiteDepartureDateTime.Equals(value))
@@ -196,7 +196,7 @@ namespace DeliverynoteOnGlass.ViewModels
                         RaisePumpPropertyChanges();
                         break;
                     }
-                    case DeliveryNoteType.ConcreteDeliverySilo:
+                    case DeliveryNoteType.Silo:
                     {
                         if (SelectedSiloNote.ConstructionSiteDepartureDateTime.Equals(value))
                             return;
@@ -337,7 +337,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Wait, SelectedLocalNote);
                 RaisePumpPropertyChanges();
             }
-            else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+            else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
             {
                 TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Wait, SelectedLocalNote);
                 RaiseSiloPropertyChanges();
@@ -367,7 +367,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                 RaisePumpPropertyChanges();
             }
-            else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteDeliverySilo)
+            else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
             {
                 TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                 RaiseSiloPropertyChanges();
@@ -524,13 +524,13 @@ namespace DeliverynoteOnGlass.ViewModels
             if (DeliveryQuantity.HasValue && DeliveryQuantity.Value >= 0 && IsActualPumpedQuantityPressed)
                 return;
 
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcretePump)
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.Pump)
             {
                 // Pump notes take the quantity installed by their concrete notes.
                 DeliveryQuantity = SelectedLocalNote.ConcreteNotesInstalledQuantity;
             }
             else if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteClearing ||
-                     SelectedLocalNote?.NoteType == DeliveryNoteType.Task && SelectedLocalNote?.DeliveryDirection == DeliveryDirections.Forwards)
+                     SelectedLocalNote?.NoteType == DeliveryNoteType.Task && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Out)
             {
                 SetDirectionsDeliveryQuantity();
             }

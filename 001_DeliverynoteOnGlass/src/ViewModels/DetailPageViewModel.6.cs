@@ -54,13 +54,13 @@ namespace DeliverynoteOnGlass.ViewModels
                     SelectedLocalNote.SummaryNoteAsJson = JsonConvert.SerializeObject(SelectedPumpNote);
                 }
 
-                if (SelectedLocalNote.NoteType == DeliveryNoteType.StandardNote || SelectedLocalNote.IsPumpNote)
+                if (SelectedLocalNote.NoteType == DeliveryNoteType.Concrete || SelectedLocalNote.IsPumpNote)
                     UpdateDependentNote();
 
                 // && binds tighter than ||, so the direction check applies only to return notes;
                 // delay notes always take this branch.
                 if (SelectedLocalNote.NoteType == DeliveryNoteType.DelayWaitingAndReturnService
-                    || SelectedLocalNote?.NoteType == DeliveryNoteType.ReturnNote && SelectedLocalNote?.DeliveryDirection == ReturnableDirectionType.FromCustomer)
+                    || SelectedLocalNote?.NoteType == DeliveryNoteType.ReturnNote && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Incoming)
                 {
                     SelectedLocalNote.IsActualPumpedQuantityPressed = IsActualPumpedQuantityPressed;
                     // A null quantity is stored as 0.
@@ -74,7 +74,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
                 // Collective saving needs a self-collector note, the feature enabled and at least
                 // one candidate note; otherwise only the single note is saved.
-                if (SelectedDeliveryNote?.DeliveryType == DeliveryType.SelfCollector
+                if (SelectedDeliveryNote?.DeliveryType == DeliveryType.Collection
                     && CollectiveSignatureSelfCollector.AllowCollectiveSignaturesSelfCollector
                     && SelfCollectorNotesMultiSignature.Any())
                 {

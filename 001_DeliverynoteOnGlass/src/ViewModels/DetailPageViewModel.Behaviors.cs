@@ -488,8 +488,8 @@ namespace DeliverynoteOnGlass.ViewModels
             // null argument.
             SelectedLocalNote.IsFactorySignatureChanged = !SelectedDeliveryNote.OperatorSignature.SequenceEqual(_PlantSignature);
             SelectedDeliveryNote.OperatorSignature = _PlantSignature;
-            SelectedDeliveryNote.OperatorSignatureStatus = SignatureStatus.DataReceived;
-            SelectedLocalNote.DeliveryNoteDetail.OperatorSignatureStatus = SignatureStatus.DataReceived;
+            SelectedDeliveryNote.OperatorSignatureStatus = SignatureStatus.Signed;
+            SelectedLocalNote.DeliveryNoteDetail.OperatorSignatureStatus = SignatureStatus.Signed;
             // Refreshes the signature display from the current statuses after the plant status is
             // set to DataReceived.
             InitSignatures(SelectedDeliveryNote.OperatorSignatureStatus, SelectedDeliveryNote.DriverSignatureStatus,
@@ -503,8 +503,8 @@ namespace DeliverynoteOnGlass.ViewModels
         {
             SelectedLocalNote.IsDriverSignatureChanged = !SelectedDeliveryNote.DriverSignature.SequenceEqual(_DriverSignature);
             SelectedDeliveryNote.DriverSignature = _DriverSignature;
-            SelectedDeliveryNote.DriverSignatureStatus = SignatureStatus.DataReceived;
-            SelectedLocalNote.DeliveryNoteDetail.DriverSignatureStatus = SignatureStatus.DataReceived;
+            SelectedDeliveryNote.DriverSignatureStatus = SignatureStatus.Signed;
+            SelectedLocalNote.DeliveryNoteDetail.DriverSignatureStatus = SignatureStatus.Signed;
             ShowDriverSignature = false;
             ShowDriverAddNewButton = true;
             ShowDriverSignatureImage = true;
@@ -515,8 +515,8 @@ namespace DeliverynoteOnGlass.ViewModels
         {
             SelectedLocalNote.IsRecipientSignatureChanged = !SelectedDeliveryNote.RecipientSignature.SequenceEqual(_RecipientSignature);
             SelectedDeliveryNote.RecipientSignature = _RecipientSignature;
-            SelectedDeliveryNote.CustomerSignatureStatus = SignatureStatus.DataReceived;
-            SelectedLocalNote.DeliveryNoteDetail.CustomerSignatureStatus = SignatureStatus.DataReceived;
+            SelectedDeliveryNote.CustomerSignatureStatus = SignatureStatus.Signed;
+            SelectedLocalNote.DeliveryNoteDetail.CustomerSignatureStatus = SignatureStatus.Signed;
             ShowRecipientSignature = false;
             ShowRecipientAddNewButton = true;
             ShowRecipientSignatureImage = true;

@@ -207,12 +207,12 @@ namespace DeliverynoteOnGlass.ViewModels
                 InitPumpNote();
             }
 
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.DeliveryNote)
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.Mortar)
             {
                 UpdateDependentNotes();
             }
 
-            if (SelectedDeliveryNote.DeliveryType == DeliveryType.SelfCollector && CollectiveSignatureSelfCollector.AllowCollectiveSignaturesSelfCollector)
+            if (SelectedDeliveryNote.DeliveryType == DeliveryType.Collection && CollectiveSignatureSelfCollector.AllowCollectiveSignaturesSelfCollector)
             {
                 InitSelfCollectorNotesMultiSignature(false);
             }
@@ -227,7 +227,7 @@ namespace DeliverynoteOnGlass.ViewModels
             InitHandwrittenNotice();
             InitMessageTemplates();
 
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.EquipmentDeliveryNote)
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
             {
                 InitActivities();
             }
@@ -281,7 +281,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
             // Only these note types get a final delivery quantity; Undelivered needs Handover as
             // its direction too.
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.EquipmentDeliveryNote || SelectedLocalNote.NoteType == DeliveryNoteType.ConcretePlantEntry ||
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery || SelectedLocalNote.NoteType == DeliveryNoteType.ConcretePlantEntry ||
                 (SelectedLocalNote?.NoteType == DeliveryNoteType.Undelivered && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Handover))
             {
                 InitFinalDeliveryQuantity();
@@ -320,7 +320,7 @@ namespace DeliverynoteOnGlass.ViewModels
             // Arrival is required except for equipment, silo and plant exit notes; silo notes list
             // it under their own caption below.
             if (!ArrivalBehavior.HasValue &&
-                SelectedDeliveryNote.NoteType != DeliveryNoteType.EquipmentDeliveryNote &&
+                SelectedDeliveryNote.NoteType != DeliveryNoteType.HourlyPaidTaskDelivery &&
                 SelectedLocalNote.NoteType != DeliveryNoteType.Silo &&
                 SelectedLocalNote.NoteType != DeliveryNoteType.ConcretePlantExit)
             {

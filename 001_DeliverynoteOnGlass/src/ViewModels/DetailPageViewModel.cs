@@ -379,11 +379,11 @@ namespace DeliverynoteOnGlass.ViewModels
         /// shown as "35 minutes".
         /// </summary>
         public double WaitingActivitiesSum => Activities?
-            .Where(x => x.ActivityType == ActivityTypes.Waiting)
+            .Where(x => x.ActivityType == ActivityTypes.Wait)
             .Sum(x => x.Quantity) ?? 0;
 
         public double PauseActivitiesSum => Activities?
-            .Where(x => x.ActivityType == ActivityTypes.Pause)
+            .Where(x => x.ActivityType == ActivityTypes.Break)
             .Sum(x => x.Quantity) ?? 0;
 
         public double TaskActivitiesSum => Activities?
@@ -434,8 +434,8 @@ namespace DeliverynoteOnGlass.ViewModels
 
 
                 //Tasks
-                WaitingTaskExists = templates.Any(y => y.ActivityType == ActivityTypes.Waiting);
-                BreakTaskExists = templates.Any(y => y.ActivityType == ActivityTypes.Pause);
+                WaitingTaskExists = templates.Any(y => y.ActivityType == ActivityTypes.Wait);
+                BreakTaskExists = templates.Any(y => y.ActivityType == ActivityTypes.Break);
                 OnPropertyChanged(nameof(WaitingTaskExists));
                 OnPropertyChanged(nameof(BreakTaskExists));
 
@@ -445,12 +445,12 @@ namespace DeliverynoteOnGlass.ViewModels
                     // FirstWaitingTemplate and FirstBreakTemplate are assigned only when a
                     // matching template exists. If none matches they keep whatever value they had
                     // before.
-                    FirstWaitingTemplate = templates.FirstOrDefault(y => y.ActivityType == ActivityTypes.Waiting);
+                    FirstWaitingTemplate = templates.FirstOrDefault(y => y.ActivityType == ActivityTypes.Wait);
                 }
 
                 if (BreakTaskExists)
                 {
-                    FirstBreakTemplate = templates.FirstOrDefault(y => y.ActivityType == ActivityTypes.Pause);
+                    FirstBreakTemplate = templates.FirstOrDefault(y => y.ActivityType == ActivityTypes.Break);
                 }
             });
 
@@ -512,7 +512,7 @@ namespace DeliverynoteOnGlass.ViewModels
         private async Task SaveActivitiesAsync()
         {
             //Save Activities always in Sort Order
-            if (Activities == null || SelectedLocalNote.NoteType != DeliveryNoteType.BetonLoadingNote)
+            if (Activities == null || SelectedLocalNote.NoteType != DeliveryNoteType.HourlyPaidTaskDelivery)
             {
                 return;
             }

@@ -9,5 +9,6 @@ namespace DeliveryNoteWebService.Common.Enums {
     Insert,
     Update,
     Delete,
+    MarkedPumpingWorkDone = 3,
   }
 }

@@ -7,5 +7,7 @@ namespace DeliveryNoteWebService.Common.Enums {
     Break,
     Wait,
     Task,
+    Discharging = 4,
+    PriceSupplement = 5,
   }
 }

@@ -9,5 +9,7 @@ namespace DeliveryNoteWebService.Common.Enums {
     MaterialChange,
     SilotransportArticle = 5,
     SkipArticle = 6,
+    HiddenTextBlock = 7,
+    SurchargeFree = 8,
   }
 }

@@ -6,5 +6,11 @@ namespace DeliveryNoteWebService.Common.Enums {
     Quantity = 1,
     QuantityXDeliveryQuantity = 2,
     FixedQuantity = 3,
+    None = 0,
+    Position = 4,
+    ExtraPays = 5,
+    PerUnit = 6,
+    Anbaupreise = 7,
+    SupplementUnitPace = 8,
   }
 }

@@ -5,5 +5,6 @@ namespace DeliveryNoteWebService.Common.Enums {
   public enum DeliveryType {
     Collection,
     Delivery,
+    COMPANYUSE = 2,
   }
 }

@@ -236,7 +236,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
                 {
                     localNote.DeliveryNoteDetail.OperatorSignature          = _OperatorSignature;
                     localNote.IsFactorySignatureChanged                     = true;
-                    localNote.DeliveryNoteDetail.OperatorSignatureStatus    = SignatureStatus.Available;
+                    localNote.DeliveryNoteDetail.OperatorSignatureStatus    = SignatureStatus.Signed;
                     localNote.DeliveryNoteDetail.OperatorSignatureTimestamp = _OperatorSignatureTimestamp;
                     // The third argument is false for every takeover. Each changed note is written
                     // on its own, one per iteration.
@@ -277,7 +277,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
                 if (localNote.DeliveryNoteDetail.DriverSignature == null || localNote.DeliveryNoteDetail.DriverSignature.Length == 0)
                 {
                     localNote.DeliveryNoteDetail.DriverSignature          = _DriverSignature;
-                    localNote.DeliveryNoteDetail.DriverSignatureStatus    = SignatureStatus.Available;
+                    localNote.DeliveryNoteDetail.DriverSignatureStatus    = SignatureStatus.Signed;
                     localNote.DeliveryNoteDetail.DriverSignatureTimestamp = _DriverSignatureTimestamp;
                     localNote.IsDriverSignatureChanged                    = true;
                     _contentManager.UpdateLocalNote(localNote, localNote.DeliveryNoteDetail, false);
@@ -329,7 +329,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
                         }
 
                         localNote.DeliveryNoteDetail.RecipientSignature          = _RecipientSignature;
-                        localNote.DeliveryNoteDetail.CustomerSignatureStatus     = SignatureStatus.Available;
+                        localNote.DeliveryNoteDetail.CustomerSignatureStatus     = SignatureStatus.Signed;
                         localNote.DeliveryNoteDetail.RecipientSignatureTimestamp = _RecipientSignatureTimestamp;
                         localNote.IsRecipientSignatureChanged                    = true;
                         _contentManager.UpdateLocalNote(localNote, localNote.DeliveryNoteDetail, false);

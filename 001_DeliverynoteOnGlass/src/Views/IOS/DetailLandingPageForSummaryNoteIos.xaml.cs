@@ -64,11 +64,11 @@ namespace DeliverynoteOnGlass.Views.IOS
             {
                 CurrentPage = _SignaturePage;
 
-                if (argSelectedItemDriverSignatureStatus >= SignatureStatus.RequiredClosed)
+                if (argSelectedItemDriverSignatureStatus >= SignatureStatus.Signed)
                 {
                     Model.CurrentTabIndex = 0;
                 }
-                else if (argSelectedItemCustomerSignatureStatus >= SignatureStatus.RequiredClosed)
+                else if (argSelectedItemCustomerSignatureStatus >= SignatureStatus.Signed)
                 {
                     Model.CurrentTabIndex = 1;
                 }

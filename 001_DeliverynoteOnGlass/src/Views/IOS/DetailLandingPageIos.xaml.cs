@@ -63,8 +63,8 @@ namespace DeliverynoteOnGlass.Views.IOS
                         Children.RemoveAt(2);
                 }
 
-                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.BulkMaterial &&
-                    Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirectionEnum.Outgoing)
+                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Gravel &&
+                    Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirection.Out)
                 {
                     // Outgoing bulk material ends with bulk, detail and signature.
                     Children.RemoveAt(0);
@@ -77,8 +77,8 @@ namespace DeliverynoteOnGlass.Views.IOS
                     Children.RemoveAt(2);
                     
                 }
-                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.BulkMaterial &&
-                    Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirectionEnum.Incoming)
+                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Gravel &&
+                    Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirection.Incoming)
                 {
                     // Incoming bulk material ends with bulk incoming, detail and signature.
                     Children.RemoveAt(0);
@@ -91,7 +91,7 @@ namespace DeliverynoteOnGlass.Views.IOS
                     Children.RemoveAt(2);
                 }
                 
-                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Directions)
+                if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                 {
                     // Directions ends with directions, detail, activity and signature. RemoveAt(3)
                     // drops depending notes once activity sits at index 2.
@@ -178,19 +178,19 @@ namespace DeliverynoteOnGlass.Views.IOS
                         CurrentPage = _MainPage;
 
                     }
-                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Directions)
+                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                     {
                         CurrentPage = _MainPageDirections;
 
                     }
-                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.BulkMaterial &&
-                             Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirectionEnum.Outgoing)
+                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Gravel &&
+                             Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirection.Out)
                     {
                         CurrentPage = _MainPageBulk;
 
                     }
-                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.BulkMaterial &&
-                             Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirectionEnum.Incoming)
+                    else if (Model.SelectedLocalNote.NoteType == DeliveryNoteType.Gravel &&
+                             Model.SelectedLocalNote.DeliveryDirection == (int)DeliveryDirection.Incoming)
                     {
                         CurrentPage = _MainPageBulkIncoming;
 
@@ -219,11 +219,11 @@ namespace DeliverynoteOnGlass.Views.IOS
                     }
                     
                     //set current tab index
-                    if (argSelectedItemDriverSignatureStatus >= SignatureStatus.Tier1Signed)
+                    if (argSelectedItemDriverSignatureStatus >= SignatureStatus.Signed)
                     {
                         Model.CurrentTabIndex = 1;
                     }
-                    else  if (argSelectedItemCustomerSignatureStatus>= SignatureStatus.Tier1Signed)
+                    else  if (argSelectedItemCustomerSignatureStatus>= SignatureStatus.Signed)
                     {
                         Model.CurrentTabIndex = 2;
                     }

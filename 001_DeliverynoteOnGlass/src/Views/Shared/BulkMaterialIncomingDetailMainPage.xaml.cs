@@ -48,7 +48,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 model.OpenTargetQuantityInput += (s, e) =>
                 {
-                    if (e != null && e.RequestingNoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.BulkMaterialNote 
+                    if (e != null && e.RequestingNoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.Gravel 
                                   && model.SelectedLocalNote.DeliveryDirection == 1)
                     {
                         GetRealTargetQuantityInput();

@@ -94,7 +94,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 var amount = $"{(totalDeliveredQuantity * quantity):0.##}";
 
-                if (paricel.ChargeType == ChargeType.Quantitybased)
+                if (paricel.ChargeType == ChargeType.Quantity)
                 {
                     detailInfos.AddNotNull(new DetailInfo($"{article.Name} ({amountDescription} {article.ArticleUnit.ToLocalizedText()}/{deliveryNoteDetailDto.QuantityUnit.ToLocalizedText()})", $"{amount} {article.ArticleUnit.ToLocalizedText()}"));
                 }
@@ -210,7 +210,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             {
                 return null;
             }
-            var quantity = ((QuantityUnit?)QuantityUnit.Ton).ToLocalizedText();
+            var quantity = ((QuantityUnit?)QuantityUnit.Tons).ToLocalizedText();
             DetailGroup silodetailGroup = new DetailGroup("SiloNote", false, true, new DetailInfoCollection());
             silodetailGroup.AddNotNull(invisibleProperties.GetDetailInfo(localizedResources["Silo_SiloNo"], () => siloNote.SiloNo, noteType));
             silodetailGroup.AddNotNull(invisibleProperties.GetDetailInfo(localizedResources["Silo_Description"], () => siloNote.SiloName, noteType));
@@ -262,7 +262,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 return null;
             }
 
-            if (siloNote.SiloTransportActionType != SiloTransportActionType.ChangeSiteLoading)
+            if (siloNote.SiloTransportActionType != SiloTransportActionType.ChangeSite)
             {
                 return null;
             }
@@ -520,7 +520,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             detailGroup.AddNotNull(goToLocation);
 
             var key = "TransportOrders_UnloadingPoint";
-            if (noteType == DeliveryNoteType.Bulkmaterial && localNote.DeliveryDirection == 1)
+            if (noteType == DeliveryNoteType.Gravel && localNote.DeliveryDirection == 1)
             {
                 key = "TransportOrders_LoadingPoint";
             }
@@ -735,7 +735,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 }
             }
 
-            if (localNote.NoteType == DeliveryNoteType.Bulkmaterial && note.DeliveryDirection == 1)
+            if (localNote.NoteType == DeliveryNoteType.Gravel && note.DeliveryDirection == 1)
             {
                 var factoryDetail = GetFactoryDetails(note);
                 var factoryDetails = invisibleProperties.GetDetailInfo(localizedResources["FactoryDetails"], () => localNote.DeliveryType, note.NoteType);

@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 {
                     // Only a request for a CreateDeliveryNoteTask note opens the pumped quantity
                     // input. Other types and a null argument are ignored.
-                    if (e != null && e.RequestingNoteType == DeliveryNoteType.CreateDeliveryNoteTask)
+                    if (e != null && e.RequestingNoteType == DeliveryNoteType.Pump)
                     {
                         GetRealTargetPumpedQuantityInput();
                     }

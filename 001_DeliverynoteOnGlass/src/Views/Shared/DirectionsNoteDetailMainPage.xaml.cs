@@ -70,7 +70,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 // Only factory notes open the real target quantity input from the view model
                 // event.
-                if (e.RequestingNoteType == DeliveryNoteType.Factory)
+                if (e.RequestingNoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                 {
                     GetRealTargetQuantityInput();
                 }

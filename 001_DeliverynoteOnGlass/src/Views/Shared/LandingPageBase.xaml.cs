@@ -65,7 +65,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 			{
 				// Destination deliveries always open the first tab on both models.
 				if (_dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType is not null
-				    && _dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType == DeliveryType.Destination)
+				    && _dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType == DeliveryType.Delivery)
 				{
 					Model.SelectedViewModelIndex = 0;
 					Model.CurrentTabIndex = 0;
@@ -135,7 +135,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 						DataModel.CurrentTabIndex = 2;
 					}
 
-					if (argSelectedItemCustomerSignatureStatus == SignatureStatus.Stored)
+					if (argSelectedItemCustomerSignatureStatus == SignatureStatus.Signed)
 					{
 						DataModel.CurrentTabIndex = 2;
 					}
@@ -144,11 +144,11 @@ namespace DeliverynoteOnGlass.Views.Shared
 						// These checks rely on the enum's numeric order, where any value above
 						// Stored counts. The driver check wins over the customer check. When
 						// neither applies, the current index stays.
-						if ((int)argSelectedItemDriverSignatureStatus > (int)SignatureStatus.Stored)
+						if ((int)argSelectedItemDriverSignatureStatus > (int)SignatureStatus.Signed)
 						{
 							DataModel.CurrentTabIndex = 1;
 						}
-						else if ((int)argSelectedItemCustomerSignatureStatus > (int)SignatureStatus.Stored)
+						else if ((int)argSelectedItemCustomerSignatureStatus > (int)SignatureStatus.Signed)
 						{
 							DataModel.CurrentTabIndex = 2;
 						}

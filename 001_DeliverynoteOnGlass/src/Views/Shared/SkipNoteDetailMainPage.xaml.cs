@@ -60,7 +60,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             // and other note types are ignored.
             model.OpenTargetQuantityInput += (s, e) =>
             {
-                if (e != null && e.RequestingNoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.NoteForRawMaterial)
+                if (e != null && e.RequestingNoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.Skip)
                 {
                     GetRealTargetQuantityInput();
                 }
@@ -213,7 +213,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             var model = (DetailPageViewModel)BindingContext;
 
-            if (priceSupplement.Type == DeliveryNoteWebService.Common.Enums.ArticleType.SkipRentTimeSurcharge)
+            if (priceSupplement.Type == DeliveryNoteWebService.Common.Enums.ArticleType.SkipArticle)
             {
                 var page = new SkipArticleEntryPage(priceSupplement);
                 page.SkipArticleChanged += (s, arg) =>

@@ -37,7 +37,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
 
             // Only concrete notes without collective signatures mark the depending-notes tab as
             // the wrong note type; if no such tab exists, only the selection is reassigned.
-            if (!this.Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.CONCRETE)
+            if (!this.Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Concrete)
             {
                 var detailsTab = _LazyTabView.TabItems.FirstOrDefault(x => x.Content is LazyView<DetailDependingNotesPage>);
                 if (detailsTab != null)

@@ -35,7 +35,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
 
             // The dependent-notes tab is hidden only when collective signing is off and the note
             // is of the Regular type. Otherwise all four tabs stay visible.
-            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Regular)
+            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Concrete)
             {
                 var item = _LazyTabView.TabItems.FirstOrDefault(x => x.Content is LazyView<DetailDependingNotesPage>);
                 if(item!=null)

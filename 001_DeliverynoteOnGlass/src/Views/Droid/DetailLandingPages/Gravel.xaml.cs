@@ -32,7 +32,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
             // three tabs that is 2. Reordering or appending tabs breaks this.
             Model.DataModel.SignatureTabIndex = _LazyTabView.TabItems.Count - 1;
             
-            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && LandingPageBase.DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Return)
+            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && LandingPageBase.DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Gravel)
             {
                 // The XAML shows no depending-notes tab here, so this lookup can return null and
                 // the branch is then skipped.

@@ -28,7 +28,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
 			// get index of signature tab...
 			Model.DataModel.SignatureTabIndex = _LazyTabView.TabItems.Count - 1;
 
-			if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.OneMan) {
+			if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.HourlyPaidTaskDelivery) {
 				// This is null when no tab hosts DetailDependingNotesPage; then only the selection
 				// reassignment below runs.
 				CustomTabViewItem detailDependingNotesTabItem = _LazyTabView.TabItems.FirstOrDefault(x => x.Content is LazyView<DetailDependingNotesPage>);

@@ -34,7 +34,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
 
             // Only for plain delivery notes with collective signing turned off is the
             // dependent-notes tab hidden.
-            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.DeliveryNote)
+            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Mortar)
             {
                 var item = _LazyTabView.TabItems.FirstOrDefault(x => x.Content is LazyView<DetailDependingNotesPage>);
                 if (item != null)

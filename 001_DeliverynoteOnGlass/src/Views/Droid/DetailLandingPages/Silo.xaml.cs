@@ -31,7 +31,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
             Model.DataModel.SignatureTabIndex = _LazyTabView.TabItems.Count - 1;
 
             if (Model.DataModel.CollectiveSignature.AllowCollectiveSignatures == false
-           && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Delivery)
+           && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Silo)
             {
                 var item = _LazyTabView.TabItems.FirstOrDefault(x => x.Content is LazyView<DetailDependingNotesPage>);
                 // When no tab holds the dependent-notes page, nothing is hidden.

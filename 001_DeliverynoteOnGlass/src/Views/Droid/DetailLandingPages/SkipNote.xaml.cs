@@ -46,7 +46,7 @@ namespace DeliverynoteOnGlass.Views.Droid.DetailLandingPages
 
             // The dependent-notes tab is hidden only for pickups where collective signatures are
             // not allowed; other note types keep it.
-            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Pickup)
+            if (!Model.DataModel.CollectiveSignature.AllowCollectiveSignatures && DataModel.SelectedLocalNote.DeliveryNote.DeliveryNoteType == DeliveryNoteType.Skip)
             {
                 //user removed collectivsignature      
                 //remove item direcions (since user changed to pickup)
