@@ -5,7 +5,6 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
     using DeliverynoteOnGlass.Resources;
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
-    using ZXing.Net.Mobile.Forms;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TransportOrderPage : ContentPage
