@@ -84,5 +84,20 @@ namespace DeliverynoteOnGlass.Extensions
                 Console.WriteLine("Element has no Children or Content");
             }
         }
+
+        /// <summary>
+        /// Walks up the parents and returns the nearest one that is a T, or null.
+        /// </summary>
+        public static T GetParent<T>(this Element element) where T : Element
+        {
+            Element parent = element?.Parent;
+
+            while (parent != null && !(parent is T))
+            {
+                parent = parent.Parent;
+            }
+
+            return parent as T;
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace DeliverynoteOnGlass.Extensions
         /// <param name="task">The task.</param>
         /// <param name="returnToCallingContext">if set to <c>true</c> to attempt to marshal the continuation back to the original context captured; otherwise, <c>false</c>.</param>
         /// <param name="onException">The error handler.</param>
-        public static async Task SafeFireAndForget(this Task task, bool returnToCallingContext, Action<Exception> onException = null)
+        public static async Task SafeFireAndForget(this Task task, bool returnToCallingContext = false, Action<Exception> onException = null)
         {
             try
             {

@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.Interfaces
             bool? argIsMarkedAsDone,
             bool isDependingNote = false);
 
-        Task<ApiResponse> LoginAsync(UserDto argUserDto, bool useV2Login, bool forceToLogin);
+        Task<ApiResponse> LoginAsync(UserDto argUserDto, bool useV2Login = false, bool forceToLogin = false);
         Task RegisterAsync(UserDto argUserDto);
         Task<ApiResponse> RefreshAccessToken();
         Task<bool> IsBackendApiAvailable();

@@ -92,7 +92,7 @@ namespace DeliverynoteOnGlass.Service
                         // Local changes are pushed before pulling, so the pull sees the backend
                         // state after this device's edits.
                         await _contentManager.SynchronizeDataToBackendAsync();
-                        if (await _contentManager.SynchronizeDataFromBackendAsync(AppShellViewModel.DeliveryNoteIds, showDoneNotes, App.UserMail) == ContentManager.ContentSyncStatus.NeedsSynchronization)
+                        if (await _contentManager.SynchronizeDataFromBackendAsync(AppShellViewModel.DeliveryNoteIds, showDoneNotes, App.UserMail) == Enums.SynchronizationResult.DoneAndDataChanged)
                         {
                             MagicLogger.Instance.LogInfo("AutomaticKeepSyncWorkaround - Needs to synchronize", nameof(OnTimerElapsed)).SafeFireAndForget();
                         };

@@ -688,10 +688,10 @@ namespace DeliverynoteOnGlass.Service
                     modifiedItemsCount = await InsertOrUpdateInternally(note, dto.ActionType);
 
                     // Dependent notes are announced with the id of the note already stored, and
-                    // the list holds only the updated note.
+                    // the updated note.
                     if (dto.NoteType == DeliveryNoteType.Summary || (dto.NoteType == DeliveryNoteType.Concrete && note.ConcreteDeliveryNotes.Any()))
                     {
-                        ContentManager.Instance.RaiseNewDependentNoteEvent(localNote.Id, new List<LocalNote>() { note });
+                        ContentManager.Instance.RaiseNewDependentNoteEvent(localNote.Id, note);
                     }
                 }
             }
@@ -1142,12 +1142,12 @@ namespace DeliverynoteOnGlass.Service
                     var newHeader = JsonConvert.DeserializeObject<DeliveryNoteListDto>(objectAsJson);
                     newNote.IsDependingNoteSelected = isSelected;
 
-                    LocalNote localNote = LocalNote.Create(_loginManager.LogedInUser.Email, newHeader, newDetail: newNote);
+                    LocalNote localNote = LocalNote.Create(_loginManager.LogedInUser.Email, newHeader, detailInformation: newNote);
 
                     localConcreteNotes.Add(localNote);
                 }
 
-                LocalNote localNotePump = LocalNote.Create(_loginManager.LogedInUser.Email, noteHeader, newSummaryData: summaryNote, newDetail: detailNote, concreteDeliveryNotes: localConcreteNotes.ToList());
+                LocalNote localNotePump = LocalNote.Create(_loginManager.LogedInUser.Email, noteHeader, summaryDeliveryNoteDetail: summaryNote, detailInformation: detailNote, deliveryNotes: localConcreteNotes.ToList());
                 localNotePump.IsPumpNote = true;
 
                 result += await AddOrUpdate(dependentNotesFromDatabase, localNotePump);
