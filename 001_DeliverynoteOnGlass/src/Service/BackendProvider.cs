@@ -107,7 +107,8 @@ namespace DeliverynoteOnGlass.Service
         public static BackendItem FenronixProductive = new BackendItem("https://prod.backend.example");
         public static BackendItem FenronixUAT = new BackendItem("https://uat.backend.example");
         public static BackendItem FenronixDEV = new BackendItem("https://dev.backend.example");
-        public static BackendItem LocalHostBackend = new BackendItem("https://10.0.2.2:5001");
+        // The local backend's address is a setting; unset, it is the emulator's address of the developer's machine.
+        public static BackendItem LocalHostBackend = new BackendItem(Xamarin.Essentials.Preferences.Get("LocalBackend", "https://10.0.2.2:5001"));
         public static BackendItem SelsaVio = new BackendItem("https://192.168.100.181:5001");
 
         /// <summary>

@@ -51,6 +51,8 @@ namespace DeliverynoteOnGlass.Service
             Url = url;
             _RestService = restService;
             _LoginManager = loginManager;
+            // A push starts the sync, which itself drops a call while one is running.
+            _Throttled_FireSynchronize = FireSynchronize;
 
             _LoginManager.OnLoginChanged += async (s, isLoggedIn) =>
             {
