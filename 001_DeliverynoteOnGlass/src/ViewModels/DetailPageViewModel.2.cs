@@ -5,26 +5,20 @@ using System.Threading.Tasks;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Views.Shared;
 using Xamarin.Forms;
-using static DeliverynoteOnGlass.Args.AttachmentPopupArgs;
-using DeliverynoteOnGlass.Command;
 using System.Text;
 using System.Threading;
 using DeliverynoteOnGlass.Dtos;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Resources;
-using DeliverynoteOnGlass.Helper;
-using DeliverynoteOnGlass.LocalStorage;
 using DeliverynoteOnGlass.Localization.Interfaces;
 using Newtonsoft.Json;
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.Model;
-using DeliverynoteOnGlass.Dtos.Images;
 using DeliverynoteOnGlass.AppBehaviors.Extensions;
 using DeliverynoteOnGlass.Args;
 using Xamarin.Essentials;
 using DeliveryNoteWebService.Common.Dtos;
-using DeliveryNoteWebService.Common.DTOs;
 using Serilog;
 using DeliverynoteOnGlass.AppBehaviors;
 
@@ -272,14 +266,14 @@ namespace DeliverynoteOnGlass.ViewModels
                     // Only pump notes take pump begin, pump end and departure time from the
                     // changed note. Silo notes take only the departure time. Every note type then
                     // takes the arrival and unloading times.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.PumpNote)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Pump)
                     {
                         PumpBeginBehavior.Value = e.PumpBegin;
                         PumpEndBehavior.Value = e.PumpEnd;
                         ConstructionSiteDepartureDateTime = e.ConstructionSiteDepartureDateTime;
                     }
 
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.SiloNote)
+                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                     {
                         ConstructionSiteDepartureDateTime = e?.ConstructionSiteDepartureDateTime;
                     }
