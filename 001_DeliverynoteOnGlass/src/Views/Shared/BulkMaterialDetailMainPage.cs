@@ -211,7 +211,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // Maps the tab letter to a signature tab index, then lets the view model raise the
             // event.
-            int index = parameter.GetSignedIndex();
+            int index = HelperExtension.GetSignedIndex(parameter);
             model.RaiseSignatureTabbed(index);
         }
 
@@ -453,7 +453,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 if (DeviceInfo.Platform == DevicePlatform.iOS)
                 {
                     // On iOS the picked file is deleted once the picture has been added.
-                    await model.AddPictureAsync(result, deleteFileAfterwards: true);
+                    await model.AddPictureAsync(result, isPickedImage: true);
                 }
 
                 // The gallery is opened only after the picture has been added, so it shows the new

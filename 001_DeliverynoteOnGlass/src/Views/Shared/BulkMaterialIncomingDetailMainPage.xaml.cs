@@ -192,7 +192,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 return;
             }
 
-            var index = parameter.GetSignedIndex();
+            var index = HelperExtension.GetSignedIndex(parameter);
             model.RaiseSignatureTabbed(index);
         }
 

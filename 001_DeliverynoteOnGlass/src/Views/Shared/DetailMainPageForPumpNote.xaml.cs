@@ -209,7 +209,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // The letter is turned into a signature index by GetSignedIndex, and the model raises
             // the tab event with it.
-            var order = parameter.GetSignedIndex();
+            var order = HelperExtension.GetSignedIndex(parameter);
             model.RaiseSignatureTabbed(order);
         }
 

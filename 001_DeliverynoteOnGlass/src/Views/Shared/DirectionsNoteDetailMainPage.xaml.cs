@@ -138,7 +138,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // The letter is turned into the tab index of the matching signature page ("d" driver,
             // "r" recipient, "f" factory).
-            var index = parameter.GetSignedIndex();
+            var index = HelperExtension.GetSignedIndex(parameter);
 
             model.RaiseSignatureTabbed(index);
         }
@@ -503,8 +503,8 @@ namespace DeliverynoteOnGlass.Views.Shared
                 // The OriginalIds of the activities already recorded are passed to the list page
                 // together with the customer and company of the note.
                 var page = new ActivityListPage(model.Activities?.Select(x => x.OriginalId).ToList(),
-                    customerNumber:model.SelectedLocalNote?.DeliveryNote?.CustomerSystemId,
-                    companyNumber: model.SelectedLocalNote?.DeliveryNote?.CompanyNo);
+                    tenant: model.SelectedLocalNote?.DeliveryNote?.CustomerSystemId,
+                    companyNo: model.SelectedLocalNote?.DeliveryNote?.CompanyNo);
 
                 page.ActivityChanged += (s, arg) =>
                 {
@@ -514,7 +514,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                             model.SelectedLocalNote.Id,
                             arg.Quantity,
                             activity:arg.Activity,
-                            foreignArticleNo:arg.ForeignDeliveryNoteNumber));
+                            foreignDeliveryNoteNumber: arg.ForeignDeliveryNoteNumber));
                 };
 
                 Device.BeginInvokeOnMainThread(async () =>
@@ -568,13 +568,13 @@ namespace DeliverynoteOnGlass.Views.Shared
                 // degrees. Other platforms add nothing but still open the gallery page.
                 if (DeviceInfo.Platform == DevicePlatform.Android)
                 {
-                    await model.AddPictureAsync(result, forceRotateTo90degree: false);
+                    await model.AddPictureAsync(result, isPickedImage: false);
                 }
 
                 //Ich gehe davon aus, dass iOS Bilder immer mit der Kamera macht und das Kameraformat aendert
                 if (DeviceInfo.Platform == DevicePlatform.iOS)
                 {
-                    await model.AddPictureAsync(result, forceRotateTo90degree: true);
+                    await model.AddPictureAsync(result, isPickedImage: true);
                 }
 
                 // The gallery page is pushed on the main thread after the picture has been added,
@@ -629,7 +629,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                         return;
                     }
 
-                    await model.AddPictureAsync(result, forceRotateTo90degree: false);
+                    await model.AddPictureAsync(result, isPickedImage: false);
 
                     Device.BeginInvokeOnMainThread(async () =>
                     {

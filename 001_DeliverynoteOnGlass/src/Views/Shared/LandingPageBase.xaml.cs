@@ -120,7 +120,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 				AvailabilityHelper.Instance.ShowFenronixImage = false;
 				// The model is rebuilt on every call before the tab index is chosen, because that
 				// choice reads it.
-				DataModel = new DeliverynoteOnGlass.ViewModels.DetailPageViewModel(_connectionManager: ConnectionManager.Instance, _localizationManager: App.LocalizationManager, _contentManager: ContentManager.Instance, _behaviour: localNote.DeliveryNote.Behaviors);
+				DataModel = new DeliverynoteOnGlass.ViewModels.DetailPageViewModel(connectionManager: ConnectionManager.Instance, localizationManager: App.LocalizationManager, contentManager: ContentManager.Instance, rawBehaviors: localNote.DeliveryNote.Behaviors);
 				DataModel.SetData(localNote, argSelectedItemOperatorSignatureStatus, argSelectedItemDriverSignatureStatus, argSelectedItemCustomerSignatureStatus);
 				SetRightSignatureTabIndex(localNote, signatureClicked, index);
 				if (!signatureClicked)

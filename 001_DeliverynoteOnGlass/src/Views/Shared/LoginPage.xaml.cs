@@ -79,7 +79,7 @@ namespace DeliverynoteOnGlass.Views.Shared {
 
                     // With an empty navigation stack there is no page to insert before, so the
                     // shell is not shown.
-                    if (Navigation.NavigationStack.IsNullOrEmpty())
+                    if (Navigation.NavigationStack.Count == 0)
                         return;
                     // The shell goes under this page and the login page is then popped, leaving
                     // the shell as the only page and keeping Back from returning to the login

@@ -193,7 +193,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             
             // The one-letter codes d, r and f are turned into a tab index by GetSignedIndex; the
             // view model only receives that index.
-            var index = parameter.GetSignedIndex();
+            var index = HelperExtension.GetSignedIndex(parameter);
             viewModel.RaiseSignatureTabbed(index);
         }
 

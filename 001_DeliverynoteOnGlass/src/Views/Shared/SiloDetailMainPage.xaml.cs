@@ -163,7 +163,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 				return;
 			}
 
-			var signedIndex = parameter.GetSignedIndex();
+			var signedIndex = HelperExtension.GetSignedIndex(parameter);
 			viewMoel.RaiseSignatureTabbed(signedIndex);
 		}
 

@@ -135,7 +135,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 return;
             }
 
-            int index = parameter.GetSignedIndex();
+            int index = HelperExtension.GetSignedIndex(parameter);
             model.RaiseSignatureTabbed(index);
         }
 

@@ -224,7 +224,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
                 Fill = new SolidColorBrush(Color.White),
                 WidthRequest = 24,
                 HeightRequest = 24,
-                Aspect = Xamarin.Forms.Shapes.Stretch.Uniform,
+                Aspect = Stretch.Uniform,
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.Center,
                 Data = (Xamarin.Forms.Shapes.Geometry)new Xamarin.Forms.Shapes.PathGeometryConverter().ConvertFromInvariantString(iconData)

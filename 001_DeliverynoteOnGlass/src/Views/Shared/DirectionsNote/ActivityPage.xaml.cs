@@ -74,7 +74,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
                 return;
             }
 
-            int position = parameter.GetSignedIndex();
+            int position = HelperExtension.GetSignedIndex(parameter);
             viewModel.RaiseSignatureTabbed(position);
         }
 

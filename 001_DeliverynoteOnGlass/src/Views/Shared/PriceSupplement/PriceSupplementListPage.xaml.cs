@@ -42,6 +42,11 @@ namespace DeliverynoteOnGlass.Views.Shared.PriceSupplement
 
         public PriceSupplementListPageModel Model { get; private set; }
 
+        /// <summary>
+        /// The tab page that opened this list.
+        /// </summary>
+        public View ParentPage { get; set; }
+
         void OnSearchTextChanged(object sender, TextChangedEventArgs e)
         {
             Model.SearchCommand.Execute(e.NewTextValue);
