@@ -29,6 +29,8 @@ namespace DeliverynoteOnGlass.Views.Shared
         public BulkMaterialDetailMainPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_priceSupplements, LoadDataTemplate());
+            _comments.ItemTemplate = CreateCommentItemTemplate();
 
             BindingContextChanged += delegate
                                      {

@@ -23,6 +23,7 @@ namespace DeliverynoteOnGlass.Views.Shared
         public BulkMaterialIncomingDetailMainPage()
         {
             InitializeComponent();
+            _comments.ItemTemplate = CreateCommentTemplate();
 
             BindingContextChanged += (sender, args) =>
             {

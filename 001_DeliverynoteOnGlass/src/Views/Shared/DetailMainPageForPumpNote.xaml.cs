@@ -26,6 +26,8 @@ namespace DeliverynoteOnGlass.Views.Shared
         public DetailMainPageForPumpNote()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_priceSupplements, new DataTemplate(new PriceSupplementItemTemplate { root = this }.LoadDataTemplate));
+            _comments.ItemTemplate = CreateCommentTemplate();
 
             // This runs on every BindingContext change and subscribes to the new model's events. A
             // null context leaves the page without handlers.

@@ -30,6 +30,8 @@ namespace DeliverynoteOnGlass.Views.Shared
         public DirectionsNoteDetailMainPage()
         {
             InitializeComponent();
+            BindableLayout.SetItemTemplate(_priceSupplements, CreatePriceSupplementItemTemplate());
+            _comments.ItemTemplate = CreateCommentItemTemplate();
         }
 
         protected override void OnBindingContextChanged()

@@ -22,6 +22,7 @@ namespace DeliverynoteOnGlass.Views.Shared
         public MortarDetailMainPage()
         {
             InitializeComponent();
+            _comments.ItemTemplate = CreateCommentItemTemplate();
 
             BindingContextChanged += (sender, args) =>
             {

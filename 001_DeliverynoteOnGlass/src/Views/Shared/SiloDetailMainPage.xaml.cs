@@ -26,6 +26,8 @@ namespace DeliverynoteOnGlass.Views.Shared
 	    public SiloDetailMainPage()
 		{
 			InitializeComponent();
+			BindableLayout.SetItemTemplate(_priceSupplements, new DataTemplate(new iy { root = this }.LoadDataTemplate));
+			_comments.ItemTemplate = new DataTemplate(LoadDataTemplate);
 
 		}
 

@@ -27,6 +27,7 @@ namespace DeliverynoteOnGlass.Views.Shared
         public SkipNoteDetailMainPage()
         {
             InitializeComponent();
+            _comments.ItemTemplate = CreateCommentItemTemplate();
         }
 
         protected override void OnBindingContextChanged()
