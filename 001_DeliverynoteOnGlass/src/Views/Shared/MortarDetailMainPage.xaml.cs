@@ -289,7 +289,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                     }
 
                     model.CheckImmediateSaveNecessary();
-                    OnPropertyChanged(nameof(PriceSupplements));
+                    OnPropertyChanged("PriceSupplements");
                 }
             };
 
@@ -341,7 +341,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 }
                 
                 model.CheckImmediateSaveNecessary();
-                OnPropertyChanged(nameof(PriceSupplements));
+                OnPropertyChanged("PriceSupplements");
             }
         }
         
