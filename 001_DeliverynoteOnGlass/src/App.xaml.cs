@@ -10,7 +10,6 @@ using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Localization;
 using DeliverynoteOnGlass.Localization.Interfaces;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.ViewModels.Shared;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.IOS;
 using DeliverynoteOnGlass.Views.Shared;

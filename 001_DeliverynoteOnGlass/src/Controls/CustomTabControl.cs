@@ -1,5 +1,4 @@
 using DeliverynoteOnGlass.Args;
-using DeliverynoteOnGlass.Classes;
 using Serilog;
 using System;
 using System.Collections.Concurrent;

@@ -1,5 +1,3 @@
-using DeliveryNoteWebService.Common.DataCollection.Concrete;
-using DeliveryNoteWebService.Common.DataCollection.ViewModels;
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.AppBehaviors;

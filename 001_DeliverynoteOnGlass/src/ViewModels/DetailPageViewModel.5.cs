@@ -5,25 +5,20 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
-using DeliveryNoteWebService.Common.Database;
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.AppBehaviors;
-using DeliverynoteOnGlass.Data;
 using DeliverynoteOnGlass.Dtos;
 using DeliverynoteOnGlass.Extensions;
-using DeliverynoteOnGlass.Helper;
 using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Model;
-using DeliverynoteOnGlass.PageModels;
 using DeliverynoteOnGlass.Service;
 using Newtonsoft.Json;
 using SQLite;
 using Xamarin.Forms;
 using DeliverynoteOnGlass.Views.Shared;
-using DeliverynoteOnGlass.Views.SelectionPopups;
 using System.Collections.Specialized;
 
 namespace DeliverynoteOnGlass.ViewModels

@@ -3,18 +3,14 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Args;
-using DeliverynoteOnGlass.Command;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Interfaces;
-using DeliverynoteOnGlass.Localization.Helper;
 using DeliverynoteOnGlass.Localization.Interfaces;
-using DeliverynoteOnGlass.Messages;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Service;
 using DeliveryNoteWebService.Common.Enums;
 using Newtonsoft.Json;
 using Xamarin.Forms;
-using DeliveryNoteHelper = DeliverynoteOnGlass.Helper.DeliveryNoteHelper;
 
 namespace DeliverynoteOnGlass.ViewModels
 {

@@ -9,12 +9,9 @@ using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Services.CustomerDataServices;
-using DeliverynoteOnGlass.ViewModels.Notes;
 using DeliverynoteOnGlass.Views.Shared;
 using Xamarin.Forms;
 
-using DeliveryNoteWebService.Common.Constants;
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
 using DeliveryNoteWebService.Common.Extensions;

@@ -1,13 +1,10 @@
 using DeliverynoteOnGlass.Dtos;
 using DeliverynoteOnGlass.Enums;
-using DeliverynoteOnGlass.Events;
-using DeliverynoteOnGlass.Exceptions;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Utils;
 using DeliverynoteOnGlass.Views;
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
@@ -19,7 +16,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using static DeliverynoteOnGlass.ViewModels.DeliveryNotesListPageViewModel;
 
 namespace DeliverynoteOnGlass.ViewModels
 {

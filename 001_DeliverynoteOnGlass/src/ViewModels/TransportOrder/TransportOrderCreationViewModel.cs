@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Localization.Interfaces;
-using DeliverynoteOnGlass.Localization.IntlTranslation;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Service;
 using DeliveryNoteWebService.Common;

@@ -7,13 +7,15 @@ namespace DeliverynoteOnGlass.Views.Shared
         /// <summary>
         /// Container defaults to an empty string rather than null.
         /// </summary>
-        public DetailInfo(string description, string value, bool printContent = true, bool printDescription = true, string container = "")
+        public DetailInfo(string description, string value, bool printContent = true, bool printDescription = true, string container = "", bool minimizedValue = false, bool detailCanBeExpanded = false)
         {
             this.Description = description;
             this.Value = value;
             this.PrintContent = printContent;
             this.PrintDescription = printDescription;
             this.Container = container;
+            this.MinimizedValue = minimizedValue;
+            this.DetailCanBeExpanded = detailCanBeExpanded;
         }
 
         public string Container { get; set; }
@@ -22,6 +24,9 @@ namespace DeliverynoteOnGlass.Views.Shared
         public string Value { get; set; }
         public bool PrintDescription { get; set; }
         public bool PrintContent { get; set; }
+        public bool PrintHeader { get; set; }
+        public bool MinimizedValue { get; set; }
+        public bool DetailCanBeExpanded { get; set; }
 
         public ImageSource HeaderImage { get; set; }
 
