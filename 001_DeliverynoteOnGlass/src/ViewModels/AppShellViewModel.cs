@@ -223,7 +223,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
                 // The sync starts when the login task finishes, whether the login succeeded or
                 // failed.
-                _restService.LoginAsync(_loginManager.LogedInUser, _loginManager.IsLastLoginScanned).ContinueWith(x =>
+                _restService.LoginAsync(_loginManager.LogedInUser, _loginManager.IsLastLoginScanned, false).ContinueWith(x =>
                 {
                     this.GetDataFromBackendForActiveNotes(calledAfterLogin: true);
                 });
@@ -508,7 +508,7 @@ namespace DeliverynoteOnGlass.ViewModels
         {
             try
             {
-                ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(_loginManager.LogedInUser.Email)
+                ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(_loginManager.LogedInUser.Email, true)
                     .ContinueWith(async task =>
                     {
                         if (!task.IsCompleted)

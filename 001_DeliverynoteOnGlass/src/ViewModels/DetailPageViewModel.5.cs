@@ -389,6 +389,10 @@ namespace DeliverynoteOnGlass.ViewModels
             return haveSignature;
         }
 
+        public SignatureStatus OperatorSignatureStatus => SelectedDeliveryNote.OperatorSignatureStatus;
+        public SignatureStatus DriverSignatureStatus => SelectedDeliveryNote.DriverSignatureStatus;
+        public SignatureStatus CustomerSignatureStatus => SelectedDeliveryNote.CustomerSignatureStatus;
+
         #endregion
 
         #region MissingMandatory

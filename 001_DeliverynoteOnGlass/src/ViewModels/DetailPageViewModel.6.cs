@@ -22,7 +22,7 @@ namespace DeliverynoteOnGlass.ViewModels
         /// it is serialized and stored. Any exception is logged and shown as an alert instead of
         /// being rethrown.
         /// </summary>
-        public async Task SaveNoteDataAsync()
+        public async Task ExecuteSaveCommandAsync()
         {
             try
             {
@@ -112,7 +112,7 @@ namespace DeliverynoteOnGlass.ViewModels
             {
                 e.LogError(nameof(ExecuteSaveCommandAsync));
 
-                FireDisplayAlert(new DisplayAlertEventArgs("DetailView", e.Message));
+                FireDisplayAlert(new DisplayAlertEventArgs("DetailView", e.Message, "Ok"));
             }
         }
 

@@ -178,18 +178,18 @@ namespace DeliverynoteOnGlass.ViewModels
                     OnPropertyChanged(nameof(WaitingTimeForDischargingInMinutes));
                 }
 
-                if (e.PropertyName == nameof(SelectedDeliveryNote.PumpDurationTime))
+                if (e.PropertyName == nameof(SelectedPumpNote.PumpDurationTime))
                 {
                     OnPropertyChanged(nameof(PumpDuration));
                 }
 
-                if (e.PropertyName == nameof(SelectedDeliveryNote.ConstructionSiteDepartureDateTime))
+                if (e.PropertyName == nameof(SelectedPumpNote.ConstructionSiteDepartureDateTime))
                 {
                     OnPropertyChanged(nameof(ConstructionSiteDepartureDateTime));
                 }
 
                 // This check repeats the one above, so the departure change is raised twice.
-                if (e.PropertyName == nameof(SelectedDeliveryNote.ConstructionSiteDepartureDateTime))
+                if (e.PropertyName == nameof(SelectedPumpNote.ConstructionSiteDepartureDateTime))
                 {
                     OnPropertyChanged(nameof(ConstructionSiteDepartureDateTime));
                 }

@@ -54,7 +54,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
             PumpDurationCommand = new Command(ExecutePumpDurationCommand);
 
-            RealTargetQuantityCommand = new Command(esm);
+            RealTargetQuantityCommand = new Command(OpenTargetQuantityInputIfRequired);
         }
     }
 }

@@ -186,7 +186,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 ProductionDateTime = SelectedLocalNote.DeliveryNoteDetail.ProductionDateTime,
 
                 CaptureTimeStamp = DateTime.Now,
-                AttachmentType = AttachmentType.Image,
+                AttachmentType = Enums.AttachmentType.Image,
 
                 AttachmentData = GetCompressedImage(sourceByteArray, AppManager.Instance.ReducePictureToQualityOf),
                 Thumbnail = CreateThumbnail(sourceByteArray),

@@ -6,6 +6,7 @@ using DeliveryNoteWebService.Common.Enums;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using System.Globalization;
@@ -82,6 +83,18 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
         {
             _contentManager.GetPriceSupplementsFromDatabase(null)
                 .ContinueWith(ApplyPriceSupplements);
+        }
+
+        /// <summary>
+        /// Keeps the templates of this note's tenant and company and shows them.
+        /// </summary>
+        private void ApplyPriceSupplements(Task<List<PriceSupplementTemplate>> task)
+        {
+            ItemsSource = task.Result
+                .Where(y => y != null && y.TenantName != null && y.TenantName.Equals(_tenant) && y.CompanyNo.Equals(_companyNo))
+                .ToList();
+
+            UpdateSearchResultVisibility();
         }
 
         /// <summary>
