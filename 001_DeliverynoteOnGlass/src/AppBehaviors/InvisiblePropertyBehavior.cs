@@ -1,6 +1,5 @@
 using DeliveryNoteWebService.Common.Enums;
 using DeliverynoteOnGlass.AppBehaviors;
-using DeliverynoteOnGlass.AppBehaviors.AppBehaviors;
 using DeliverynoteOnGlass.AppBehaviors.Enums;
 using Serilog;
 using System.Collections.Generic;
@@ -36,7 +35,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                         // This entry applies to LIEFERSCHEIN alone. InVisibleField hides the field
                         // always, while InVisibleWhenEmpty hides it only when it has no value.
                         DeliveryNoteTypes =
-                        DeliveryNoteTypeFlag.LIEFERSCHEIN,
+                        DeliveryNoteTypeFlag.Concrete,
                          PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                          {
                             new InvisiblePropertyBehaviorItem
@@ -88,9 +87,9 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                      new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.LIEFERSCHEIN
-                                                |DeliveryNoteTypeFlag.TRANSPORTSCHEIN
-                                                |DeliveryNoteTypeFlag.REGIEBON_COMBINATION),
+                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.Concrete
+                                                |DeliveryNoteTypeFlag.Gravel
+                                                |DeliveryNoteTypeFlag.HourlyPaidTaskDelivery),
                          PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                          {
                             new InvisiblePropertyBehaviorItem
@@ -104,9 +103,9 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.TRANSPORTSCHEIN |
+                        DeliveryNoteTypes = (DeliveryNoteTypeFlag.Gravel |
                                                 DeliveryNoteTypeFlag.REGIEBON_MATERIAL |
-                                                DeliveryNoteTypeFlag.REGIEBON_COMBINATION),
+                                                DeliveryNoteTypeFlag.HourlyPaidTaskDelivery),
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -259,7 +258,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                     },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = DeliveryNoteTypeFlag.TRANSPORTSCHEIN,
+                        DeliveryNoteTypes = DeliveryNoteTypeFlag.Gravel,
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -284,7 +283,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
 
                     new InvisiblePropertyBehavior
                    {
-                       DeliveryNoteTypes = DeliveryNoteTypeFlag.REGIEBON_COMBINATION,
+                       DeliveryNoteTypes = DeliveryNoteTypeFlag.HourlyPaidTaskDelivery,
                        PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                        {
                            new InvisiblePropertyBehaviorItem
@@ -360,7 +359,7 @@ namespace DeliverynoteOnGlass.AppBehaviors
                    },
                     new InvisiblePropertyBehavior
                     {
-                        DeliveryNoteTypes = DeliveryNoteTypeFlag.DRY_MATERIAL,
+                        DeliveryNoteTypes = DeliveryNoteTypeFlag.Silo,
                         PropertyBehaviorItems = new List<InvisiblePropertyBehaviorItem>
                         {
                             new InvisiblePropertyBehaviorItem
@@ -422,12 +421,12 @@ namespace DeliverynoteOnGlass.AppBehaviors
             return new InvisiblePropertyBehavior
             {
                 _IsDefaultBehaviour = true,
-                DeliveryNoteTypes = DeliveryNoteTypeFlag.LIEFERSCHEIN
+                DeliveryNoteTypes = DeliveryNoteTypeFlag.Concrete
                     | DeliveryNoteTypeFlag.REGIEBON_VERBUND
-                    | DeliveryNoteTypeFlag.TRANSPORTSCHEIN
-                    | DeliveryNoteTypeFlag.REGIEBON_COMBINATION
+                    | DeliveryNoteTypeFlag.Gravel
+                    | DeliveryNoteTypeFlag.HourlyPaidTaskDelivery
                     | DeliveryNoteTypeFlag.REGIEBON_MATERIAL
-                       | DeliveryNoteTypeFlag.DRY_MATERIAL,
+                       | DeliveryNoteTypeFlag.Silo,
             };
         }
     }

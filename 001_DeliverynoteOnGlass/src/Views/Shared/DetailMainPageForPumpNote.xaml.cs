@@ -1,10 +1,8 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
-using DeliverynoteOnGlass.ExportModels;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Service;
-using DeliverynoteOnGlass.Views.PopUps;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
 using DeliverynoteOnGlass.Views.Shared.PriceSupplement;
 using DeliveryNoteWebService.Common.Enums;
@@ -52,7 +50,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 {
                     // Only a request for a CreateDeliveryNoteTask note opens the pumped quantity
                     // input. Other types and a null argument are ignored.
-                    if (e != null && e.RequestingNoteType == DeliveryNoteType.CreateDeliveryNoteTask)
+                    if (e != null && e.RequestingNoteType == DeliveryNoteType.Pump)
                     {
                         GetRealTargetPumpedQuantityInput();
                     }

@@ -1,18 +1,14 @@
 using DeliveryNoteWebService.Common.Dtos;
 using DeliveryNoteWebService.Common.Enums;
-using DeliveryNoteWebService.Common.Helper;
 using DeliverynoteOnGlass.Args;
-using DeliverynoteOnGlass.Constants;
 using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Dtos;
-using DeliverynoteOnGlass.Entity;
 using DeliverynoteOnGlass.Extensions;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.ViewModels;
-using DeliverynoteOnGlass.WebApi;
 using DeliverynoteOnGlass.Views.Shared.Attachments;
 using DeliverynoteOnGlass.Views.Shared.DirectionsNote;
 using DeliverynoteOnGlass.Views.Shared.PriceSupplement;
@@ -74,7 +70,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 // Only factory notes open the real target quantity input from the view model
                 // event.
-                if (e.RequestingNoteType == DeliveryNoteType.Factory)
+                if (e.RequestingNoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                 {
                     GetRealTargetQuantityInput();
                 }
