@@ -3,9 +3,10 @@ using Xamarin.Forms;
 namespace DeliverynoteOnGlass.Controls
 {
     /// <summary>
-    /// A layer shown over a tab's content; while it is visible, swipes do not change the tab.
+    /// The overlay that a detail page lays over its content while a popup editor is open; a swipe
+    /// over a visible one does not switch tabs.
     /// </summary>
-    public class CustomOverlay : ContentView
+    public class CustomOverlay : Grid
     {
     }
 }
