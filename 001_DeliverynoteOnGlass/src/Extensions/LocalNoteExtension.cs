@@ -14,6 +14,20 @@ namespace DeliverynoteOnGlass.Extensions
 {
     public static class LocalNoteExtension
     {
+        /// <summary>
+        /// A deep copy through the note's JSON, the form it is stored in, so the copy can be
+        /// edited without touching the original.
+        /// </summary>
+        public static LocalNote Copy(this LocalNote note)
+        {
+            return JsonConvert.DeserializeObject<LocalNote>(JsonConvert.SerializeObject(note));
+        }
+
+        public static List<LocalNoteAttachment> Copy(this List<LocalNoteAttachment> attachments)
+        {
+            return JsonConvert.DeserializeObject<List<LocalNoteAttachment>>(JsonConvert.SerializeObject(attachments));
+        }
+
         private static void InitializeNullProperties(this DeliveryNoteBaseDto note)
         {
             InitializeNullPropertiesOnDynamic(note);

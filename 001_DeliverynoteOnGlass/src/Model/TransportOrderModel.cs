@@ -90,6 +90,16 @@ namespace DeliverynoteOnGlass.Model
         /// </summary>
         [JsonIgnore]
         public bool IsFirst => OrderFrom <= DateTime.Now && OrderTil >= DateTime.Now;
+
+        /// <summary>
+        /// The order is planned for a later day than today.
+        /// </summary>
+        public bool IsInstructedLate() => OrderFrom.Date > DateTime.Today;
+
+        /// <summary>
+        /// The order is not over yet.
+        /// </summary>
+        public bool IsAvailable() => OrderTil >= DateTime.Now;
         /// <summary>
         /// E.g. VehicleType "Truck" and OrderVehicleType "Mixer" give "Truck / Mixer". An equal or
         /// empty order type gives VehicleType alone.
