@@ -17,7 +17,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
         /// <summary>
         /// The page's view model, for the captions of the row.
         /// </summary>
-        public TransportOrderCreationViewModel Model => root.Model;
+        public TransportOrderCreationViewModel Model => root?.Model;
 
         internal object LoadDataTemplate()
         {
