@@ -139,7 +139,7 @@ namespace DeviceHost
                     canvas.Translate(rotated.Width / 2f, rotated.Height / 2f);
                     canvas.RotateDegrees(degrees);
                     canvas.Translate(-bitmap.Width / 2f, -bitmap.Height / 2f);
-                    canvas.DrawBitmap(bitmap, 0, 0, SKSamplingOptions.Default, null);
+                    canvas.DrawBitmap(bitmap, 0, 0);
                 }
                 return rotated.Encode(SKEncodedImageFormat.Jpeg, 100).ToArray();
             }

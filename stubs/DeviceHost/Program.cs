@@ -32,20 +32,19 @@ namespace DeviceHost
             {
                 Environment.SetEnvironmentVariable("DNOG_APPDATA", Path.GetFullPath(data));
             }
-            // TODO(lead): store backend in Preferences under the key the app reads for the local backend (and SavedRoute).
+            if (backend != null)
+            {
+                // The app's setting for the local backend, and the backend it last used.
+                Xamarin.Essentials.Preferences.Set("LocalBackend", backend);
+                Xamarin.Essentials.Preferences.Set("SavedRoute", backend);
+            }
             Host.Answerer = request =>
             {
                 var answer = new TaskCompletionSource<(string, string)>(TaskCreationOptions.RunContinuationsAsynchronously);
                 _requests.Enqueue((request, answer));
                 return answer.Task;
             };
-            if (!args.Contains("--demo"))
-            {
-                // TODO(lead): await Host.StartAsync<DeliverynoteOnGlass.App>(); here once 001 builds, else the demo.
-                Console.Error.WriteLine("The app does not build yet; run with --demo.");
-                return;
-            }
-            await Host.StartAsync<DemoApp>();
+            await Host.StartAsync<DeliverynoteOnGlass.App>();
             _ = Task.Run(async () =>
             {
                 while (true)

@@ -3,9 +3,10 @@ using Xamarin.Forms;
 namespace DeliverynoteOnGlass.Controls
 {
     /// <summary>
-    /// A ListView whose rows the platform renderer lets the user reorder by drag and drop.
+    /// A list whose rows the platform renderer lets the user reorder by drag and drop; its rows are
+    /// views (swipe views), not cells.
     /// </summary>
-    public class DragDropListView : ListView
+    public class DragDropListView : CollectionView
     {
     }
 }

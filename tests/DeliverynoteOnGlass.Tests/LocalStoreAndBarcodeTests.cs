@@ -1,0 +1,71 @@
+using System.Linq;
+using System.Threading.Tasks;
+using DeliveryNoteWebService.Common.Dtos;
+using DeliveryNoteWebService.Common.Enums;
+using DeliveryNoteWebService.Common.Security;
+using DeliveryNoteWebService.Common.Security.BarcodeValidators;
+using DeliverynoteOnGlass.BarcodeValidator;
+using DeliverynoteOnGlass.Helpers;
+using DeliverynoteOnGlass.Model;
+using DeliverynoteOnGlass.Repository;
+using DeliverynoteOnGlass.Service;
+using Xunit;
+
+namespace DeliverynoteOnGlass.Tests
+{
+    [Collection(AppCollection.Name)]
+    public class LocalStoreAndBarcodeTests
+    {
+        private static readonly Enigma _enigma = new Enigma();
+
+        private static Task<LoginBarcodeValidationResult> ValidateAsync(string code)
+            => new LoginBarcodeValidator(_enigma, App.LocalizationManager, new AppInformation())
+                .ValidateBarcodeAsync(BarcodeType.SimpleAppBarcode, code);
+
+        [Fact]
+        public async Task ValidLoginCodeGivesUserAndPassword()
+        {
+            var result = await ValidateAsync(_enigma.EncryptString($"app[{new AppInformation().PackageName}]user[driver@example.com]pass[secret 1]"));
+
+            Assert.True(result.IsValid);
+            Assert.Equal("driver@example.com", result.UserName);
+            Assert.Equal("secret 1", result.Password);
+        }
+
+        [Theory]
+        [InlineData("app[com.other.app]user[driver@example.com]pass[secret]")]
+        [InlineData("user[driver@example.com]user[other@example.com]pass[secret]")]
+        [InlineData("user[driver@example.com]pass[secret]")]
+        public async Task LoginCodeOfAnotherAppOrWithRepeatedOrMissingKeysIsRefused(string plain)
+        {
+            var result = await ValidateAsync(_enigma.EncryptString(plain));
+
+            Assert.False(result.IsValid);
+            Assert.False(string.IsNullOrEmpty(result.ErrorMessage));
+        }
+
+        [Fact]
+        public async Task LoginCodeThatIsNotEncryptedIsRefused()
+        {
+            var result = await ValidateAsync("this is no code");
+
+            Assert.False(result.IsValid);
+        }
+
+        [Fact]
+        public async Task SavedNoteIsReadBackByMailAndDoneFlag()
+        {
+            var note = LocalNote.Create("store@example.com", new SiloNoteDto { Id = 4711, No = "S-4711" });
+            var repository = new NoteRepository(System.IO.Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, ContentManager.DATABASE_NAME));
+            await repository.InsertLocalNoteInDatabase(note);
+
+            var open = await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync("store@example.com", false);
+            var done = await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync("store@example.com", true);
+
+            Assert.Equal("S-4711", open.Single().DeliveryNote.No);
+            Assert.Equal(DeliveryNoteType.Silo, open.Single().NoteType);
+            Assert.Empty(done);
+            Assert.Empty(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync("other@example.com", false));
+        }
+    }
+}
