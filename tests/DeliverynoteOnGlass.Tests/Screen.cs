@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DeliverynoteOnGlass.Views.Droid;
+using DeliverynoteOnGlass.Views.Shared;
+using DeviceHost;
+using Xamarin.Forms;
+
+namespace DeliverynoteOnGlass.Tests
+{
+    /// <summary>
+    /// The steps through the app's pages that the login, logout and note list tests share.
+    /// </summary>
+    public static class Screen
+    {
+        public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
+            All(root).OfType<T>().FirstOrDefault(e => match == null || match(e));
+
+        private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
+
+        /// <summary>
+        /// Logs out as the profile page does and gives the login page that follows.
+        /// </summary>
+        public static async Task<LoginPage> LoggedOutAsync()
+        {
+            await Host.InvokeAsync(async () =>
+            {
+                await App.LoginManager.Logout();
+                Application.Current.MainPage = new NavigationPage(new LoginPage());
+            });
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is LoginPage);
+            return await Host.InvokeAsync(() => (LoginPage)Host.CurrentPage);
+        }
+
+        /// <summary>
+        /// Types the e-mail and the password into the login page and presses its button.
+        /// </summary>
+        public static Task SignInAsync(LoginPage page, string email, string password) => Host.InvokeAsync(() =>
+        {
+            page.FindByName<Entry>("_user").Text = email;
+            page.FindByName<Entry>("_password").Text = password;
+            Find<Button>(page).SendClicked();
+        });
+
+        /// <summary>
+        /// Logs in and waits until the syncs after the login are over (the app drops a sync that
+        /// starts while another runs).
+        /// </summary>
+        public static async Task<AppShell> LoggedInAsync(string email = "driver@example.com", string password = "secret")
+        {
+            await SignInAsync(await LoggedOutAsync(), email, password);
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell shell && shell.Model.IsActiveLoading);
+            var shown = await Host.InvokeAsync(() => (AppShell)Host.CurrentPage);
+            await AppFixture.WaitForAsync(() => !shown.Model.IsActiveLoading);
+            await Task.Delay(1500);
+            return shown;
+        }
+
+        /// <summary>
+        /// Whether the shell lists the note with the number among its active or its done notes.
+        /// </summary>
+        public static bool Lists(AppShell shell, string no, bool done = false) =>
+            (done ? shell.Model.InActiveDeliveryNotes : shell.Model.ActiveDeliveryNotes).Any(n => n.DeliveryNote?.No == no);
+    }
+}
