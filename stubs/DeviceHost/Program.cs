@@ -16,7 +16,7 @@ namespace DeviceHost
     {
         private record Item(Element Element, Action Tap);
 
-        private const string Help = "commands: tap N | type N text | pick N i | sign N | photo PATH | scan PATH | back | sleep | resume | quit";
+        private const string Help = "commands: tap N | type N text | pick N i | sign N | photo PATH | scan PATH | offline | online | back | sleep | resume | quit";
 
         private static readonly ConcurrentQueue<(HostRequest Request, TaskCompletionSource<(string, string)> Answer)> _requests = new();
         private static readonly SemaphoreSlim _printLock = new SemaphoreSlim(1, 1);
@@ -126,6 +126,10 @@ namespace DeviceHost
                     break;
                 case "scan" when rest != "":
                     SetStatic("ZXing.Mobile.MobileBarcodeScanner, ZXing.Net.Mobile", "ImagePath", Path.GetFullPath(rest));
+                    break;
+                case "offline":
+                case "online":
+                    Xamarin.Essentials.Connectivity.SetNetworkAccess(parts[0] == "offline" ? Xamarin.Essentials.NetworkAccess.None : null);
                     break;
                 case "back":
                     await Host.BackAsync();
@@ -259,6 +263,9 @@ namespace DeviceHost
                     break;
                 case TextCell cell:
                     Add($"label \"{$"{cell.Text} {cell.Detail}".Trim()}\"", cell);
+                    break;
+                case RefreshView refresh:
+                    Add("pull to refresh", refresh, () => refresh.IsRefreshing = true);
                     break;
                 case SwipeView swipe:
                     foreach (var swipeItem in new[] { swipe.LeftItems, swipe.RightItems, swipe.TopItems, swipe.BottomItems }.SelectMany(s => s))

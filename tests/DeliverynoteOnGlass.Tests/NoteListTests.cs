@@ -2,9 +2,11 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Service;
+using DeliverynoteOnGlass.Views.Droid;
 using DeviceHost;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -42,6 +44,19 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2001"));
         }
 
+        /// <summary>
+        /// The user pulls (again while a pull finds nothing new) until the note is listed.
+        /// </summary>
+        private static async Task PullUntilListedAsync(AppShell shell, string no)
+        {
+            var refresh = await Host.InvokeAsync(() => Screen.Find<RefreshView>(shell));
+            await AppFixture.WaitForAsync(() =>
+            {
+                refresh.IsRefreshing = true;
+                return Screen.Lists(shell, no);
+            });
+        }
+
         [Fact]
         public async Task PullToRefreshFetchesANoteAddedWhileTheAppSlept()
         {
@@ -54,14 +69,28 @@ namespace DeliverynoteOnGlass.Tests
                 await Task.Delay(200);
             }
             await Host.ResumeAsync();
-            var refresh = await Host.InvokeAsync(() => Screen.Find<RefreshView>(shell));
 
-            // The user pulls again while a pull finds nothing new.
-            await AppFixture.WaitForAsync(() =>
+            await PullUntilListedAsync(shell, "2002");
+        }
+
+        [Fact]
+        public async Task PullAfterAnOfflineLoginListsTheNotesAddedMeanwhile()
+        {
+            await Screen.LoggedInAsync();
+            var page = await Screen.LoggedOutAsync();
+            Connectivity.SetNetworkAccess(NetworkAccess.None);
+            try
             {
-                refresh.IsRefreshing = true;
-                return Screen.Lists(shell, "2002");
-            });
+                await Screen.SignInAsync(page, "driver@example.com", "secret");
+                await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+                AddNote("2003");
+            }
+            finally
+            {
+                Connectivity.SetNetworkAccess(null);
+            }
+
+            await PullUntilListedAsync(await Host.InvokeAsync(() => (AppShell)Host.CurrentPage), "2003");
         }
     }
 }

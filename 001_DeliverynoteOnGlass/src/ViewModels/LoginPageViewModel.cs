@@ -239,6 +239,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 else
                 {
                     await _loginManager.TryGetUserFromPreferences(user);
+                    App.UserMail = _loginManager.LogedInUser.Email;
                 }
 
                 return true;
