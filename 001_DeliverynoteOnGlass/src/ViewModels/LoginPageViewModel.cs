@@ -145,7 +145,7 @@ namespace DeliverynoteOnGlass.ViewModels
             if (!IsValidEmail(Email))
             {
                 FireDisplayAlert(new DisplayAlertEventArgs(AppResources.ResetPassword,
-                    AppResources.Error_EmailAdressIsInvalid, AppResources.OK));
+                    string.Format(AppResources.Error_EmailAdressIsInvalid, Email), AppResources.OK));
                 return;
             }
 
@@ -190,7 +190,7 @@ namespace DeliverynoteOnGlass.ViewModels
             // Either a full email address or a name@domain user name is accepted.
             if (!IsValidEmail(Email) && !IsValidUserName(Email))
             {
-                FireDisplayAlert(new DisplayAlertEventArgs(AppResources.Login, AppResources.Error_EmailAdressIsInvalid, AppResources.OK));
+                FireDisplayAlert(new DisplayAlertEventArgs(AppResources.Login, string.Format(AppResources.Error_EmailAdressIsInvalid, Email), AppResources.OK));
 
                 return false;
             }
