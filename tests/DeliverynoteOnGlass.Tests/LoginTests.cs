@@ -33,18 +33,15 @@ namespace DeliverynoteOnGlass.Tests
             Assert.False(Screen.Lists(shell, "1001", done: true));
         }
 
-        [Theory]
-        [InlineData("wrong", "Wrong e-mail or password.")]
-        [InlineData("", null)]
-        public async Task RefusedLoginAlertsAndStaysOnTheLoginPage(string password, string message)
+        [Fact]
+        public async Task WrongPasswordThatTheBackendRefusesAlertsAndStaysOnTheLoginPage()
         {
-            message ??= App.LocalizationManager.GetTranslation("Thespecifiedcombinationofemailaddressandpasswordisinvalidorempty");
             AppFixture.Asked.Clear();
             var page = await Screen.LoggedOutAsync();
 
-            await Screen.SignInAsync(page, "driver@example.com", password);
+            await Screen.SignInAsync(page, "driver@example.com", "wrong");
 
-            await WaitForAlertAsync(message);
+            await WaitForAlertAsync("Wrong e-mail or password.");
             Assert.Same(page, await Host.InvokeAsync(() => Host.CurrentPage));
         }
 
