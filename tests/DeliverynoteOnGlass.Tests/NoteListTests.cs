@@ -60,11 +60,12 @@ namespace DeliverynoteOnGlass.Tests
         [Fact]
         public async Task PullToRefreshFetchesANoteAddedWhileTheAppSlept()
         {
+            // Asleep, the app misses the push; the backend serves the note before the app resumes.
             var shell = await Screen.LoggedInAsync();
             await Host.SleepAsync();
             await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
             AddNote("2002");
-            for (int i = 0; i < 50 && !(await App.RestService.RefreshDataAsync(false)).Any(n => n.No == "2002"); i++)
+            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == "2002") != true; i++)
             {
                 await Task.Delay(200);
             }
