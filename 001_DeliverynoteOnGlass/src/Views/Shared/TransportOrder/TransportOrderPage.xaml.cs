@@ -121,7 +121,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
                 }
 
                 // This check only runs if the late-instruction prompt was accepted or never shown.
-                if (transportOrder.IsAvailable())
+                if (!transportOrder.IsAvailable())
                 {
                     var answer = await DisplayAlert(AppResources.Attention, AppResources.Warning_TransportNumberIsNotAvailable, AppResources.Yes, AppResources.No);
                     if (!answer)
