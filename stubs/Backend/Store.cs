@@ -408,6 +408,7 @@ namespace Backend
             var nested = DependentsOf((int)n["Id"]).Select(d => View(d).ToObject<NestedNoteDto>()).ToList();
             v["IsMarkedAsDone"] = (bool?)n["Done"] ?? false;
             v["DeliveryNoteType"] = n["NoteType"];
+            v["Articles"] ??= new JArray();
             v["PdfId"] = (n["PdfFile"] as JObject)?["Id"] ?? 0;
             v["HasCustomerSigned"] = !string.IsNullOrEmpty((string)n["RecipientSignature"]);
             v["HaveInfoText"] = !string.IsNullOrEmpty((string)n["ProductionOrderDeliveryNoteText"]);

@@ -277,6 +277,7 @@ namespace DeviceHost
                         else if (swipeItem is SwipeItemView itemView)
                         {
                             Add($"swipe {Summary(itemView)}", itemView, itemView.OnInvoked);
+                            Walk(itemView, text, items);
                         }
                     }
                     break;

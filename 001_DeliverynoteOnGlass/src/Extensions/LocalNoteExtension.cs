@@ -16,11 +16,13 @@ namespace DeliverynoteOnGlass.Extensions
     {
         /// <summary>
         /// A deep copy through the note's JSON, the form it is stored in, so the copy can be
-        /// edited without touching the original.
+        /// edited without touching the original; the PDF, kept beside the JSON, is carried over.
         /// </summary>
         public static LocalNote Copy(this LocalNote note)
         {
-            return JsonConvert.DeserializeObject<LocalNote>(JsonConvert.SerializeObject(note));
+            var copy = JsonConvert.DeserializeObject<LocalNote>(JsonConvert.SerializeObject(note));
+            copy.Pdf = note.Pdf;
+            return copy;
         }
 
         public static List<LocalNoteAttachment> Copy(this List<LocalNoteAttachment> attachments)
