@@ -401,7 +401,7 @@ namespace DeliverynoteOnGlass.Model
             var noteDetail = JsonConvert.DeserializeObject<DeliveryNoteDetailDto>(serializedNote);
 
             //Set Filter
-            note.DeliveryNoteType = DeliveryNoteType.HourlyPaidTaskDelivery;
+            note.DeliveryNoteType = DeliveryNoteType.Skip;
 
             noteDetail.OperatorSignatureStatus = hourlyPaidTaskDto.OperatorSignatureStatus;
             noteDetail.DriverSignatureStatus = hourlyPaidTaskDto.DriverSignatureStatus;

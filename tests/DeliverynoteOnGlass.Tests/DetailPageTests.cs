@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using DeliverynoteOnGlass.Controls;
+using DeliverynoteOnGlass.ViewModels;
+using DeliverynoteOnGlass.Views.Droid;
+using DeliverynoteOnGlass.Views.Droid.DetailLandingPages;
+using DeliverynoteOnGlass.Views.Shared;
+using DeliverynoteOnGlass.Views.Shared.Controls;
+using DeviceHost;
+using SignaturePad.Forms;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DeliverynoteOnGlass.Tests
+{
+    [Collection(AppCollection.Name)]
+    public class DetailPageTests
+    {
+        /// <summary>
+        /// Taps the header of the note's card on the active list as the screen does and gives the
+        /// landing page that opens.
+        /// </summary>
+        private static async Task<LandingPageBase> OpenAsync(string no)
+        {
+            var shell = Host.CurrentPage as AppShell;
+            if (shell == null || App.UserMail != "driver@example.com")
+            {
+                shell = await Screen.LoggedInAsync();
+            }
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, no));
+            await Host.InvokeAsync(() =>
+            {
+                var list = Screen.Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes);
+                var item = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
+                var card = (View)list.ItemTemplate.CreateContent();
+                card.Parent = list;
+                card.BindingContext = item;
+                var tapped = Screen.Find<LocalNoteOverviewContentView>(card);
+                var header = All(tapped).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                header.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(header);
+            });
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is LandingPageBase);
+            return await Host.InvokeAsync(() => (LandingPageBase)Host.CurrentPage);
+        }
+
+        private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
+
+        private static DetailPageViewModel Model(Page page) => ((LandingPageViewModel)page.BindingContext).DataModel;
+
+        /// <summary>
+        /// Shows the landing page's tab with the index (the last one if -1) and gives the view it shows once loaded.
+        /// </summary>
+        private static async Task<T> TabAsync<T>(Page page, int index) where T : Element
+        {
+            await Host.InvokeAsync(() =>
+            {
+                var tabs = Screen.Find<LazyTabView>(page);
+                tabs.SelectedIndex = index < 0 ? tabs.TabItems.Count - 1 : index;
+            });
+            await AppFixture.WaitForAsync(() => Screen.Find<T>(page) != null);
+            return await Host.InvokeAsync(() => Screen.Find<T>(page));
+        }
+
+        private static async Task SaveAsync(Page page)
+        {
+            await Host.InvokeAsync(() => Screen.Find<Button>(Screen.Find<DetailMenuControl>(page), b => b.Text == "Save").SendClicked());
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
+
+        private static async Task BackAsync()
+        {
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
+
+        [Theory]
+        [InlineData("1001", typeof(Concrete))]
+        [InlineData("1002", typeof(DetailLandingPageForSummaryNote))]
+        [InlineData("1004", typeof(Gravel))]
+        [InlineData("1005", typeof(SkipNote))]
+        [InlineData("1006", typeof(HourlyPayed))]
+        public async Task EachNoteTypeOpensItsLandingPage(string no, Type page)
+        {
+            var opened = await OpenAsync(no);
+
+            Assert.IsType(page, opened);
+            Assert.Equal(no, await Host.InvokeAsync(() => Model(opened).SelectedLocalNote.DeliveryNote.No));
+            await BackAsync();
+        }
+
+        private static Task ClickAsync(Element root, string resource) => Host.InvokeAsync(() =>
+            Screen.Find<Button>(root, b => b.Text == Model(Host.CurrentPage).Resources[resource]).SendClicked());
+
+        [Fact]
+        public async Task TimeButtonsAndPromptsSetTheConcreteTimesAndQuantities()
+        {
+            var page = await OpenAsync("1001");
+            var main = await TabAsync<DetailMainPage>(page, 0);
+            var vm = await Host.InvokeAsync(() => Model(page));
+            await Host.InvokeAsync(() =>
+            {
+                var times = All(main).OfType<TimeButtonControl>().ToList();
+                times[0].ButtonCommand.Execute(null);
+                times[1].ButtonCommand.Execute(null);
+            });
+            AppFixture.Answers.Enqueue(("OK", "12"));
+            await ClickAsync(main, "ConstructionSiteWaitingForDischarging");
+            await AppFixture.WaitForAsync(() => vm.WaitingTimeForDischargingInMinutes == 12);
+            AppFixture.Answers.Enqueue(("OK", "150"));
+            await ClickAsync(main, "WaterAddition");
+            await AppFixture.WaitForAsync(() => vm.AdditionalWaterOnSite == 150);
+            AppFixture.Answers.Enqueue(("OK", "0,5"));
+            await ClickAsync(main, "ReturnConcrete");
+            await AppFixture.WaitForAsync(() => vm.ReturnConcreteQuantity == 0.5);
+
+            // The waiting time moves the arrival back before the discharge begin.
+            Assert.Equal(TimeSpan.FromMinutes(12), await Host.InvokeAsync(() => vm.ConstructionSiteDischargingDateTimeBegin - vm.ConstructionSiteArrivalDateTime));
+            await BackAsync();
+        }
+
+        [Fact]
+        public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
+        {
+            var page = await OpenAsync("1004");
+            var signatures = await TabAsync<DetailSignaturePage>(page, -1);
+            await Host.InvokeAsync(() =>
+            {
+                var pads = new[] { "OperatorSignature", "DriverSignature", "RecipientSignature" };
+                for (int tab = 0; tab < pads.Length; tab++)
+                {
+                    Screen.Find<CustomTabControl>(signatures).SelectedIndex = tab;
+                    signatures.FindByName<SignaturePadView>(pads[tab]).AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
+                }
+            });
+
+            await SaveAsync(page);
+
+            var sent = await App.RestService.GetDeliveryNoteDataAsync(1004);
+            Assert.NotEmpty(sent.OperatorSignature);
+            Assert.NotEmpty(sent.DriverSignature);
+            Assert.NotEmpty(sent.RecipientSignature);
+        }
+
+        [Fact]
+        public async Task NoticeTypedOnThePumpNoteIsSavedAsAnImage()
+        {
+            var page = await OpenAsync("1002");
+            var main = await TabAsync<DetailMainPageForPumpNote>(page, 0);
+            await ClickAsync(main, "AddNewNotic");
+            await Host.InvokeAsync(() => main.FindByName<Editor>("noticeEditor").Text = "Pump cleaned on site");
+
+            await SaveAsync(page);
+
+            var sent = await App.RestService.GetDeliveryNoteDataAsync(1002);
+            Assert.NotEmpty(sent.HandwrittenNotice);
+        }
+    }
+}
