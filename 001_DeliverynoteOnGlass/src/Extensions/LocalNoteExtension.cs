@@ -16,12 +16,20 @@ namespace DeliverynoteOnGlass.Extensions
     {
         /// <summary>
         /// A deep copy through the note's JSON, the form it is stored in, so the copy can be
-        /// edited without touching the original; the PDF, kept beside the JSON, is carried over.
+        /// edited without touching the original. What the JSON leaves out is carried over: the
+        /// PDF and the stored times.
         /// </summary>
         public static LocalNote Copy(this LocalNote note)
         {
             var copy = JsonConvert.DeserializeObject<LocalNote>(JsonConvert.SerializeObject(note));
             copy.Pdf = note.Pdf;
+            copy.ConstructionSiteArrivalDateTimeOffset = note.ConstructionSiteArrivalDateTimeOffset;
+            copy.PumpSetupDateTimeOffsetBegin = note.PumpSetupDateTimeOffsetBegin;
+            copy.ConstructionSiteDischargingDateTimeOffsetBegin = note.ConstructionSiteDischargingDateTimeOffsetBegin;
+            copy.ConstructionSiteDischargingDateTimeOffsetEnd = note.ConstructionSiteDischargingDateTimeOffsetEnd;
+            copy.PumpDismantlingDateTimeOffsetBegin = note.PumpDismantlingDateTimeOffsetBegin;
+            copy.ConstructionSiteDepartureDateTimeOffset = note.ConstructionSiteDepartureDateTimeOffset;
+            copy.ConstructionSiteIdleTime = note.ConstructionSiteIdleTime;
             return copy;
         }
 
