@@ -408,6 +408,7 @@ namespace Backend
             var nested = DependentsOf((int)n["Id"]).Select(d => View(d).ToObject<NestedNoteDto>()).ToList();
             v["IsMarkedAsDone"] = (bool?)n["Done"] ?? false;
             v["DeliveryNoteType"] = n["NoteType"];
+            v["Articles"] ??= new JArray();
             v["PdfId"] = (n["PdfFile"] as JObject)?["Id"] ?? 0;
             v["HasCustomerSigned"] = !string.IsNullOrEmpty((string)n["RecipientSignature"]);
             v["HaveInfoText"] = !string.IsNullOrEmpty((string)n["ProductionOrderDeliveryNoteText"]);
@@ -612,7 +613,8 @@ namespace Backend
                     DeliveryDate = now.Date,
                     OperatorSignatureStatus = SignatureStatus.Signed,
                     DriverSignatureStatus = SignatureStatus.NotSigned,
-                    CustomerSignatureStatus = SignatureStatus.NotSigned
+                    CustomerSignatureStatus = SignatureStatus.NotSigned,
+                    Articles = new()
                 });
                 n["User"] = user;
                 n["ModifiedDate"] = now;

@@ -197,7 +197,7 @@ namespace DeviceHost
         static partial void RegisterDeviceServices();
 
         /// <summary>
-        /// Does after each change what the platform's renderers do: enables the pages, lays out and raises appearing.
+        /// Does after each change what the platform's renderers do: enables the pages and their views, lays out and raises appearing.
         /// </summary>
         private static void SyncPages()
         {
@@ -224,10 +224,10 @@ namespace DeviceHost
 
         private static void Enable(Element element)
         {
-            if (element is Page page)
+            if (element is VisualElement visual)
             {
-                page.IsPlatformEnabled = true;
-                foreach (var child in ((IElementController)page).LogicalChildren)
+                visual.IsPlatformEnabled = true;
+                foreach (var child in ((IElementController)visual).LogicalChildren)
                 {
                     Enable(child);
                 }

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using DeliverynoteOnGlass.Model;
+using DeliverynoteOnGlass.Service;
+using DeliverynoteOnGlass.ViewModels.TransportOrder;
+using DeliverynoteOnGlass.Views.Droid;
+using DeliverynoteOnGlass.Views.Shared.TransportOrder;
+using DeliveryNoteWebService.Common.Enums;
+using DeviceHost;
+using Microsoft.AspNetCore.SignalR.Client;
+using Newtonsoft.Json.Linq;
+using SignaturePad.Forms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DeliverynoteOnGlass.Tests
+{
+    [Collection(AppCollection.Name)]
+    public class TransportOrderTests
+    {
+        private readonly AppFixture _fixture;
+
+        public TransportOrderTests(AppFixture fixture) => _fixture = fixture;
+
+        private JObject Data => JObject.Parse(File.ReadAllText(_fixture.DataFile));
+
+        private IEnumerable<JToken> OrderNotes => Data["Notes"].Where(n => (string)n["DayOrderNo"] == "TO-4711");
+
+        /// <summary>
+        /// Logs the driver in, with a load of the sample order "TO-4711" on the tablet (the
+        /// dispatcher adds it once), and opens the order page through the shell's button.
+        /// </summary>
+        private async Task<(AppShell Shell, TransportOrderPage Page)> OrderPageAsync()
+        {
+            var shell = await Screen.LoggedInAsync();
+            if (!OrderNotes.Any(n => (string)n["No"] == "3001"))
+            {
+                await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+                var data = Data;
+                var note = (JObject)data["Notes"].First(n => (string)n["No"] == "1004").DeepClone();
+                note["Id"] = 3001;
+                note["No"] = "3001";
+                note["DayOrderNo"] = "TO-4711";
+                note["PlantName"] = "Plant North";
+                ((JArray)data["Notes"]).Add(note);
+                File.WriteAllText(_fixture.DataFile, data.ToString());
+            }
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "3001") && shell.Model.HaveOrders);
+            await Host.InvokeAsync(() => Screen.Find<ImageButton>(shell, b => (b.Source as FileImageSource)?.File == "transportorder_btt.png").SendClicked());
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderPage p && ((TransportOrderViewModel)p.BindingContext).TransportOrders != null);
+            return (shell, await Host.InvokeAsync(() => (TransportOrderPage)Host.CurrentPage));
+        }
+
+        /// <summary>
+        /// The card of the order as the page's list makes it.
+        /// </summary>
+        private static View Card(TransportOrderPage page, TransportOrderModel order)
+        {
+            var list = page.FindByName<CollectionView>("galleryCollection");
+            var card = (View)list.ItemTemplate.CreateContent();
+            card.Parent = list;
+            card.BindingContext = order;
+            return card;
+        }
+
+        [Fact]
+        public async Task DriverWithATenantSeesTheButtonWithTheCountOfHisOrders()
+        {
+            var shell = await Screen.LoggedInAsync();
+
+            await AppFixture.WaitForAsync(() => shell.Model.HaveOrders);
+            Assert.Equal("TO-4711", shell.Model.TransportOrders.Single().OrderNumber);
+            Assert.Equal(1, shell.Model.OrderQuantity);
+        }
+
+        [Fact]
+        public async Task TruckOfTheCardOpensTheOverviewWhereTheDriverSignsAllLoads()
+        {
+            var (_, page) = await OrderPageAsync();
+            var order = ((TransportOrderViewModel)page.BindingContext).TransportOrders.Single();
+            await Host.InvokeAsync(() =>
+            {
+                var truck = Screen.Find<ImageButton>(Card(page, order), b => (b.Source as FileImageSource)?.File == "truck.png");
+                truck.SendClicked();
+            });
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderOverViewPage o && ((TransportOrderOverViewModel)o.BindingContext).TransportOrders?.Count > 0);
+            var overview = await Host.InvokeAsync(() => (TransportOrderOverViewPage)Host.CurrentPage);
+            var model = (TransportOrderOverViewModel)overview.BindingContext;
+
+            var pad = await Host.InvokeAsync(() =>
+            {
+                model.TabTappedCommand.Execute("1");
+                return overview.FindByName<SignaturePadView>("DriverSignature");
+            });
+            await AppFixture.WaitForAsync(() => pad.Width > 0);
+            await Host.InvokeAsync(() => pad.AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 5 * i, 40 + 3 * i))));
+            await AppFixture.WaitForAsync(() => model.EnableDriverTakeOverButton);
+            await Host.InvokeAsync(() => Screen.Find<Button>(overview, b => b.IsEnabled && b.Text == App.LocalizationManager.GetTranslation("Overtake") && ((VisualElement)b.Parent).IsVisible).SendClicked());
+
+            // The app's minute timer uploads what was signed.
+            while (!(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(3001)).IsDriverSignatureChanged)
+            {
+                await Task.Delay(100);
+            }
+            await ContentManager.Instance.SynchronizeDataToBackendAsync();
+            var atBackend = await App.RestService.GetDeliveryNoteDataAsync(3001);
+            Assert.Equal(SignatureStatus.Signed, atBackend.DriverSignatureStatus);
+            Assert.NotEmpty(atBackend.DriverSignature);
+            await Host.InvokeAsync(() => overview.Navigation.PopToRootAsync());
+        }
+    }
+}
