@@ -31,12 +31,16 @@ namespace DeliverynoteOnGlass.Tests
         private IEnumerable<JToken> OrderNotes => Data["Notes"].Where(n => (string)n["DayOrderNo"] == "TO-4711");
 
         /// <summary>
-        /// Logs the driver in, with a load of the sample order "TO-4711" on the tablet (the
+        /// Logs the driver in unless he is on the list, with a load of the sample order "TO-4711" on the tablet (the
         /// dispatcher adds it once), and opens the order page through the shell's button.
         /// </summary>
         private async Task<(AppShell Shell, TransportOrderPage Page)> OrderPageAsync()
         {
-            var shell = await Screen.LoggedInAsync();
+            var shell = await Host.InvokeAsync(() => Host.CurrentPage as AppShell);
+            if (shell == null || App.UserMail != "driver@example.com" || !App.LoginManager.IsUserLoggedInOnApp)
+            {
+                shell = await Screen.LoggedInAsync();
+            }
             if (!OrderNotes.Any(n => (string)n["No"] == "3001"))
             {
                 await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
@@ -111,6 +115,112 @@ namespace DeliverynoteOnGlass.Tests
             Assert.Equal(SignatureStatus.Signed, atBackend.DriverSignatureStatus);
             Assert.NotEmpty(atBackend.DriverSignature);
             await Host.InvokeAsync(() => overview.Navigation.PopToRootAsync());
+        }
+
+        /// <summary>
+        /// A tap on the card warns of an order planned for a later day or already over; "No" stays
+        /// on the page, an order of now opens its loads.
+        /// </summary>
+        [Theory]
+        [InlineData(24, 26, "Warning_TransportNumberIsInFuture")]
+        [InlineData(-3, -1, "Warning_TransportNumberIsNotAvailable")]
+        [InlineData(-1, 1, null)]
+        public async Task CardTapWarnsOfALaterOrOverOrder(int fromHours, int tilHours, string warning)
+        {
+            var (_, page) = await OrderPageAsync();
+            var order = ((TransportOrderViewModel)page.BindingContext).TransportOrders.Single();
+            var (from, til) = (order.OrderFrom, order.OrderTil);
+            order.OrderFrom = DateTime.Now.AddHours(fromHours);
+            order.OrderTil = DateTime.Now.AddHours(tilHours);
+            AppFixture.Asked.Clear();
+            AppFixture.Answers.Enqueue((App.LocalizationManager.GetTranslation("No"), null));
+
+            await Host.InvokeAsync(() =>
+            {
+                var card = Screen.Find<Frame>(Card(page, order), f => f.GestureRecognizers.Any());
+                card.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(card);
+            });
+
+            if (warning == null)
+            {
+                await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderPositionOverViewPage);
+                Assert.Empty(AppFixture.Asked);
+                AppFixture.Answers.Clear();
+            }
+            else
+            {
+                await AppFixture.WaitForAsync(() => AppFixture.Asked.Any());
+                Assert.Equal(App.LocalizationManager.GetTranslation(warning), AppFixture.Asked.Single().Message);
+                await Task.Delay(300);
+                Assert.Same(page, await Host.InvokeAsync(() => Host.CurrentPage));
+            }
+            (order.OrderFrom, order.OrderTil) = (from, til);
+            await Host.InvokeAsync(() => page.Navigation.PopToRootAsync());
+        }
+
+        /// <summary>
+        /// The driver picks the material row and adds a load: the backend makes the note, which
+        /// arrives by the push, and the row counts it.
+        /// </summary>
+        [Fact]
+        public async Task AddingALoadOnTheCreationPageMakesTheNoteAtTheBackend()
+        {
+            var (shell, page) = await OrderPageAsync();
+            var orders = ((TransportOrderViewModel)page.BindingContext).AllTransportOrders;
+            var creation = await Host.InvokeAsync(() => new TransportOrderCreationPage(orders.Single(), orders));
+            var model = (TransportOrderCreationViewModel)creation.BindingContext;
+            await Host.InvokeAsync(() => page.Navigation.PushAsync(creation));
+            await AppFixture.WaitForAsync(() => model.TransportOrders != null);
+            var row = model.TransportOrders.Single();
+            var before = row.OrderedTransportOrderMaterialOrders;
+            var known = shell.Model.ActiveDeliveryNotes.Select(n => n.Id).ToList();
+
+            await Host.InvokeAsync(() =>
+            {
+                Screen.Find<CollectionView>(creation).SelectedItem = row;
+                Screen.Find<ImageButton>(creation, b => b.IsVisible && (b.Source as FileImageSource)?.File == "AddDN_active.png").SendClicked();
+            });
+
+            await AppFixture.WaitForAsync(() => row.OrderedTransportOrderMaterialOrders == before + 1);
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => !known.Contains(n.Id) && n.DayOrderNo == "TO-4711"));
+            await Host.InvokeAsync(() => page.Navigation.PopToRootAsync());
+        }
+
+        /// <summary>
+        /// Without a picked row the page asks for one; offline the app refuses before sending.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "TransportOrders_CreateNotWorking")]
+        [InlineData(true, "ErrorTransportOrderCreation")]
+        public async Task AddingALoadWithoutRowOrOfflineAlerts(bool offline, string message)
+        {
+            var (_, page) = await OrderPageAsync();
+            var orders = ((TransportOrderViewModel)page.BindingContext).AllTransportOrders;
+            var creation = await Host.InvokeAsync(() => new TransportOrderCreationPage(orders.Single(), orders));
+            var model = (TransportOrderCreationViewModel)creation.BindingContext;
+            await Host.InvokeAsync(() => page.Navigation.PushAsync(creation));
+            await AppFixture.WaitForAsync(() => model.TransportOrders != null);
+            AppFixture.Asked.Clear();
+            Connectivity.SetNetworkAccess(offline ? NetworkAccess.None : null);
+            try
+            {
+                await Host.InvokeAsync(() =>
+                {
+                    if (offline)
+                    {
+                        Screen.Find<CollectionView>(creation).SelectedItem = model.TransportOrders.Single();
+                    }
+                    Screen.Find<ImageButton>(creation, b => (b.Source as FileImageSource)?.File == (offline ? "AddDN_active.png" : "AddDN.png")).SendClicked();
+                });
+                await AppFixture.WaitForAsync(() => AppFixture.Asked.Any());
+            }
+            finally
+            {
+                Connectivity.SetNetworkAccess(null);
+            }
+
+            Assert.Equal(App.LocalizationManager.GetTranslation(message), AppFixture.Asked.Single().Message);
+            await Host.InvokeAsync(() => page.Navigation.PopToRootAsync());
         }
     }
 }
