@@ -613,7 +613,8 @@ namespace Backend
                     DeliveryDate = now.Date,
                     OperatorSignatureStatus = SignatureStatus.Signed,
                     DriverSignatureStatus = SignatureStatus.NotSigned,
-                    CustomerSignatureStatus = SignatureStatus.NotSigned
+                    CustomerSignatureStatus = SignatureStatus.NotSigned,
+                    Articles = new()
                 });
                 n["User"] = user;
                 n["ModifiedDate"] = now;
