@@ -18,32 +18,7 @@ namespace DeliverynoteOnGlass.Tests
     [Collection(AppCollection.Name)]
     public class DetailPageTests
     {
-        /// <summary>
-        /// Taps the header of the note's card on the active list as the screen does and gives the
-        /// landing page that opens.
-        /// </summary>
-        private static async Task<LandingPageBase> OpenAsync(string no)
-        {
-            var shell = Host.CurrentPage as AppShell;
-            if (shell == null || App.UserMail != "driver@example.com")
-            {
-                shell = await Screen.LoggedInAsync();
-            }
-            await AppFixture.WaitForAsync(() => Screen.Lists(shell, no));
-            await Host.InvokeAsync(() =>
-            {
-                var list = Screen.Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes);
-                var item = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
-                var card = (View)list.ItemTemplate.CreateContent();
-                card.Parent = list;
-                card.BindingContext = item;
-                var tapped = Screen.Find<LocalNoteOverviewContentView>(card);
-                var header = All(tapped).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-                header.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(header);
-            });
-            await AppFixture.WaitForAsync(() => Host.CurrentPage is LandingPageBase);
-            return await Host.InvokeAsync(() => (LandingPageBase)Host.CurrentPage);
-        }
+        private static Task<LandingPageBase> OpenAsync(string no) => Screen.OpenAsync(no);
 
         private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
 

@@ -30,8 +30,7 @@ namespace DeliverynoteOnGlass.Tests
     {
         #region Steps
 
-        private static IEnumerable<T> All<T>(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All<Element>)).OfType<T>();
+        private static IEnumerable<T> All<T>(Element e) => Screen.All<T>(e);
 
         private static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
 
@@ -40,19 +39,7 @@ namespace DeliverynoteOnGlass.Tests
         /// </summary>
         private static async Task<T> OpenAsync<T>(string no) where T : BaseDetailTabPage
         {
-            var shell = await Host.InvokeAsync(() => Host.CurrentPage as AppShell);
-            if (shell == null || !await Host.InvokeAsync(() => Screen.Lists(shell, no)))
-            {
-                shell = await Screen.LoggedInAsync();
-            }
-            await Host.InvokeAsync(() =>
-            {
-                var list = All<CollectionView>(shell).First(c => c.ItemsSource == shell.Model.ActiveDeliveryNotes);
-                var card = (LocalNoteOverviewContentView)list.ItemTemplate.CreateContent();
-                card.Parent = list;
-                card.BindingContext = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
-                Tap(All<View>(card).First(v => v.GestureRecognizers.Any()));
-            });
+            await Screen.OpenAsync(no);
             await AppFixture.WaitForAsync(() => All<T>(Host.CurrentPage).Any(p => p.BindingContext is DetailPageViewModel { PriceSupplementsInitialized: true }));
             return await Host.InvokeAsync(() => All<T>(Host.CurrentPage).First());
         }

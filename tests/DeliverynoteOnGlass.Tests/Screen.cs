@@ -17,7 +17,10 @@ namespace DeliverynoteOnGlass.Tests
         public static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
             All(root).OfType<T>().FirstOrDefault(e => match == null || match(e));
 
-        private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
+        public static IEnumerable<T> All<T>(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All<Element>)).OfType<T>();
+
+        private static IEnumerable<Element> All(Element e) => All<Element>(e);
 
         /// <summary>
         /// Logs out as the profile page does and gives the login page that follows.
@@ -55,6 +58,31 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => !shown.Model.IsActiveLoading);
             await Task.Delay(1500);
             return shown;
+        }
+
+        /// <summary>
+        /// Taps the header of the note's card on the active list as the screen does and gives the
+        /// landing page that opens.
+        /// </summary>
+        public static async Task<LandingPageBase> OpenAsync(string no)
+        {
+            var shell = await Host.InvokeAsync(() => Host.CurrentPage as AppShell);
+            if (shell == null || App.UserMail != "driver@example.com")
+            {
+                shell = await LoggedInAsync();
+            }
+            await AppFixture.WaitForAsync(() => Lists(shell, no));
+            await Host.InvokeAsync(() =>
+            {
+                var list = Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes);
+                var card = (View)list.ItemTemplate.CreateContent();
+                card.Parent = list;
+                card.BindingContext = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
+                var header = All<View>(card).First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                header.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(header);
+            });
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is LandingPageBase);
+            return await Host.InvokeAsync(() => (LandingPageBase)Host.CurrentPage);
         }
 
         /// <summary>
