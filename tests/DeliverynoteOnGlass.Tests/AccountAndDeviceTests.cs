@@ -3,8 +3,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Service;
+using DeliverynoteOnGlass.ViewModels.TransportOrder;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Shared;
+using DeliverynoteOnGlass.Views.Shared.TransportOrder;
 using DeviceHost;
 using Microsoft.AspNetCore.SignalR.Client;
 using Xamarin.Forms;
@@ -107,6 +109,32 @@ namespace DeliverynoteOnGlass.Tests
             await Task.Delay(300);
 
             Assert.Equal(message == null ? null : await TextAsync(message), AppFixture.Asked.SingleOrDefault()?.Message);
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
+
+        [Fact]
+        public async Task NavigatingToAnOrdersLoadingPointWithoutGeocodingTellsWhyNot()
+        {
+            var shell = await Host.InvokeAsync(() => Host.CurrentPage as AppShell);
+            if (shell == null || App.UserMail != "driver@example.com")
+            {
+                shell = await Screen.LoggedInAsync();
+            }
+            await AppFixture.WaitForAsync(() => shell.Model.HaveOrders);
+            await Host.InvokeAsync(() => Screen.Find<ImageButton>(shell, b => (b.Source as FileImageSource)?.File == "transportorder_btt.png").SendClicked());
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderPage p && ((TransportOrderViewModel)p.BindingContext).TransportOrders?.Any() == true);
+
+            var alert = await AlertAfterAsync(() =>
+            {
+                var list = Host.CurrentPage.FindByName<CollectionView>("galleryCollection");
+                var card = (View)list.ItemTemplate.CreateContent();
+                card.Parent = list;
+                card.BindingContext = ((TransportOrderViewModel)Host.CurrentPage.BindingContext).TransportOrders.First();
+                Screen.Find<ImageButton>(card, b => (b.Source as FileImageSource)?.File == "map_marker.png").SendClicked();
+            });
+
+            Assert.Equal(await TextAsync("Error_GetLocationRequiresInternetConnection"), alert.Message);
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }

@@ -25,6 +25,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
             // The view model is built from the passed orders and the shared manager instances.
             Model = new TransportOrderViewModel(orders, ConnectionManager.Instance, App.LocalizationManager, ContentManager.Instance);
             BindingContext = Model;
+            Model.OnDisplayAlert += async (s, e) => await DisplayAlert(e.Title, e.Message, e.ButtonCaption);
 
             // LayoutChanged fires again whenever the page size changes, such as on rotation, so
             // the column count is recalculated each time rather than once.
