@@ -73,5 +73,43 @@ namespace DeliverynoteOnGlass.Tests
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
+
+        [Fact]
+        public async Task ImmediateSaveSendsEachTimeAndTakenOverSignatureAtOnce()
+        {
+            await AddNoteAsync("3102", "ImmediateSaveBehavior", new { ImmediateSave = true });
+            var page = await Screen.OpenAsync("3102");
+            await Host.InvokeAsync(() => Screen.Find<LazyTabView>(page).SelectedIndex = 0);
+            await AppFixture.WaitForAsync(() => Screen.Find<DetailMainPage>(page) != null);
+            var main = await Host.InvokeAsync(() => Screen.Find<DetailMainPage>(page));
+            Assert.Same(Application.Current.Resources["MainPageImmediateSaveTemplate"], await Host.InvokeAsync(() => main.ControlTemplate));
+
+            await Host.InvokeAsync(() => Screen.All<TimeButtonControl>(main).First().ButtonCommand.Execute(null));
+
+            for (int i = 0; i < 50 && (await App.RestService.GetDeliveryNoteDataAsync(3102)).ConstructionSiteArrivalDateTime == null; i++)
+            {
+                await Task.Delay(200);
+            }
+            Assert.NotNull((await App.RestService.GetDeliveryNoteDataAsync(3102)).ConstructionSiteArrivalDateTime);
+
+            // The driver's signature is sent once taken over with the button the pad shows.
+            await Host.InvokeAsync(() => Screen.Find<LazyTabView>(page).SelectedIndex = Screen.Find<LazyTabView>(page).TabItems.Count - 1);
+            await AppFixture.WaitForAsync(() => Screen.Find<DetailSignaturePage>(page) != null);
+            var signatures = await Host.InvokeAsync(() => Screen.Find<DetailSignaturePage>(page));
+            await Host.InvokeAsync(() =>
+            {
+                Screen.Find<CustomTabControl>(signatures).SelectedIndex = 1;
+                signatures.FindByName<SignaturePadView>("DriverSignature").AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
+            });
+            await AppFixture.WaitForAsync(() => Screen.Find<Button>(signatures, b => b.IsVisible && b.Text == Model(page).Resources["Overtake"]) != null);
+            await Host.InvokeAsync(() => Screen.Find<Button>(signatures, b => b.IsVisible && b.Text == Model(page).Resources["Overtake"]).SendClicked());
+            for (int i = 0; i < 50 && (await App.RestService.GetDeliveryNoteDataAsync(3102)).DriverSignature.Length == 0; i++)
+            {
+                await Task.Delay(200);
+            }
+            Assert.NotEmpty((await App.RestService.GetDeliveryNoteDataAsync(3102)).DriverSignature);
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
     }
 }
