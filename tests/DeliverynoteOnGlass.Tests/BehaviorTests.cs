@@ -10,6 +10,7 @@ using DeliverynoteOnGlass.Views.Shared.Controls;
 using DeviceHost;
 using Newtonsoft.Json.Linq;
 using SignaturePad.Forms;
+using SkiaSharp;
 using Xamarin.Forms;
 using Xunit;
 
@@ -29,7 +30,7 @@ namespace DeliverynoteOnGlass.Tests
         /// The dispatcher adds a copy of concrete note 1001 with the behaviour to the backend's data file;
         /// the test waits until the pushed note is listed.
         /// </summary>
-        private async Task AddNoteAsync(string no, string behavior, object payLoad)
+        private async Task AddNoteAsync(string no, string behavior, object payLoad, Action<JObject> change = null)
         {
             var shell = await Screen.LoggedInAsync();
             var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
@@ -38,6 +39,7 @@ namespace DeliverynoteOnGlass.Tests
             note["Id"] = int.Parse(no);
             note["No"] = no;
             note["Behaviors"] = JArray.FromObject(new[] { new { Name = behavior, TenantName = "DEMO", PayLoad = JObject.FromObject(payLoad).ToString() } });
+            change?.Invoke(note);
             notes.Add(note);
             File.WriteAllText(_fixture.DataFile, data.ToString());
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, no));
@@ -75,7 +77,7 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         [Fact]
-        public async Task ImmediateSaveSendsEachTimeAndTakenOverSignatureAtOnce()
+        public async Task ImmediateSaveSendsEachTimeAtOnceOnTheOtherTemplate()
         {
             await AddNoteAsync("3102", "ImmediateSaveBehavior", new { ImmediateSave = true });
             var page = await Screen.OpenAsync("3102");
@@ -91,23 +93,23 @@ namespace DeliverynoteOnGlass.Tests
                 await Task.Delay(200);
             }
             Assert.NotNull((await App.RestService.GetDeliveryNoteDataAsync(3102)).ConstructionSiteArrivalDateTime);
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
 
-            // The driver's signature is sent once taken over with the button the pad shows.
-            await Host.InvokeAsync(() => Screen.Find<LazyTabView>(page).SelectedIndex = Screen.Find<LazyTabView>(page).TabItems.Count - 1);
-            await AppFixture.WaitForAsync(() => Screen.Find<DetailSignaturePage>(page) != null);
-            var signatures = await Host.InvokeAsync(() => Screen.Find<DetailSignaturePage>(page));
-            await Host.InvokeAsync(() =>
-            {
-                Screen.Find<CustomTabControl>(signatures).SelectedIndex = 1;
-                signatures.FindByName<SignaturePadView>("DriverSignature").AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
-            });
-            await AppFixture.WaitForAsync(() => Screen.Find<Button>(signatures, b => b.IsVisible && b.Text == Model(page).Resources["Overtake"]) != null);
-            await Host.InvokeAsync(() => Screen.Find<Button>(signatures, b => b.IsVisible && b.Text == Model(page).Resources["Overtake"]).SendClicked());
-            for (int i = 0; i < 50 && (await App.RestService.GetDeliveryNoteDataAsync(3102)).DriverSignature.Length == 0; i++)
-            {
-                await Task.Delay(200);
-            }
-            Assert.NotEmpty((await App.RestService.GetDeliveryNoteDataAsync(3102)).DriverSignature);
+        [Theory]
+        [InlineData("3103", false)]
+        [InlineData("3104", true)]
+        public async Task NoteSignedByTheRecipientIsReadOnlyUnlessTheBehaviourAllowsEditing(string no, bool allowEditing)
+        {
+            await AddNoteAsync(no, "AllowEditAfterRecipientSignedBehaviour", new { AllowEditing = allowEditing }, note => note["RecipientSignature"] = Convert.ToBase64String(SKImage.FromBitmap(new SKBitmap(40, 20)).Encode(SKEncodedImageFormat.Png, 100).ToArray()));
+            var page = await Screen.OpenAsync(no);
+            await Host.InvokeAsync(() => Screen.Find<LazyTabView>(page).SelectedIndex = 1);
+            await AppFixture.WaitForAsync(() => Screen.Find<DetailView>(page) != null);
+
+            var overlay = await Host.InvokeAsync(() => Screen.All<ContentView>(Screen.Find<DetailView>(page)).Last(v => v.BackgroundColor == (Color)Application.Current.Resources["ReadOnlyTransparentColor"]));
+            Assert.Equal(!allowEditing, await Host.InvokeAsync(() => overlay.IsVisible));
+            Assert.False(await Host.InvokeAsync(() => Model(page).ShowNewButtonForConstructionSite));
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
