@@ -20,8 +20,6 @@ namespace DeliverynoteOnGlass.Tests
     {
         private static Task<LandingPageBase> OpenAsync(string no) => Screen.OpenAsync(no);
 
-        private static IEnumerable<Element> All(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(All));
-
         private static DetailPageViewModel Model(Page page) => ((LandingPageViewModel)page.BindingContext).DataModel;
 
         /// <summary>
@@ -76,7 +74,7 @@ namespace DeliverynoteOnGlass.Tests
             var vm = await Host.InvokeAsync(() => Model(page));
             await Host.InvokeAsync(() =>
             {
-                var times = All(main).OfType<TimeButtonControl>().ToList();
+                var times = Screen.All<TimeButtonControl>(main).ToList();
                 times[0].ButtonCommand.Execute(null);
                 times[1].ButtonCommand.Execute(null);
             });

@@ -19,9 +19,6 @@ namespace DeliverynoteOnGlass.Tests
 
         public StartAndLoginPageTests(AppFixture fixture) => _fixture = fixture;
 
-        private static IEnumerable<Element> All(Element element)
-            => ((IElementController)element).LogicalChildren.SelectMany(c => All(c).Prepend(c));
-
         /// <summary>
         /// Logs out if needed and starts the app again, as the host does; returns the page it shows.
         /// </summary>
@@ -48,7 +45,7 @@ namespace DeliverynoteOnGlass.Tests
             {
                 page.FindByName<Entry>("_user").Text = email;
                 page.FindByName<Entry>("_password").Text = password;
-                All(page).OfType<Button>().Single().SendClicked();
+                Screen.All<Button>(page).Single().SendClicked();
             });
             await AppFixture.WaitForAsync(() => !AppFixture.Asked.IsEmpty);
             return (page, AppFixture.Asked.Single());
