@@ -159,18 +159,21 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         /// <summary>
-        /// The driver picks the material row and adds a load: the backend makes the note, which
-        /// arrives by the push, and the row counts it.
+        /// The card's add button opens the creation page of its order; the driver picks the
+        /// material row and adds a load: the backend makes the note, which arrives by the push,
+        /// the row counts it, and back on the order page so does the card.
         /// </summary>
         [Fact]
-        public async Task AddingALoadOnTheCreationPageMakesTheNoteAtTheBackend()
+        public async Task AddingALoadFromTheCardMakesTheNoteAtTheBackend()
         {
             var (shell, page) = await OrderPageAsync();
-            var orders = ((TransportOrderViewModel)page.BindingContext).AllTransportOrders;
-            var creation = await Host.InvokeAsync(() => new TransportOrderCreationPage(orders.Single(), orders));
+            var order = ((TransportOrderViewModel)page.BindingContext).TransportOrders.Single();
+            var cardCount = order.OrderedTransportOrders;
+            await Host.InvokeAsync(() => Screen.Find<ImageButton>(Card(page, order), b => (b.Source as FileImageSource)?.File == "AddDN.png").SendClicked());
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderCreationPage c && ((TransportOrderCreationViewModel)c.BindingContext).TransportOrders != null);
+            var creation = await Host.InvokeAsync(() => (TransportOrderCreationPage)Host.CurrentPage);
             var model = (TransportOrderCreationViewModel)creation.BindingContext;
-            await Host.InvokeAsync(() => page.Navigation.PushAsync(creation));
-            await AppFixture.WaitForAsync(() => model.TransportOrders != null);
+            Assert.Same(order, model.SelectedTransportOrder);
             var row = model.TransportOrders.Single();
             var before = row.OrderedTransportOrderMaterialOrders;
             var known = shell.Model.ActiveDeliveryNotes.Select(n => n.Id).ToList();
@@ -183,6 +186,8 @@ namespace DeliverynoteOnGlass.Tests
 
             await AppFixture.WaitForAsync(() => row.OrderedTransportOrderMaterialOrders == before + 1);
             await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => !known.Contains(n.Id) && n.DayOrderNo == "TO-4711"));
+            await Host.InvokeAsync(() => creation.Navigation.PopAsync());
+            await AppFixture.WaitForAsync(() => order.OrderedTransportOrders == cardCount + 1);
             await Host.InvokeAsync(() => page.Navigation.PopToRootAsync());
         }
 

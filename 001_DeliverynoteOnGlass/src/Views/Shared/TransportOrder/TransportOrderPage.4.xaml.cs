@@ -1,4 +1,5 @@
 using System;
+using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.ViewModels;
 using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
@@ -215,6 +216,10 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
             var navigateButton = CreateIconButton("map_marker.png", "map-marker", OnNavigateToClicked);
             navigateButton.Margin = new Thickness(10);
             actions.Children.Add(navigateButton);
+
+            var createButton = CreateIconButton("AddDN.png", "AddDN", (s, e) => CreateOpenTransportOrderCreationAction((TransportOrderModel)((BindableObject)s).BindingContext)());
+            createButton.Margin = new Thickness(10);
+            actions.Children.Add(createButton);
             vehicleGrid.Children.Add(actions);
             grid.Children.Add(vehicleGrid);
 
