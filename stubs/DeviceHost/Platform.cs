@@ -36,6 +36,7 @@ namespace DeviceHost
         private static readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
         private static Thread _uiThread;
         private static Page _shownPage;
+        private static VisualElement _focused;
 
         public static readonly Size ScreenSize = new Size(1280, 800);
 
@@ -227,11 +228,28 @@ namespace DeviceHost
             if (element is VisualElement visual)
             {
                 visual.IsPlatformEnabled = true;
+                visual.FocusChangeRequested -= OnFocusChangeRequested;
+                visual.FocusChangeRequested += OnFocusChangeRequested;
                 foreach (var child in ((IElementController)visual).LogicalChildren)
                 {
                     Enable(child);
                 }
             }
+        }
+
+        /// <summary>
+        /// Answers Focus() and Unfocus() as a renderer does: the element takes the focus from the one that had it.
+        /// </summary>
+        private static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs e)
+        {
+            var previous = _focused;
+            _focused = e.Focus ? (VisualElement)sender : null;
+            if (e.Focus)
+            {
+                ((IVisualElementController)previous)?.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            }
+            ((IVisualElementController)sender).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
+            e.Result = true;
         }
 
         private static Page Leaf(Page page) => page is IPageContainer<Page> container && container.CurrentPage != null ? Leaf(container.CurrentPage) : page;

@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using DeliverynoteOnGlass.Controls;
 using Xamarin.Forms;
 
 namespace DeviceHost
@@ -16,7 +17,7 @@ namespace DeviceHost
     {
         private record Item(Element Element, Action Tap);
 
-        private const string Help = "commands: tap N | type N text | pick N i | sign N | photo PATH | scan PATH | offline | online | back | sleep | resume | quit";
+        private const string Help = "commands: tap N | hold N SECONDS | type N text | pick N i | sign N | photo PATH | scan PATH | offline | online | back | sleep | resume | quit";
 
         private static readonly ConcurrentQueue<(HostRequest Request, TaskCompletionSource<(string, string)> Answer)> _requests = new();
         private static readonly SemaphoreSlim _printLock = new SemaphoreSlim(1, 1);
@@ -93,6 +94,13 @@ namespace DeviceHost
             {
                 case "tap" when item?.Tap != null && element is not VisualElement { IsEnabled: false }:
                     await Host.InvokeAsync(item.Tap);
+                    break;
+                case "hold" when element is IButtonController || element is LongPressLabel:
+                    // Finger down, held, finger up: buttons raise Pressed and Released, the label's renderer calls OnPressed and OnReleased.
+                    var seconds = double.Parse(parts[2]);
+                    await Host.InvokeAsync(() => { (element as LongPressLabel)?.OnPressed(); (element as IButtonController)?.SendPressed(); });
+                    await Task.Delay(TimeSpan.FromSeconds(seconds));
+                    await Host.InvokeAsync(() => { (element as LongPressLabel)?.OnReleased(); (element as IButtonController)?.SendReleased(); });
                     break;
                 case "type" when element is InputView || element is TimePicker:
                     await Host.InvokeAsync(() =>
@@ -300,6 +308,7 @@ namespace DeviceHost
                     return;
                 case ItemsView view:
                     var source = view.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+                    WalkExtra(view, (view as StructuredItemsView)?.Header, text, items);
                     if (source.Count == 0 && view.EmptyView is View empty)
                     {
                         Walk(empty, text, items);
@@ -318,6 +327,7 @@ namespace DeviceHost
                         }
                         Walk(content, text, items);
                     }
+                    WalkExtra(view, (view as StructuredItemsView)?.Footer, text, items);
                     return;
             }
             if (element.GetType().Name == "SignaturePadView")
@@ -327,6 +337,18 @@ namespace DeviceHost
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
                 Walk(child, text, items);
+            }
+        }
+
+        /// <summary>
+        /// Prints a list's header or footer view, added to the list as its renderer does.
+        /// </summary>
+        private static void WalkExtra(ItemsView view, object extra, StringBuilder text, List<Item> items)
+        {
+            if (extra is View content)
+            {
+                content.Parent ??= view;
+                Walk(content, text, items);
             }
         }
 

@@ -1,4 +1,5 @@
-// Stand-in for Xamarin.Controls.SignaturePad.Forms: SignaturePadView keeps the strokes the host draws and renders them with SkiaSharp.
+// Stand-in for Xamarin.Controls.SignaturePad.Forms: SignaturePadView keeps the strokes the host draws and renders them with SkiaSharp;
+// like the package's pad it shows a clear link while it has strokes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,6 +35,14 @@ namespace SignaturePad.Forms
         #endregion
 
         private List<IEnumerable<Point>> _strokes = new List<IEnumerable<Point>>();
+        private readonly Label _clearLink = new Label { Text = "clear", HorizontalOptions = LayoutOptions.End, VerticalOptions = LayoutOptions.Start, IsVisible = false };
+
+        /// <summary>Shows the package's clear link: visible while there are strokes, a tap clears the pad.</summary>
+        public SignaturePadView()
+        {
+            _clearLink.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(Clear) });
+            Children.Add(_clearLink);
+        }
 
         public event EventHandler Cleared;
         public event EventHandler StrokeCompleted;
@@ -41,7 +50,11 @@ namespace SignaturePad.Forms
         public IEnumerable<IEnumerable<Point>> Strokes
         {
             get => _strokes;
-            set => _strokes = (value ?? Enumerable.Empty<IEnumerable<Point>>()).Select(s => (IEnumerable<Point>)s.ToList()).ToList();
+            set
+            {
+                _strokes = (value ?? Enumerable.Empty<IEnumerable<Point>>()).Select(s => (IEnumerable<Point>)s.ToList()).ToList();
+                _clearLink.IsVisible = _strokes.Count > 0;
+            }
         }
 
         /// <summary>All points of all strokes.</summary>
@@ -51,13 +64,15 @@ namespace SignaturePad.Forms
         public void AddStroke(IEnumerable<Point> points)
         {
             _strokes.Add(points.ToList());
+            _clearLink.IsVisible = true;
             StrokeCompleted?.Invoke(this, EventArgs.Empty);
         }
 
-        /// <summary>Removes all strokes as the clear button does.</summary>
+        /// <summary>Removes all strokes as the clear link does.</summary>
         public void Clear()
         {
             _strokes.Clear();
+            _clearLink.IsVisible = false;
             Cleared?.Invoke(this, EventArgs.Empty);
         }
 
