@@ -1,8 +1,10 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.Views.Droid;
+using DeliverynoteOnGlass.Views.Shared.ItemTemplates;
 using DeviceHost;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
@@ -20,15 +22,16 @@ namespace DeliverynoteOnGlass.Tests
         public NoteListTests(AppFixture fixture) => _fixture = fixture;
 
         /// <summary>
-        /// The dispatcher adds a note of the driver to the backend's data file.
+        /// The dispatcher adds a copy of the driver's note 1004, changed as given, to the backend's data file.
         /// </summary>
-        private void AddNote(string no)
+        private void AddNote(string no, Action<JObject> change = null)
         {
             var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
             var notes = (JArray)data["Notes"];
             var note = (JObject)notes.First(n => (string)n["No"] == "1004").DeepClone();
             note["Id"] = int.Parse(no);
             note["No"] = no;
+            change?.Invoke(note);
             notes.Add(note);
             File.WriteAllText(_fixture.DataFile, data.ToString());
         }
@@ -92,6 +95,30 @@ namespace DeliverynoteOnGlass.Tests
             }
 
             await PullUntilListedAsync(await Host.InvokeAsync(() => (AppShell)Host.CurrentPage), "2003");
+        }
+
+        [Fact]
+        public async Task ListWarnsOnceTheActiveNotesReachTheMaximumOfTheirBehaviour()
+        {
+            // The mixer's notes 2004 and 2005 come first on the list, so their behaviour sets the maximum.
+            static void Limited(JObject note)
+            {
+                note["User"] = "mixer@example.com";
+                note["ProductionDateTime"] = "06:00:00";
+                note["Behaviors"] = JArray.FromObject(new[] { new { Name = "MaxNumberOfDeliveryNotesBehavior", TenantName = "DEMO", PayLoad = "{\"MaxNumberOfDeliveryNotes\": 3}" } });
+            }
+            var shell = await Screen.LoggedInAsync("mixer@example.com");
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            var list = await Host.InvokeAsync(() => shell.FindByName<CollectionView>("ActiveDeliveryNotesCollectionView"));
+
+            AddNote("2004", Limited);
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2004"));
+            Assert.Equal(2, await Host.InvokeAsync(() => shell.Model.ActiveDeliveryNotes.Count));
+            Assert.Null(await Host.InvokeAsync(() => list.Header));
+
+            AddNote("2005", Limited);
+            await AppFixture.WaitForAsync(() => list.Header is WarningHeaderViewTemplate);
+            await Screen.LoggedInAsync();
         }
     }
 }

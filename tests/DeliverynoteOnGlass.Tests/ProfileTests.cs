@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using DeliverynoteOnGlass.Controls;
 using DeliverynoteOnGlass.Enums;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.Views.Droid;
@@ -77,6 +78,31 @@ namespace DeliverynoteOnGlass.Tests
                 finished.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(finished);
             });
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell list && list != shell);
+        }
+
+        /// <summary>
+        /// Holding the header's title for 7 s on the profile switches to DEV; the test then puts the
+        /// app back on the stand-in and logs in again, as the local data went with the switch.
+        /// </summary>
+        [Fact]
+        public async Task HoldingTheTitleSevenSecondsSwitchesTheBackendToDev()
+        {
+            var page = await ProfileAsync();
+            var title = await Host.InvokeAsync(() => Screen.Find<LongPressLabel>(page));
+            try
+            {
+                await Host.InvokeAsync(title.OnPressed);
+                await Task.Delay(7100);
+                await Host.InvokeAsync(title.OnReleased);
+
+                Assert.True(BackendProvider.Instance.IsDev);
+                Assert.Equal("DEV", await Host.InvokeAsync(() => BackendProvider.BackendInfo));
+            }
+            finally
+            {
+                await Host.InvokeAsync(() => BackendProvider.Instance.SetBaseRoute(BackendItem.LocalHostBackend));
+                await Screen.LoggedInAsync();
+            }
         }
     }
 }
