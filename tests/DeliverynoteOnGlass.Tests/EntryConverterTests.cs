@@ -34,7 +34,6 @@ namespace DeliverynoteOnGlass.Tests
 
         [Theory]
         [InlineData(ArticleUnit.Tons, "t")]
-        [InlineData(ArticleUnit.QUARRY, "QUARRY")]
         public async Task EntryPageShowsQuantityWithPointAndUnitTranslated(ArticleUnit unit, string unitText)
         {
             var page = await Host.InvokeAsync(() => OpenGerman(unit));

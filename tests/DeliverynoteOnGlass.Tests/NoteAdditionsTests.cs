@@ -107,19 +107,22 @@ namespace DeliverynoteOnGlass.Tests
 
         #endregion
 
+        /// <summary>
+        /// Z200 is charged per delivered unit (QuantityXDeliveryQuantity): the total entered is divided by the note's 8 m³.
+        /// </summary>
         [Fact]
-        public async Task SurchargeAddedFromTheTemplatesIsUploadedWithTheNote()
+        public async Task SurchargeAddedFromTheTemplatesIsUploadedPerDeliveredUnit()
         {
             var page = await OpenAsync<DetailMainPage>("1001");
 
             await PressAsync(page, "NewSurcharge");
             await PickAsync<PriceSupplementListPage>("Z200");
-            await EnterAsync<PriceSupplementEntryPage>("3");
+            await EnterAsync<PriceSupplementEntryPage>("12");
             await AppFixture.WaitForAsync(() => Host.CurrentPage is PriceSupplementListPage);
             await Host.BackAsync();
             await SaveAsync(page);
 
-            await BackendNoteAsync(1001, n => Has(n, "Articles", a => (string)a["No"] == "Z200" && (double)a["Quantity"] == 3));
+            await BackendNoteAsync(1001, n => Has(n, "Articles", a => (string)a["No"] == "Z200" && (double)a["Quantity"] == 1.5));
         }
 
         [Fact]

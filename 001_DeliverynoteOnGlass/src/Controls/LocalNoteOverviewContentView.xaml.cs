@@ -184,10 +184,10 @@ namespace DeliverynoteOnGlass.Controls
         }
         public void SetHeaderText(int? maxDescriptionLinesToShow)
         {
-            // A note of type NothingToDeliver always shows the HeaderLocalization text. Other
+            // A skip note always shows the HeaderLocalization text. Other
             // types show the concrete specification name and fall back to HeaderLocalization when
             // that name is null or empty.
-            HeaderSpecificationText = DeliveryNote.NoteType == DeliveryNoteType.NothingToDeliver ? HeaderLocalization : DeliveryNote.DeliveryNoteDetail.ConcreteSpecificationName;
+            HeaderSpecificationText = DeliveryNote.NoteType == DeliveryNoteType.Skip ? HeaderLocalization : DeliveryNote.DeliveryNoteDetail.ConcreteSpecificationName;
 
             if (string.IsNullOrEmpty(HeaderSpecificationText))
             {

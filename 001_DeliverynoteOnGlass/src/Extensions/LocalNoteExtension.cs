@@ -908,7 +908,7 @@ namespace DeliverynoteOnGlass.Extensions
             }
 
             var result = note;
-            if (note.ChargeType == ChargeType.SupplementUnitPace)
+            if (note.ChargeType == ChargeType.QuantityXDeliveryQuantity)
             {
                 // Formats with at most two decimals. For example, 1.5 shows as "1.5" and 2 shows
                 // as "2".

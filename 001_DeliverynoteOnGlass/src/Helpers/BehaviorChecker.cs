@@ -58,17 +58,17 @@ namespace DeliverynoteOnGlass.Helpers
                         && LocalNote.NoteType != DeliveryNoteType.Pump)
                         return;
 
-                    // Departure from the site is only required for pump and pump service notes.
+                    // Departure from the site is only required for pump and silo notes.
                     if (propertyInfo.Name.ToLowerInvariant()
                             .Contains("constructionsitedeparturedatetime")
                         && (LocalNote.NoteType != DeliveryNoteType.Pump &&
-                            LocalNote.NoteType != DeliveryNoteType.PumpService))
+                            LocalNote.NoteType != DeliveryNoteType.Silo))
                         return;
 
-                    // Additional water on site only matters for product notes.
+                    // Additional water on site only matters for concrete notes.
                     if (propertyInfo.Name.ToLowerInvariant()
                             .Contains("additionalwateronsite")
-                        && (LocalNote.NoteType != DeliveryNoteType.Product))
+                        && (LocalNote.NoteType != DeliveryNoteType.Concrete))
                         return;
 
                     // Free text and dosage machine service notes have no site arrival.
@@ -78,19 +78,19 @@ namespace DeliverynoteOnGlass.Helpers
                             LocalNote.NoteType == DeliveryNoteType.DosageMachineService))
                         return;
 
-                    // Pump notes record departure instead of discharge times, so the discharge
-                    // begin and end are skipped for them.
+                    // Pump and silo notes record departure instead of discharge times, so the
+                    // discharge begin and end are skipped for them.
                     if (propertyInfo.Name.ToLowerInvariant()
                             .Contains("dischargingdatetimebegin")
                         && (LocalNote.NoteType == DeliveryNoteType.Pump ||
-                            LocalNote.NoteType == DeliveryNoteType.PumpService))
+                            LocalNote.NoteType == DeliveryNoteType.Silo))
                         return;
 
                     if (propertyInfo.Name.ToLowerInvariant()
                             .Contains("dischargingdatetimeend"
                             )
                         && (LocalNote.NoteType == DeliveryNoteType.Pump ||
-                            LocalNote.NoteType == DeliveryNoteType.PumpService)) return;
+                            LocalNote.NoteType == DeliveryNoteType.Silo)) return;
 
                     var value = propertyInfo.GetValue(LocalNote.DeliveryNoteDetail);
                     string name = x.PropertyName;

@@ -274,9 +274,9 @@ namespace DeliverynoteOnGlass.Service
                 ut.DeliveryQuantity = localNote.DeliveryNote.DeliveryQuantity > 0 ? localNote.DeliveryNote.DeliveryQuantity : null;
             }
 
-            if (localNote?.NoteType == DeliveryNoteType.TownshipReturns)
+            if (localNote?.NoteType == DeliveryNoteType.Gravel)
             {
-                if (localNote?.DeliveryDirection == DeliveryDirection.TruckPump)
+                if (localNote?.DeliveryDirection == DeliveryDirection.Incoming)
                 {
                     ut.DeliveryQuantity = localNote.DeliveryNote.DeliveryQuantity;
                 }

@@ -262,11 +262,11 @@ namespace DeliverynoteOnGlass.ViewModels
             get => SelectedLocalNote?.DeliveryNote?.DeliveryQuantity;
             set
             {
-                // A value is accepted only for RemoveAdditionalWater notes and for Add notes whose
-                // direction is Remove. For any other note the setter does nothing.
-                if ((SelectedLocalNote?.NoteType == DeliveryNoteType.RemoveAdditionalWater) ||
-                    (SelectedLocalNote?.NoteType == DeliveryNoteType.Add &&
-                     SelectedLocalNote?.DeliveryDirection == (int) DeliveryDirection.Remove))
+                // A value is accepted only for hourly-paid notes and for incoming bulk notes. For
+                // any other note the setter does nothing.
+                if ((SelectedLocalNote?.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery) ||
+                    (SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel &&
+                     SelectedLocalNote?.DeliveryDirection == (int) DeliveryDirection.Incoming))
                 {
                     // A null value becomes TaskActivitiesSum, so the quantity is never left empty;
                     // clearing the field resets it to that sum.

@@ -529,8 +529,8 @@ namespace DeliverynoteOnGlass.ViewModels
                 // Pump notes take the quantity installed by their concrete notes.
                 DeliveryQuantity = SelectedLocalNote.ConcreteNotesInstalledQuantity;
             }
-            else if (SelectedLocalNote.NoteType == DeliveryNoteType.ConcreteClearing ||
-                     SelectedLocalNote?.NoteType == DeliveryNoteType.Task && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Out)
+            else if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery ||
+                     SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Out)
             {
                 SetDirectionsDeliveryQuantity();
             }
@@ -545,11 +545,11 @@ namespace DeliverynoteOnGlass.ViewModels
 
             Activities ??= new ObservableCollection<LocalNoteActivity>();
             
-            // Only discharging activities whose unit text matches the note's quantity unit,
-            // ignoring case, are summed. Other units are ignored, not converted.
+            // Only task activities whose unit text matches the note's quantity unit, ignoring
+            // case, are summed. Other units are ignored, not converted.
             if (SelectedLocalNote.DeliveryNote != null && SelectedLocalNote.DeliveryNote.QuantityUnit != null&& Activities.Any())
             {
-                var activities = Activities.Where(x => x.ActivityType == ActivityTypes.Discharging).ToList();
+                var activities = Activities.Where(x => x.ActivityType == ActivityTypes.Task).ToList();
                 DirectionsDeliveryQuantity = activities
                     .Where(x => x.Unit.ToString().ToLowerInvariant().Equals(SelectedLocalNote.DeliveryNote.QuantityUnit.ToString().ToLowerInvariant()))
                     .Sum(x => x.Quantity);

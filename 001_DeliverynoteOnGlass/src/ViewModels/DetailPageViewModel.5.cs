@@ -424,17 +424,17 @@ namespace DeliverynoteOnGlass.ViewModels
 
         public void LogSelectedDependingNotes()
         {
-            // Installation deliveries are logged only when collective signatures are allowed.
-            // Clean return deliveries are always logged, and other note types never are.
+            // Concrete notes are logged only when collective signatures are allowed. Pump notes
+            // are always logged, and other note types never are.
             switch (SelectedLocalNote.NoteType)
             {
-                case DeliveryNoteType.DeliveryWithInstallation:
+                case DeliveryNoteType.Concrete:
                     if (CollectiveSignature.AllowCollectiveSignatures)
                     {
                         WriteLogForDependingNotes();
                     }
                     break;
-                case DeliveryNoteType.ReturnDeliveryClean:
+                case DeliveryNoteType.Pump:
                     WriteLogForDependingNotes();
                     break;
             }
@@ -481,10 +481,10 @@ namespace DeliverynoteOnGlass.ViewModels
 
         private void OpenTargetQuantityInputIfRequired(object x)
         {
-            // Inventory notes, and damage notes with direction 1, always open the input. For them
+            // Hourly-paid notes, and bulk notes with direction 1, always open the input. For them
             // the delivered quantity is not calculated.
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.Inventory ||
-                (SelectedLocalNote?.NoteType == DeliveryNoteType.Damage &&
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery ||
+                (SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel &&
                  SelectedLocalNote?.DeliveryDirection == 1))
             {
                 OpenTargetQuantityInput?.Invoke(

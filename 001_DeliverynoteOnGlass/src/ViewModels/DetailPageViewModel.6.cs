@@ -57,17 +57,17 @@ namespace DeliverynoteOnGlass.ViewModels
                 if (SelectedLocalNote.NoteType == DeliveryNoteType.Concrete || SelectedLocalNote.IsPumpNote)
                     UpdateDependentNote();
 
-                // && binds tighter than ||, so the direction check applies only to return notes;
-                // delay notes always take this branch.
-                if (SelectedLocalNote.NoteType == DeliveryNoteType.DelayWaitingAndReturnService
-                    || SelectedLocalNote?.NoteType == DeliveryNoteType.ReturnNote && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Incoming)
+                // && binds tighter than ||, so the direction check applies only to bulk notes;
+                // hourly-paid notes always take this branch.
+                if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery
+                    || SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Incoming)
                 {
                     SelectedLocalNote.IsActualPumpedQuantityPressed = IsActualPumpedQuantityPressed;
                     // A null quantity is stored as 0.
                     SelectedLocalNote.DeliveryNote.DeliveryQuantity = DirectionsDeliveryQuantity ?? 0;
                 }
 
-                if (SelectedLocalNote.NoteType == DeliveryNoteType.AddOnNote)
+                if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                     SelectedLocalNote.SiloNoteAsJson = JsonConvert.SerializeObject(SelectedSiloNote);
 
                 await UpdateSurcharges();

@@ -279,12 +279,12 @@ namespace DeliverynoteOnGlass.ViewModels
         {
             get
             {
-                // Pump notes may always sign collectively. Other notes need the Completion type
+                // Pump notes may always sign collectively. Other notes need the Concrete type
                 // and collective signatures allowed.
                 if (SelectedLocalNote?.IsPumpNote ?? false) return true;
                 return SelectedLocalNote is
                            {
-                               NoteType: DeliveryNoteType.Completion
+                               NoteType: DeliveryNoteType.Concrete
                            } &&
                        CollectiveSignature.AllowCollectiveSignatures;
             }

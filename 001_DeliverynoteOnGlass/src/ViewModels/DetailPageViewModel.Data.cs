@@ -60,7 +60,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
             if (SelectedDeliveryNote.Articles.Count <= 0)
             {
-                SelectedDeliveryNote.Articles.Add(new DeliveryNoteArticleDto { ArticleUnit = ArticleUnit.QUARRY, Name = AppResources.NoRecordsFoundForToday });
+                SelectedDeliveryNote.Articles.Add(new DeliveryNoteArticleDto { ArticleUnit = ArticleUnit.NoUnit, Name = AppResources.NoRecordsFoundForToday });
             }
         }
 
@@ -279,10 +279,10 @@ namespace DeliverynoteOnGlass.ViewModels
 
             InitPriceSupplements();
 
-            // Only these note types get a final delivery quantity; Undelivered needs Handover as
-            // its direction too.
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery || SelectedLocalNote.NoteType == DeliveryNoteType.ConcretePlantEntry ||
-                (SelectedLocalNote?.NoteType == DeliveryNoteType.Undelivered && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Handover))
+            // Only these note types get a final delivery quantity; bulk notes need the incoming
+            // direction too.
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery || SelectedLocalNote.NoteType == DeliveryNoteType.Pump ||
+                (SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel && SelectedLocalNote?.DeliveryDirection == DeliveryDirection.Incoming))
             {
                 InitFinalDeliveryQuantity();
             }

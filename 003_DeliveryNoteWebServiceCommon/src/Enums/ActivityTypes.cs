@@ -7,7 +7,5 @@ namespace DeliveryNoteWebService.Common.Enums {
     Break,
     Wait,
     Task,
-    Discharging = 4,
-    PriceSupplement = 5,
   }
 }

@@ -21,6 +21,5 @@ namespace DeliveryNoteWebService.Common.Enums {
     Year = 64, //J
     Squaremeter = 65, //Quadratmeter
     NoUnit = 99,//-
-    QUARRY = 100,
   }
 }

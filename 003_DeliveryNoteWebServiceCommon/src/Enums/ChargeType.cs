@@ -9,8 +9,5 @@ namespace DeliveryNoteWebService.Common.Enums {
     None = 0,
     Position = 4,
     ExtraPays = 5,
-    PerUnit = 6,
-    Anbaupreise = 7,
-    SupplementUnitPace = 8,
   }
 }

@@ -7,8 +7,5 @@ namespace DeliveryNoteWebService.Common.Enums {
   public static class DeliveryDirection {
     public const int Out = 0;
     public const int Incoming = 1;
-    public const int Handover = 2;
-    public const int Remove = 3;
-    public const int TruckPump = 4;
   }
 }

@@ -46,14 +46,14 @@ namespace DeliverynoteOnGlass.ViewModels.Activities
                 // ItemsSource is the unsearched base list; grouping by ArticleNo keeps only the
                 // first template per article, so duplicates across plants show once.
                 this.ItemsSource = x.Result
-                    .Where(y => y.ActivityType == ActivityTypes.PriceSupplement && y.TenantName.Equals(this._tenant) && y.CompanyNo.Equals(this._companyNo))
+                    .Where(y => y.ActivityType == ActivityTypes.Task && y.TenantName.Equals(this._tenant) && y.CompanyNo.Equals(this._companyNo))
                     .GroupBy(y => y.ArticleNo).Select(y => y.First()).ToList();
 
                 // Same filter as ItemsSource but skipping null rows and null tenant names;
                 // ItemsSource has no such checks, so a null entry throws here first. CompanyNo
                 // still must be non-null.
                 this.SearchResult = x.Result
-                    .Where(y => y != null && y.ActivityType == ActivityTypes.PriceSupplement && y.TenantName != null && y.TenantName.Equals(this._tenant) && y.CompanyNo.Equals(this._companyNo))
+                    .Where(y => y != null && y.ActivityType == ActivityTypes.Task && y.TenantName != null && y.TenantName.Equals(this._tenant) && y.CompanyNo.Equals(this._companyNo))
                     .GroupBy(y => y.ArticleNo).Select(y => y.First()).ToList();
 
                 this.OnPropertyChanged(nameof(this.SearchResult));

@@ -43,7 +43,7 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
 
         public PriceSupplementTemplate SelectedItem { get; set; }
 
-        public bool IsAdditionalTextVisible => SelectedItem.ChargeType == ChargeType.Anbaupreise;
+        public bool IsAdditionalTextVisible => SelectedItem.ChargeType == ChargeType.QuantityXDeliveryQuantity;
 
         public string AdditionalText
         {
@@ -72,7 +72,7 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
             if (Quantity <= 0.0)
                 return;
 
-            if (SelectedItem.ChargeType == ChargeType.Anbaupreise)
+            if (SelectedItem.ChargeType == ChargeType.QuantityXDeliveryQuantity)
             {
                 // Assumes _deliveryQuantity has a value; a null throws. Example: 30 / 12 formats
                 // as "2.5", and 1 / 3 as "0.33".
@@ -82,12 +82,12 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
         }
 
         /// <summary>
-        /// For the Anbaupreise charge type a positive total quantity takes precedence over the item
+        /// For the QuantityXDeliveryQuantity charge type a positive total quantity takes precedence over the item
         /// quantity.
         /// </summary>
         private void InitQuantity(double quantity, double priceSupplementTotalQuantity)
         {
-            if (SelectedItem.ChargeType == ChargeType.Anbaupreise && priceSupplementTotalQuantity > 0.0)
+            if (SelectedItem.ChargeType == ChargeType.QuantityXDeliveryQuantity && priceSupplementTotalQuantity > 0.0)
             {
                 Quantity = priceSupplementTotalQuantity;
             }

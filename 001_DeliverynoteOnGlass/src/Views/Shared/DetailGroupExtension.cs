@@ -94,7 +94,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 var amount = $"{(totalDeliveredQuantity * quantity):0.##}";
 
-                if (paricel.ChargeType == ChargeType.Quantity)
+                if (paricel.ChargeType == ChargeType.QuantityXDeliveryQuantity)
                 {
                     detailInfos.AddNotNull(new DetailInfo($"{article.Name} ({amountDescription} {article.ArticleUnit.ToLocalizedText()}/{deliveryNoteDetailDto.QuantityUnit.ToLocalizedText()})", $"{amount} {article.ArticleUnit.ToLocalizedText()}"));
                 }

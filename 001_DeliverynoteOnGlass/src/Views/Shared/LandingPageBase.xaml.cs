@@ -63,9 +63,10 @@ namespace DeliverynoteOnGlass.Views.Shared
 		{
 			if (signatureClicked)
 			{
-				// Destination deliveries always open the first tab on both models.
+				// Self-collections always open the first tab on both models; their signatures are
+				// on the overview.
 				if (_dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType is not null
-				    && _dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType == DeliveryType.Delivery)
+				    && _dataModel.SelectedLocalNote?.DeliveryNoteDetail?.DeliveryType == DeliveryType.Collection)
 				{
 					Model.SelectedViewModelIndex = 0;
 					Model.CurrentTabIndex = 0;
@@ -73,31 +74,31 @@ namespace DeliverynoteOnGlass.Views.Shared
 				}
 				else
 				{
-					// Defaults to 3. The listed note types use 2, and ProofOfDelivery does so only
-					// when collective signatures are off. For example, ProofOfPickUp gives 2, and
-					// ProofOfDelivery with collective signatures on gives 3.
+					// Defaults to 3. The listed note types use 2, and Concrete does so only when
+					// collective signatures are off. For example, Gravel gives 2, and Concrete
+					// with collective signatures on gives 3.
 					int tabIndex = 3;
-					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.ProofOfPickUp)
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Gravel)
 					{
 						tabIndex = 2;
 					}
 
-					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.ProofOfDelivery && _dataModel.CollectiveSignature.AllowCollectiveSignatures is false)
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Concrete && _dataModel.CollectiveSignature.AllowCollectiveSignatures is false)
 					{
 						tabIndex = 2;
 					}
 
-					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.CollectionOrder)
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Skip)
 					{
 						tabIndex = 2;
 					}
 
-					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Fueling)
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Silo)
 					{
 						tabIndex = 2;
 					}
 
-					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Maintenance)
+					if (_dataModel.SelectedLocalNote?.NoteType == DeliveryNoteType.Mortar)
 					{
 						tabIndex = 2;
 					}

@@ -72,7 +72,7 @@ namespace DeliverynoteOnGlass.Views.Shared.PriceSupplement
                 return;
             }
 
-            if (Model.SelectedItem.ChargeType == ChargeType.PerUnit)
+            if (Model.SelectedItem.ChargeType == ChargeType.QuantityXDeliveryQuantity)
             {
                 if (_deliveryQuantity > 0)
                 {

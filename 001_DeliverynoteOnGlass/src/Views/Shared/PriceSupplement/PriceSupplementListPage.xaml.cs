@@ -63,8 +63,8 @@ namespace DeliverynoteOnGlass.Views.Shared.PriceSupplement
                 Model.SelectedItem = priceSupplement;
                 //The quantity for the dialogue is taken from the note detail by default.
                 var quantity = _selectedNote.DeliveryNoteDetail?.DeliveryQuantity;
-                //External mounting proposals and incoming acceptance proposals take the quantity of the note itself.
-                if (_selectedNote.NoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.MountingProposalExternal || (_selectedNote?.NoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.AcceptanceProposal && _selectedNote?.DeliveryDirection == DeliveryNoteWebService.Common.Enums.DeliveryDirection.Incoming))
+                //Hourly-paid notes and incoming bulk notes take the quantity of the note itself.
+                if (_selectedNote.NoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.HourlyPaidTaskDelivery || (_selectedNote?.NoteType == DeliveryNoteWebService.Common.Enums.DeliveryNoteType.Gravel && _selectedNote?.DeliveryDirection == DeliveryNoteWebService.Common.Enums.DeliveryDirection.Incoming))
                 {
                     quantity = _selectedNote.DeliveryNote.DeliveryQuantity;
                 }
