@@ -116,6 +116,64 @@ namespace DeliverynoteOnGlass.Tests
             Assert.NotEmpty(sent.RecipientSignature);
         }
 
+        [Theory]
+        [InlineData("1004")]
+        [InlineData("1006")]
+        public async Task TapOnTheCardsRecipientSignatureOpensTheSignaturesTab(string no)
+        {
+            var page = await Screen.OpenAsync(no, 3);
+
+            await AppFixture.WaitForAsync(() => Screen.Find<DetailSignaturePage>(page) != null);
+            Assert.Equal(2, await Host.InvokeAsync(() => Model(page).CurrentTabIndex));
+            await BackAsync();
+        }
+
+        [Fact]
+        public async Task RealQuantityTypedOnTheDirectionsNoteIsTaken()
+        {
+            var page = await OpenAsync("1006");
+            var main = await TabAsync<DirectionsNoteDetailMainPage>(page, 0);
+
+            AppFixture.Answers.Enqueue(("OK", "7"));
+            await ClickAsync(main, "DirectionsNoteRealQuantity");
+
+            await AppFixture.WaitForAsync(() => Model(page).DirectionsDeliveryQuantity == 7);
+            await BackAsync();
+        }
+
+        [Fact]
+        public async Task FinalPumpedQuantityShowsWhenThePumpNoteIsOpenedAgain()
+        {
+            var page = await OpenAsync("1002");
+            var main = await TabAsync<DetailMainPageForPumpNote>(page, 0);
+            AppFixture.Answers.Enqueue(("OK", "13.5"));
+            await ClickAsync(main, "FinalPumpedTargetQuantity");
+            await AppFixture.WaitForAsync(() => Model(page).DeliveryQuantityBehavior.Value == 13.5);
+            await SaveAsync(page);
+
+            page = await OpenAsync("1002");
+
+            Assert.True(await Host.InvokeAsync(() => Model(page).ShowFinalDeliveredQuantity));
+            Assert.Equal(13.5, await Host.InvokeAsync(() => Model(page).DeliveryQuantityBehavior.Value));
+            await BackAsync();
+        }
+
+        [Fact]
+        public async Task SiloDepartureIsKeptWhenTheNoteIsOpenedAgain()
+        {
+            var page = await OpenAsync("1008");
+            var main = await TabAsync<SiloDetailMainPage>(page, 0);
+            await Host.InvokeAsync(() => Screen.All<TimeButtonControl>(main).ElementAt(1).ButtonCommand.Execute(null));
+            var departure = await Host.InvokeAsync(() => Model(page).ConstructionSiteDepartureDateTime);
+            Assert.NotNull(departure);
+            await SaveAsync(page);
+
+            page = await OpenAsync("1008");
+
+            Assert.Equal(departure, await Host.InvokeAsync(() => Model(page).ConstructionSiteDepartureDateTime));
+            await BackAsync();
+        }
+
         [Fact]
         public async Task NoticeTypedOnThePumpNoteIsSavedAsAnImage()
         {

@@ -61,10 +61,10 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         /// <summary>
-        /// Taps the header of the note's card on the active list as the screen does and gives the
-        /// landing page that opens.
+        /// Taps the header of the note's card on the active list as the screen does (or its tap area
+        /// with the index: 1 factory, 2 driver, 3 recipient signature) and gives the landing page that opens.
         /// </summary>
-        public static async Task<LandingPageBase> OpenAsync(string no)
+        public static async Task<LandingPageBase> OpenAsync(string no, int area = 0)
         {
             var shell = await Host.InvokeAsync(() => Host.CurrentPage as AppShell);
             if (shell == null || App.UserMail != "driver@example.com")
@@ -78,8 +78,8 @@ namespace DeliverynoteOnGlass.Tests
                 var card = (View)list.ItemTemplate.CreateContent();
                 card.Parent = list;
                 card.BindingContext = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
-                var header = All<View>(card).First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
-                header.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(header);
+                var tapped = All<View>(card).Where(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()).ElementAt(area);
+                tapped.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tapped);
             });
             await AppFixture.WaitForAsync(() => Host.CurrentPage is LandingPageBase);
             return await Host.InvokeAsync(() => (LandingPageBase)Host.CurrentPage);
