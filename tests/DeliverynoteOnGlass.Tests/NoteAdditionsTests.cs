@@ -238,5 +238,30 @@ namespace DeliverynoteOnGlass.Tests
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
+
+        [Fact]
+        public async Task WaitAndBreakButtonsShowTheirSumsAndFollowAnEdit()
+        {
+            var page = await OpenAsync<DirectionsNoteDetailMainPage>("1006");
+            var buttons = await Host.InvokeAsync(() => All<ActivityButtonControl>(page).ToList());
+            Func<ActivityButtonControl, string> shown = b => All<Label>(b).First(l => l.IsVisible).Text;
+            AppFixture.Answers.Enqueue(("OK", "15"));
+            await Host.InvokeAsync(() => Tap(buttons[1]));
+            await AppFixture.WaitForAsync(() => shown(buttons[1]) == "15 minutes");
+            AppFixture.Answers.Enqueue(("OK", "10"));
+            await Host.InvokeAsync(() => Tap(buttons[2]));
+            await AppFixture.WaitForAsync(() => shown(buttons[2]) == "10 minutes");
+
+            // The Activity tab's row of the wait: swipe, edit, 20 minutes.
+            await Host.InvokeAsync(() => All<LazyTabView>(Host.CurrentPage).First().SelectedIndex = 2);
+            Func<SwipeView> waitRow = () => All<ActivityPage>(Host.CurrentPage).SelectMany(All<SwipeView>).FirstOrDefault(s => ((dynamic)s.BindingContext).Quantity == 15);
+            await AppFixture.WaitForAsync(() => waitRow() != null);
+            await Host.InvokeAsync(() => Tap(All<View>(waitRow().RightItems.Cast<SwipeItemView>().ElementAt(1).Content).First(v => v.GestureRecognizers.Any())));
+            await EnterAsync<ActivityEntryPage>(null, "20");
+
+            await AppFixture.WaitForAsync(() => shown(buttons[1]) == "20 minutes" && shown(buttons[2]) == "10 minutes");
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
     }
 }

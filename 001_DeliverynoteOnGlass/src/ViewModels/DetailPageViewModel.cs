@@ -532,6 +532,7 @@ namespace DeliverynoteOnGlass.ViewModels
 
         public void UpdateActivities()
         {
+            RaiseActivityPropertyChanged();
             SetDeliveryQuantity();
         }
 

@@ -125,10 +125,6 @@ namespace DeliverynoteOnGlass.Views.Shared.Controls
 
             if (oldValue != newValue)
             {
-                if (newValue is string value)
-                {
-                    buttonCtrl.ActivityButtonValue = value;
-                }
                 // HaveValue is computed, so nothing raises a change for it on its own; without
                 // this call the two labels bound to it would keep showing whichever of caption or
                 // value was visible before.
