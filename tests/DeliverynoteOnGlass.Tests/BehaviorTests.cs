@@ -113,5 +113,29 @@ namespace DeliverynoteOnGlass.Tests
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
+
+        [Fact]
+        public async Task DriverSignatureTakenOverInImmediateSaveReachesTheBackend()
+        {
+            await AddNoteAsync("3111", "ImmediateSaveBehavior", new { ImmediateSave = true });
+            var page = await Screen.OpenAsync("3111");
+            await Host.InvokeAsync(() => Screen.Find<LazyTabView>(page).SelectedIndex = Screen.Find<LazyTabView>(page).TabItems.Count - 1);
+            await AppFixture.WaitForAsync(() => Screen.Find<DetailSignaturePage>(page) != null);
+            await Host.InvokeAsync(() =>
+            {
+                var signatures = Screen.Find<DetailSignaturePage>(page);
+                Screen.Find<CustomTabControl>(signatures).SelectedIndex = 1;
+                signatures.FindByName<SignaturePadView>("DriverSignature").AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
+                Screen.Find<Button>(signatures, b => b.IsVisible && b.Text == Model(page).Resources["Overtake"]).SendClicked();
+            });
+
+            for (int i = 0; i < 50 && (await App.RestService.GetDeliveryNoteDataAsync(3111)).DriverSignature?.Length > 0 != true; i++)
+            {
+                await Task.Delay(200);
+            }
+            Assert.NotEmpty((await App.RestService.GetDeliveryNoteDataAsync(3111)).DriverSignature);
+            await Host.BackAsync();
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
+        }
     }
 }

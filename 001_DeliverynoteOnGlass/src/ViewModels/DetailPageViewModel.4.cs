@@ -441,11 +441,11 @@ namespace DeliverynoteOnGlass.ViewModels
                 // A missing stored signature is treated as empty, so SequenceEqual has an array to
                 // compare against and any drawn signature counts as changed.
                 SelectedDeliveryNote.DriverSignature ??= new byte[0];
-                SelectedLocalNote.IsDriverSignatureChanged = !SelectedDeliveryNote.DriverSignature
+                SelectedLocalNote.IsDriverSignatureChanged |= !SelectedDeliveryNote.DriverSignature
                     .SequenceEqual(driverSignatureStream);
 
-                // An unchanged driver signature leaves the whole method, so the operator and
-                // recipient pads are not read in that call.
+                // A driver signature neither changed nor taken over leaves the whole method, so
+                // the operator and recipient pads are not read in that call.
                 if (!SelectedLocalNote.IsDriverSignatureChanged)
                     return;
 
