@@ -124,7 +124,7 @@ namespace DeliverynoteOnGlass.Tests
             var page = await Screen.OpenAsync(no, 3);
 
             await AppFixture.WaitForAsync(() => Screen.Find<DetailSignaturePage>(page) != null);
-            Assert.Equal(2, await Host.InvokeAsync(() => Model(page).CurrentTabIndex));
+            Assert.Equal(2, await Host.InvokeAsync(() => Screen.Find<CustomTabControl>(Screen.Find<DetailSignaturePage>(page)).SelectedIndex));
             await BackAsync();
         }
 
