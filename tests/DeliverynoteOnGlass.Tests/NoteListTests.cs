@@ -93,5 +93,34 @@ namespace DeliverynoteOnGlass.Tests
 
             await PullUntilListedAsync(await Host.InvokeAsync(() => (AppShell)Host.CurrentPage), "2003");
         }
+
+        [Fact]
+        public async Task PumpNoteWithTwoNestedNotesAndBulkNoteWithWeightsArriveInTheLocalStoreWithThoseFields()
+        {
+            // The dispatcher adds a pump note with two mixer notes on it and a bulk note.
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
+            var notes = (JArray)data["Notes"];
+            foreach (var (of, id, master) in new[] { ("1002", 2011, 0), ("1003", 2012, 2011), ("1003", 2013, 2011), ("1004", 2014, 0) })
+            {
+                var note = (JObject)notes.First(n => (string)n["No"] == of).DeepClone();
+                note["Id"] = id;
+                note["No"] = id.ToString();
+                note["MasterNoteId"] = master;
+                notes.Add(note);
+            }
+            File.WriteAllText(_fixture.DataFile, data.ToString());
+
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2011") && Screen.Lists(shell, "2014"));
+            var pump = await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2011);
+            var bulk = await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2014);
+
+            Assert.Equal(new[] { "2012", "2013" }, pump.ConcreteDeliveryNotes.Select(n => n.DeliveryNote.No).OrderBy(n => n));
+            Assert.Equal(16, pump.ConcreteDeliveryNotes.Sum(n => n.DeliveryNote.DeliveryQuantity));
+            Assert.Equal(12500, bulk.BulkMaterialNote.Nettoweight);
+            Assert.Equal(26500, bulk.BulkMaterialNote.Bruttoweight);
+            Assert.Equal("W-778", bulk.BulkMaterialNote.WeighingreferenceNo);
+        }
     }
 }

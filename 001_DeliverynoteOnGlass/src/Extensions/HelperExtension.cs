@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using DeliverynoteOnGlass.Dtos;
 
 namespace DeliverynoteOnGlass.Extensions
@@ -14,13 +15,14 @@ namespace DeliverynoteOnGlass.Extensions
     public static class HelperExtension
     {
         /// <summary>
-        /// Converts by a JSON round trip, so only properties whose names match between the two
-        /// types carry over.
+        /// Reads the note of a sync entry, as the backend sent it, as T, so the fields of the
+        /// note's own type carry over.
         /// </summary>
-        public static T GetDto<T>(this DeliveryNoteWebService.Common.Dtos.NoteActionWithoutInnerJsonDto note)
+        public static T GetDto<T>(this JObject noteAction)
         {
-            if (note.DeliveryNote == null) throw new ArgumentNullException(nameof(note.DeliveryNote));
-            return JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(note.DeliveryNote));
+            JToken note = noteAction.GetValue("DeliveryNote", StringComparison.OrdinalIgnoreCase);
+            if (note == null || note.Type == JTokenType.Null) throw new ArgumentNullException("DeliveryNote");
+            return note.ToObject<T>();
         }
         /// <summary>
         /// Case-insensitive: "d" gives 1, "r" gives 2, and any other text gives 0.

@@ -9,6 +9,7 @@ using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Repository;
 using DeliverynoteOnGlass.ViewModels;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Serilog.Events;
 using System;
 using System.Collections.Generic;
@@ -343,10 +344,12 @@ namespace DeliverynoteOnGlass.Service
                     return SynchronizationResult.NoDataAvailable;
                 }
 
-                var noteActions = JsonConvert.DeserializeObject<List<NoteActionWithoutInnerJsonDto>>(
+                // Each entry is kept as JSON, so its note reaches GetDto with the fields of its own type.
+                var noteActions = JsonConvert.DeserializeObject<List<JObject>>(
                     allDifferentNotesFromBackend, new JsonSerializerSettings
                     {
-                        TypeNameHandling = TypeNameHandling.None
+                        TypeNameHandling = TypeNameHandling.None,
+                        DateParseHandling = DateParseHandling.None
                     });
 
                 if (noteActions == null)
@@ -362,13 +365,14 @@ namespace DeliverynoteOnGlass.Service
                     return SynchronizationResult.NoDataAvailable;
                 }
 
-                foreach (NoteActionWithoutInnerJsonDto dto in noteActions)
+                foreach (JObject entry in noteActions)
                 {
+                    NoteActionWithoutInnerJsonDto dto = entry.ToObject<NoteActionWithoutInnerJsonDto>();
                     // A Summary entry is removed, along with its PDF, before any handling below.
                     // When nothing else matches its type, only the NoteChanged event follows.
                     if (dto.NoteType == DeliveryNoteType.Summary)
                     {
-                        ConcreteNoteDto note = HelperExtension.GetDto<ConcreteNoteDto>(dto);
+                        ConcreteNoteDto note = HelperExtension.GetDto<ConcreteNoteDto>(entry);
 
                         LocalNote localNote = note.ToLocalNote(mailAddress);
                         var data = await _noteRepository.QueryAsync(x => localNote.Id == x.BackendId);
@@ -393,7 +397,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.Pump)
                     {
-                        PumpNoteDto pump = HelperExtension.GetDto<PumpNoteDto>(dto);
+                        PumpNoteDto pump = HelperExtension.GetDto<PumpNoteDto>(entry);
 
                         LocalNote localNote = pump.ToLocalNote(mailAddress, dto.ActionType);
 
@@ -425,7 +429,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.Concrete)
                     {
-                        ConcreteNoteDto concrete = HelperExtension.GetDto<ConcreteNoteDto>(dto);
+                        ConcreteNoteDto concrete = HelperExtension.GetDto<ConcreteNoteDto>(entry);
 
                         LocalNote localNote = concrete.ToLocalNote(mailAddress);
 
@@ -448,7 +452,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.Gravel)
                     {
-                        BulkMaterialNoteDto concrete = HelperExtension.GetDto<BulkMaterialNoteDto>(dto);
+                        BulkMaterialNoteDto concrete = HelperExtension.GetDto<BulkMaterialNoteDto>(entry);
 
                         LocalNote localNote = concrete.ToLocalNote(mailAddress);
 
@@ -471,7 +475,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.HourlyPaidTaskDelivery)
                     {
-                        HourlyPaidTaskDto concrete = HelperExtension.GetDto<HourlyPaidTaskDto>(dto);
+                        HourlyPaidTaskDto concrete = HelperExtension.GetDto<HourlyPaidTaskDto>(entry);
 
                         LocalNote localNote = concrete.ToLocalNote(mailAddress);
 
@@ -497,7 +501,7 @@ namespace DeliverynoteOnGlass.Service
                     {
                         // Skip tasks arrive with the same shape as hourly paid tasks but are
                         // mapped through ToLocalNoteSkip.
-                        HourlyPaidTaskDto concrete = HelperExtension.GetDto<HourlyPaidTaskDto>(dto);
+                        HourlyPaidTaskDto concrete = HelperExtension.GetDto<HourlyPaidTaskDto>(entry);
 
                         LocalNote localNote = concrete.ToLocalNoteSkip(mailAddress);
 
@@ -520,7 +524,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.Mortar)
                     {
-                        DeliveryNoteRootDto mortar = HelperExtension.GetDto<DeliveryNoteRootDto>(dto);
+                        DeliveryNoteRootDto mortar = HelperExtension.GetDto<DeliveryNoteRootDto>(entry);
 
                         LocalNote localNote = mortar.ToLocalNote(mailAddress);
 
@@ -543,7 +547,7 @@ namespace DeliverynoteOnGlass.Service
 
                     if (dto.NoteType == DeliveryNoteType.Silo)
                     {
-                        SiloNoteDto silo = HelperExtension.GetDto<SiloNoteDto>(dto);
+                        SiloNoteDto silo = HelperExtension.GetDto<SiloNoteDto>(entry);
 
                         LocalNote localNote = silo.ToLocalNote(mailAddress);
 
