@@ -39,6 +39,7 @@ namespace Backend
 
         private static readonly string[] _meta = { "User", "Done", "MasterNoteId", "ModifiedDate", "Attachments" };
         private static readonly Dictionary<string, string> _renamed = new() { ["ConstructionSiteDepatureDateTime"] = "ConstructionSiteDepartureDateTime", ["PumpDuration"] = "PumpDurationTime" };
+        private static readonly Dictionary<string, string> _pumpTimes = new() { ["ConstructionSiteDischargingDateTimeBegin"] = "PumpBegin", ["ConstructionSiteDischargingDateTimeEnd"] = "PumpEnd" };
         private readonly object _lock = new();
         private readonly string _path;
         private readonly TimeSpan _tokenLifetime;
@@ -290,6 +291,11 @@ namespace Backend
                 foreach (var p in times.Properties().Where(p => p.Value.Type != JTokenType.Null))
                 {
                     n[_renamed.GetValueOrDefault(p.Name, p.Name)] = p.Value is JValue { Value: DateTimeOffset d } ? d.TimeOfDay.ToString() : p.Value.DeepClone();
+                    // A pump note's discharging times are its pump times, which it is served with.
+                    if ((int)n["NoteType"] == (int)DeliveryNoteType.Pump && _pumpTimes.TryGetValue(p.Name, out var pumpTime))
+                    {
+                        n[pumpTime] = n[p.Name].DeepClone();
+                    }
                 }
             }
             if (body["HandwrittenNotice"] is JObject notice)
