@@ -207,7 +207,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 InitPumpNote();
             }
 
-            if (SelectedLocalNote.NoteType == DeliveryNoteType.Mortar)
+            if (SelectedLocalNote.NoteType == DeliveryNoteType.Concrete)
             {
                 UpdateDependentNotes();
             }
