@@ -693,7 +693,7 @@ namespace DeliverynoteOnGlass.Service
 
                     // Dependent notes are announced with the id of the note already stored, and
                     // the updated note.
-                    if (dto.NoteType == DeliveryNoteType.Summary || (dto.NoteType == DeliveryNoteType.Concrete && note.ConcreteDeliveryNotes.Any()))
+                    if (dto.NoteType == DeliveryNoteType.Pump || (dto.NoteType == DeliveryNoteType.Concrete && note.ConcreteDeliveryNotes.Any()))
                     {
                         ContentManager.Instance.RaiseNewDependentNoteEvent(localNote.Id, note);
                     }
