@@ -241,5 +241,23 @@ namespace DeliverynoteOnGlass.Tests
             await Host.BackAsync();
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
+
+        [Fact]
+        public async Task RealTargetQuantityAndSurchargeOfAnIncomingBulkNoteReachTheBackend()
+        {
+            var page = await OpenAsync<BulkMaterialIncomingDetailMainPage>("1010");
+
+            AppFixture.Answers.Enqueue(("OK", "7,5"));
+            await PressAsync(page, "DirectionsNoteRealQuantity");
+            await AppFixture.WaitForAsync(() => Model(page).DirectionsDeliveryQuantity == 7.5);
+            await PressAsync(page, "NewSurcharge");
+            await PickAsync<PriceSupplementListPage>("Z100");
+            await EnterAsync<PriceSupplementEntryPage>("2");
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is PriceSupplementListPage);
+            await Host.BackAsync();
+            await SaveAsync(page);
+
+            await BackendNoteAsync(1010, n => (double)n["DeliveryQuantity"] == 7.5 && Has(n, "Articles", a => (string)a["No"] == "Z100" && (double)a["Quantity"] == 2));
+        }
     }
 }
