@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Controls;
+using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Droid.DetailLandingPages;
@@ -41,6 +42,12 @@ namespace DeliverynoteOnGlass.Tests
             await Host.InvokeAsync(() => Screen.Find<Button>(Screen.Find<DetailMenuControl>(page), b => b.Text == "Save").SendClicked());
             await AppFixture.WaitForAsync(() => Host.CurrentPage is AppShell);
         }
+
+        /// <summary>
+        /// Waits until the list holds the note as saved, as the driver sees it before opening it again.
+        /// </summary>
+        private static Task ListedAsync(string no, Func<LocalNote, bool> saved) =>
+            AppFixture.WaitForAsync(() => ((AppShell)Host.CurrentPage).Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == no && saved(n)));
 
         private static async Task BackAsync()
         {
@@ -150,6 +157,7 @@ namespace DeliverynoteOnGlass.Tests
             await ClickAsync(main, "FinalPumpedTargetQuantity");
             await AppFixture.WaitForAsync(() => Model(page).DeliveryQuantityBehavior.Value == 13.5);
             await SaveAsync(page);
+            await ListedAsync("1002", n => n.SummaryDeliveryNote?.DeliveryQuantity == 13.5);
 
             page = await OpenAsync("1002");
 
@@ -167,6 +175,7 @@ namespace DeliverynoteOnGlass.Tests
             var departure = await Host.InvokeAsync(() => Model(page).ConstructionSiteDepartureDateTime);
             Assert.NotNull(departure);
             await SaveAsync(page);
+            await ListedAsync("1008", n => n.SiloNote?.ConstructionSiteDepartureDateTime == departure);
 
             page = await OpenAsync("1008");
 
