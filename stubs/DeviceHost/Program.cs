@@ -245,10 +245,10 @@ namespace DeviceHost
                     Add($"label \"{LabelText(label)}\"", label);
                     break;
                 case Entry entry:
-                    Add($"entry \"{entry.Text}\" ({entry.Placeholder})", entry);
+                    Add($"entry \"{entry.Text}\" ({entry.Placeholder})", entry, () => entry.Focus());
                     break;
                 case Editor editor:
-                    Add($"editor \"{editor.Text}\"", editor);
+                    Add($"editor \"{editor.Text}\"", editor, () => editor.Focus());
                     break;
                 case Button button:
                     Add($"button \"{button.Text}\"", button, button.SendClicked);

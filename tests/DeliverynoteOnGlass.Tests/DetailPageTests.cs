@@ -126,6 +126,7 @@ namespace DeliverynoteOnGlass.Tests
         [Theory]
         [InlineData("1004")]
         [InlineData("1006")]
+        [InlineData("1002")]
         public async Task TapOnTheCardsRecipientSignatureOpensTheSignaturesTab(string no)
         {
             var page = await Screen.OpenAsync(no, 3);

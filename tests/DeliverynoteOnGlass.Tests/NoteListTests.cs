@@ -47,6 +47,23 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2001"));
         }
 
+        [Fact]
+        public async Task NoteMarkedForDeletionByTheBackendLeavesTheLocalStore()
+        {
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            AddNote("2021");
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2021"));
+
+            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
+            data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = 89;
+            File.WriteAllText(_fixture.DataFile, data.ToString());
+
+            await AppFixture.WaitForAsync(() => !Screen.Lists(shell, "2021"));
+            Assert.Null(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2021));
+            Assert.True(Screen.Lists(shell, "1004"));
+        }
+
         /// <summary>
         /// The user pulls (again while a pull finds nothing new) until the note is listed.
         /// </summary>

@@ -368,9 +368,9 @@ namespace DeliverynoteOnGlass.Service
                 foreach (JObject entry in noteActions)
                 {
                     NoteActionWithoutInnerJsonDto dto = entry.ToObject<NoteActionWithoutInnerJsonDto>();
-                    // A Summary entry is removed, along with its PDF, before any handling below.
-                    // When nothing else matches its type, only the NoteChanged event follows.
-                    if (dto.NoteType == DeliveryNoteType.Summary)
+                    // An entry marked for deletion is removed, along with its PDF, before any
+                    // handling below. Nothing else matches its type, so only the NoteChanged event follows.
+                    if (dto.NoteType == DeliveryNoteType.MarkNoteToDelete)
                     {
                         ConcreteNoteDto note = HelperExtension.GetDto<ConcreteNoteDto>(entry);
 
@@ -391,7 +391,7 @@ namespace DeliverynoteOnGlass.Service
                         }
                     }
 
-                    // One NoteChangedEventArgs is raised for every entry, including Summary and
+                    // One NoteChangedEventArgs is raised for every entry, including deleted and
                     // unknown types, in which case it holds only the modification date.
                     NoteChangedEventArgs args = new NoteChangedEventArgs { LastModificationDate = dto.ModifiedDate };
 

@@ -25,6 +25,8 @@ public partial class DetailLandingPageForSummaryNote : LandingPageBase
     {
         InitializeComponent();
 
+        SetRightSignatureTabIndex(localNote, signatureClicked, index);
+
         // Takes the last tab as the signature tab, so the signatures tab must stay last in the
         // XAML.
         Model.DataModel.SignatureTabIndex = _LazyTabView.TabItems.Count - 1;
