@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using DeviceHost;
 using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -34,6 +35,16 @@ namespace DeliverynoteOnGlass.Tests
         public string BackendUrl { get; private set; }
         public string DataFile => Path.Combine(Folder, "data.json");
         public App App { get; private set; }
+
+        /// <summary>
+        /// Changes the backend's data file as the dispatcher does; the backend reloads it and tells the app.
+        /// </summary>
+        public void ChangeData(Action<JObject> change)
+        {
+            var data = JObject.Parse(File.ReadAllText(DataFile));
+            change(data);
+            File.WriteAllText(DataFile, data.ToString());
+        }
 
         public async Task InitializeAsync()
         {

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Controls;
@@ -33,15 +32,16 @@ namespace DeliverynoteOnGlass.Tests
         private async Task AddNoteAsync(string no, string behavior, object payLoad, Action<JObject> change = null)
         {
             var shell = await Screen.LoggedInAsync();
-            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
-            var notes = (JArray)data["Notes"];
-            var note = (JObject)notes.First(n => (string)n["No"] == "1001").DeepClone();
-            note["Id"] = int.Parse(no);
-            note["No"] = no;
-            note["Behaviors"] = JArray.FromObject(new[] { new { Name = behavior, TenantName = "DEMO", PayLoad = JObject.FromObject(payLoad).ToString() } });
-            change?.Invoke(note);
-            notes.Add(note);
-            File.WriteAllText(_fixture.DataFile, data.ToString());
+            _fixture.ChangeData(data =>
+            {
+                var notes = (JArray)data["Notes"];
+                var note = (JObject)notes.First(n => (string)n["No"] == "1001").DeepClone();
+                note["Id"] = int.Parse(no);
+                note["No"] = no;
+                note["Behaviors"] = JArray.FromObject(new[] { new { Name = behavior, TenantName = "DEMO", PayLoad = JObject.FromObject(payLoad).ToString() } });
+                change?.Invoke(note);
+                notes.Add(note);
+            });
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, no));
         }
 

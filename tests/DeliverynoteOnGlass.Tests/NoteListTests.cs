@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Service;
@@ -26,14 +25,15 @@ namespace DeliverynoteOnGlass.Tests
         /// </summary>
         private void AddNote(string no, Action<JObject> change = null)
         {
-            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
-            var notes = (JArray)data["Notes"];
-            var note = (JObject)notes.First(n => (string)n["No"] == "1004").DeepClone();
-            note["Id"] = int.Parse(no);
-            note["No"] = no;
-            change?.Invoke(note);
-            notes.Add(note);
-            File.WriteAllText(_fixture.DataFile, data.ToString());
+            _fixture.ChangeData(data =>
+            {
+                var notes = (JArray)data["Notes"];
+                var note = (JObject)notes.First(n => (string)n["No"] == "1004").DeepClone();
+                note["Id"] = int.Parse(no);
+                note["No"] = no;
+                change?.Invoke(note);
+                notes.Add(note);
+            });
         }
 
         [Fact]
@@ -55,9 +55,7 @@ namespace DeliverynoteOnGlass.Tests
             AddNote("2021");
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2021"));
 
-            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
-            data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = 89;
-            File.WriteAllText(_fixture.DataFile, data.ToString());
+            _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = 89);
 
             await AppFixture.WaitForAsync(() => !Screen.Lists(shell, "2021"));
             Assert.Null(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2021));
@@ -144,17 +142,18 @@ namespace DeliverynoteOnGlass.Tests
             // The dispatcher adds a pump note with two mixer notes on it and a bulk note.
             var shell = await Screen.LoggedInAsync();
             await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
-            var data = JObject.Parse(File.ReadAllText(_fixture.DataFile));
-            var notes = (JArray)data["Notes"];
-            foreach (var (of, id, master) in new[] { ("1002", 2011, 0), ("1003", 2012, 2011), ("1003", 2013, 2011), ("1004", 2014, 0) })
+            _fixture.ChangeData(data =>
             {
-                var note = (JObject)notes.First(n => (string)n["No"] == of).DeepClone();
-                note["Id"] = id;
-                note["No"] = id.ToString();
-                note["MasterNoteId"] = master;
-                notes.Add(note);
-            }
-            File.WriteAllText(_fixture.DataFile, data.ToString());
+                var notes = (JArray)data["Notes"];
+                foreach (var (of, id, master) in new[] { ("1002", 2011, 0), ("1003", 2012, 2011), ("1003", 2013, 2011), ("1004", 2014, 0) })
+                {
+                    var note = (JObject)notes.First(n => (string)n["No"] == of).DeepClone();
+                    note["Id"] = id;
+                    note["No"] = id.ToString();
+                    note["MasterNoteId"] = master;
+                    notes.Add(note);
+                }
+            });
 
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2011") && Screen.Lists(shell, "2014"));
             var pump = await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2011);

@@ -44,14 +44,15 @@ namespace DeliverynoteOnGlass.Tests
             if (!OrderNotes.Any(n => (string)n["No"] == "3001"))
             {
                 await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
-                var data = Data;
-                var note = (JObject)data["Notes"].First(n => (string)n["No"] == "1004").DeepClone();
-                note["Id"] = 3001;
-                note["No"] = "3001";
-                note["DayOrderNo"] = "TO-4711";
-                note["PlantName"] = "Plant North";
-                ((JArray)data["Notes"]).Add(note);
-                File.WriteAllText(_fixture.DataFile, data.ToString());
+                _fixture.ChangeData(data =>
+                {
+                    var note = (JObject)data["Notes"].First(n => (string)n["No"] == "1004").DeepClone();
+                    note["Id"] = 3001;
+                    note["No"] = "3001";
+                    note["DayOrderNo"] = "TO-4711";
+                    note["PlantName"] = "Plant North";
+                    ((JArray)data["Notes"]).Add(note);
+                });
             }
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "3001") && shell.Model.HaveOrders);
             await Host.InvokeAsync(() => Screen.Find<ImageButton>(shell, b => (b.Source as FileImageSource)?.File == "transportorder_btt.png").SendClicked());
