@@ -114,7 +114,9 @@ namespace Backend
                     _fileNotes[id] = (JObject)n.DeepClone();
                     if (n["ModifiedDate"] == null || old != null && JToken.DeepEquals(old["ModifiedDate"], n["ModifiedDate"]))
                     {
-                        n["ModifiedDate"] = Now();
+                        // A change within the second of the date served last still gets a later date, or the app would not fetch it.
+                        var served = (DateTime?)_notes.GetValueOrDefault(id)?["ModifiedDate"];
+                        n["ModifiedDate"] = served >= Now() ? served.Value.AddSeconds(1) : Now();
                     }
                     var pdf = n["PdfFile"] as JObject;
                     var oldPdf = old?["PdfFile"] as JObject;
