@@ -67,25 +67,26 @@ namespace DeliverynoteOnGlass
 
         private async Task CheckIfUserIsLogedInAtAppStart()
         {
-            // This checks the user state before preferences are loaded at the next step. A missing
-            // user, or one not marked as logged in, goes straight to login without reading the
-            // token.
-            if (LoginManager.User == null || !LoginManager.User.IsUserLoggedInOnApp)
-            {
-                await ReturnToLoginView();
-                return;
-            }
-
             try
             {
                 await LoginManager.GetUserDataFromPreferences();
+
+                // This checks the user state after preferences are loaded. A missing
+                // user, or one not marked as logged in, goes straight to login without reading the
+                // token.
+                if (LoginManager.User == null || !LoginManager.User.IsUserLoggedInOnApp)
+                {
+                    await ReturnToLoginView();
+                    return;
+                }
+
                 // Building the token parses the stored string. A null or malformed token throws
-                // here, the catch below only logs it, and no screen is opened.
+                // here, and the catch below logs it and opens the login screen.
                 JwtSecurityToken securityToken = new JwtSecurityToken(LoginManager.User.IdentityServiceToken);
 
                 // A token whose validity window does not include the current time sends the user
                 // to the login screen. Otherwise the filter screen is opened.
-                if (securityToken.ValidFrom > DateTime.Now || securityToken.ValidTo < DateTime.Now)
+                if (securityToken.ValidFrom > DateTime.UtcNow || securityToken.ValidTo < DateTime.UtcNow)
                 {
                     await ReturnToLoginView();
                 }
@@ -99,6 +100,7 @@ namespace DeliverynoteOnGlass
             catch (Exception ex)
             {
                 LogConnector.Instance.Log(ex, LoggingLevel.Error);
+                await ReturnToLoginView();
             }
         }
 
