@@ -31,15 +31,17 @@ namespace DeliverynoteOnGlass.Controls
             get => (int)GetValue(SelectedIndexProperty);
             set
             {
-                // When the value differs, SetValue also runs
+                // When the value differs, SetValue runs
                 // OnTabControlSelectedIndexPropertyChanged, which applies content, indicator and
-                // the event for the new value as well.
+                // the event for the new value. An unchanged value raises no property change, so
+                // it is applied here again.
+                if (SelectedIndex == value)
+                {
+                    SetContent(value);
+                    SetIndicator(value);
+                    SelectionChanged?.Invoke(this, value);
+                }
                 SetValue(SelectedIndexProperty, value);
-
-                SetContent(value);
-                SetIndicator(value);
-
-                SelectionChanged?.Invoke(this, value);
             }
         }
 
@@ -52,7 +54,7 @@ namespace DeliverynoteOnGlass.Controls
         public double TabStripHeight
         {
             get => (double)GetValue(TabStripHeightProperty);
-            set { SetValue(TabStripHeightProperty, value); _tabStrip.HeightRequest = value; }
+            set { SetValue(TabStripHeightProperty, value); if (_tabStrip is not null) _tabStrip.HeightRequest = value; }
         }
 
         public Color TabStripBackgroundColor
@@ -99,7 +101,6 @@ namespace DeliverynoteOnGlass.Controls
             {
                 int value = (int)newValue;
 
-                tabControl.SelectedIndex = value;
                 tabControl.SetIndicator(value);
                 tabControl.SetContent(value);
                 tabControl.SelectionChanged?.Invoke(tabControl, value);
@@ -182,9 +183,9 @@ namespace DeliverynoteOnGlass.Controls
             var tmpTabItems = TabItems.ToList();
             if(tmpTabItems.Count > 0)
             {
-                // A selection still in range is reapplied to the new views, because ReDraw
+                // A visible selection still in range is reapplied to the new views, because ReDraw
                 // replaced _content and the indicators.
-                if(SelectedIndex >= 0 && SelectedIndex < tmpTabItems.Count)
+                if(SelectedIndex >= 0 && SelectedIndex < tmpTabItems.Count && tmpTabItems[SelectedIndex].IsVisible)
                 {
                     SetIndicator(SelectedIndex);
                     SetContent(SelectedIndex);
@@ -265,6 +266,7 @@ namespace DeliverynoteOnGlass.Controls
                 }
 
                 // Creates PropertyChange
+                tmpItem.PropertyChanged -= OnTabItemPropertyChanged;
                 tmpItem.PropertyChanged += OnTabItemPropertyChanged;
 
                 _tabStrip.ColumnDefinitions.Add(new ColumnDefinition
@@ -327,7 +329,7 @@ namespace DeliverynoteOnGlass.Controls
         {
             // The index is treated as a TabItems position, so a hidden tab's content can still be
             // shown here.
-            if(_content == null || TabItems == null || TabItems.Count - 1 < tabIndex)
+            if(_content == null || TabItems == null || tabIndex < 0 || TabItems.Count - 1 < tabIndex)
             {
                 return;
             }
@@ -385,6 +387,8 @@ namespace DeliverynoteOnGlass.Controls
             if (e.PropertyName.Equals(nameof(CustomTabViewItem.Text)) || e.PropertyName.Equals(nameof(CustomTabViewItem.FontSize)))
             {
                 ReDraw();
+                SetIndicator(SelectedIndex);
+                SetContent(SelectedIndex);
             }
         }
 
