@@ -7,35 +7,34 @@ namespace DeliverynoteOnGlass.Controls {
 	[XamlCompilation (XamlCompilationOptions.Compile)]
 	public partial class LocalNoteOverviewContentView : ContentView {
 		/// <summary>
-		/// Each property here is a plain auto-property that keeps its own value. Assigning it from
-		/// code leaves the matching BindableProperty unchanged, so no binding updates and no
-		/// propertyChanged callback runs. Set values through SetValue or XAML bindings when the
-		/// callback must react.
+		/// Each property here is a CLR wrapper over its BindableProperty. Assigning it from
+		/// code calls SetValue, so bindings update and the propertyChanged callback runs.
+		/// Values set through SetValue or XAML bindings are returned by the getters.
 		/// </summary>
-		public LocalNote DeliveryNote { get; set; }
+		public LocalNote DeliveryNote { get => (LocalNote)GetValue(DeliveryNoteProperty); set => SetValue(DeliveryNoteProperty, value); }
 		/// <summary>
-		/// Keep each initializer equal to the default passed to its BindableProperty.Create below.
-		/// Otherwise the CLR value and the bindable value disagree until something is set.
+		/// Each default is the value passed to its BindableProperty.Create below.
+		/// The CLR getters read the bindable value, so both always agree.
 		/// </summary>
-		public int MaxDescriptionLinesToShow { get; set; } = 0;
-		public bool ShowSignatures { get; set; } = false;
-		public bool ShowPumpDetails { get; set; } = false;
-		public bool ShowAdditionalInfo { get; set; } = false;
-		public DateTime HeaderDateTime { get; set; }
-		public bool CanTabAttachment { get; set; } = true;
-		public bool AdditionalInfoIsVisible { get; set; } = false;
-		public bool PumpDetailsAreVisible { get; set; } = false;
-		public bool IsBusy { get; set; } = false;
+		public int MaxDescriptionLinesToShow { get => (int)GetValue(MaxDescriptionLinesToShowProperty); set => SetValue(MaxDescriptionLinesToShowProperty, value); }
+		public bool ShowSignatures { get => (bool)GetValue(ShowSignaturesProperty); set => SetValue(ShowSignaturesProperty, value); }
+		public bool ShowPumpDetails { get => (bool)GetValue(ShowPumpDetailsProperty); set => SetValue(ShowPumpDetailsProperty, value); }
+		public bool ShowAdditionalInfo { get => (bool)GetValue(ShowAdditionalInfoProperty); set => SetValue(ShowAdditionalInfoProperty, value); }
+		public DateTime HeaderDateTime { get => (DateTime)GetValue(HeaderDateTimeProperty); set => SetValue(HeaderDateTimeProperty, value); }
+		public bool CanTabAttachment { get => (bool)GetValue(CanTabAttachmentProperty); set => SetValue(CanTabAttachmentProperty, value); }
+		public bool AdditionalInfoIsVisible { get => (bool)GetValue(AdditionalInfoIsVisibleProperty); set => SetValue(AdditionalInfoIsVisibleProperty, value); }
+		public bool PumpDetailsAreVisible { get => (bool)GetValue(PumpDetailsAreVisibleProperty); set => SetValue(PumpDetailsAreVisibleProperty, value); }
+		public bool IsBusy { get => (bool)GetValue(IsBusyProperty); set => SetValue(IsBusyProperty, value); }
 
-		public bool RouteTappedCommands { get; set; } = false;
+		public bool RouteTappedCommands { get => (bool)GetValue(RouteTappedCommandsProperty); set => SetValue(RouteTappedCommandsProperty, value); }
 
-		public string SignaturesLocalization { get; set; } = "Sig";
-		public string FactoryLocalization { get; set; } = "Fact";
-		public string DriverLocalization { get; set; } = "Driv";
-		public string HeaderLocalization { get; set; } = "Mulde";
-		public string RecipientLocalization { get; set; } = "Recip";
-		public double GridRowSpacing { get; set; } = 6;
-		public bool HavePictures { get; set; } = false;
+		public string SignaturesLocalization { get => (string)GetValue(SignaturesLocalizationProperty); set => SetValue(SignaturesLocalizationProperty, value); }
+		public string FactoryLocalization { get => (string)GetValue(FactoryLocalizationProperty); set => SetValue(FactoryLocalizationProperty, value); }
+		public string DriverLocalization { get => (string)GetValue(DriverLocalizationProperty); set => SetValue(DriverLocalizationProperty, value); }
+		public string HeaderLocalization { get => (string)GetValue(HeaderLocalizationProperty); set => SetValue(HeaderLocalizationProperty, value); }
+		public string RecipientLocalization { get => (string)GetValue(RecipientLocalizationProperty); set => SetValue(RecipientLocalizationProperty, value); }
+		public double GridRowSpacing { get => (double)GetValue(GridRowSpacingProperty); set => SetValue(GridRowSpacingProperty, value); }
+		public bool HavePictures { get => (bool)GetValue(HavePicturesProperty); set => SetValue(HavePicturesProperty, value); }
 
 		/// <summary>
 		/// There is no default value, so it starts as null. Code reached through
@@ -70,8 +69,8 @@ namespace DeliverynoteOnGlass.Controls {
 			 default(bool), BindingMode.TwoWay, propertyChanged: AdditionalInfoIsVisiblePropertyChanged);
 
 		/// <summary>
-		/// This is the only bool property here whose default is true. It matches the initializer
-		/// above.
+		/// This is the only bool property here whose default is true. The CLR wrapper above
+		/// returns it until something is set.
 		/// </summary>
 		public static readonly BindableProperty CanTabAttachmentProperty =
 			 BindableProperty.Create(nameof(CanTabAttachment), typeof(bool), typeof(LocalNoteOverviewContentView),
