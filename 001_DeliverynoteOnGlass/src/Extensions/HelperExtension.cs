@@ -62,7 +62,8 @@ namespace DeliverynoteOnGlass.Extensions
             // property.
             if (contentProperty != null)
             {
-                var items = ((Element)contentProperty.GetValue(element)).GetChildren<T>();
+                var content = (Element)contentProperty.GetValue(element);
+                var items = content != null ? content.GetChildren<T>() : Enumerable.Empty<T>();
                 foreach (var child in items)
                 {
                     yield return child;
