@@ -122,15 +122,26 @@ namespace DeliverynoteOnGlass.Extensions
             }
 
             GCHandle pimage = GCHandle.Alloc(imageAsArray, GCHandleType.Pinned);
-            SKCodec codec = SKCodec.Create(SKData.Create(pimage.AddrOfPinnedObject(), imageAsArray.Length));
-            if (codec == null)
+            try
             {
-                return string.Empty;
+                using (SKData data = SKData.Create(pimage.AddrOfPinnedObject(), imageAsArray.Length))
+                using (SKCodec codec = SKCodec.Create(data))
+                {
+                    if (codec == null)
+                    {
+                        return string.Empty;
+                    }
+
+                    using (SKBitmap bmp = SKBitmap.Decode(codec))
+                    {
+                        return ReadHiddenText(bmp);
+                    }
+                }
             }
-
-            SKBitmap bmp = SKBitmap.Decode(codec);
-
-            return ReadHiddenText(bmp);
+            finally
+            {
+                pimage.Free();
+            }
         }
 
         /// <summary>
