@@ -546,12 +546,11 @@ namespace DeliverynoteOnGlass.Helpers
 
             //Wenn Pumpenende fehlt oder nach der Abfahrt liegt, dann muss Pumpenende geändert werden
             //Pumpenende wird richtiggestellt
-            if (EndIsNeeded || PumpEndFinalTimeOffset > ConstructionSiteDepartureFinalTimeOffset && !DepartureIsNeeded)
+            if ((EndIsNeeded || PumpEndFinalTimeOffset > ConstructionSiteDepartureFinalTimeOffset) && !DepartureIsNeeded)
             {
-                // The && binds tighter than ||. The branch runs when the end is missing, or when
-                // the end lies after an existing departure. Example: end 16:30, departure 16:00
-                // gives end 16:00. If the end is missing, it is set to departure even when
-                // departure is missing too.
+                // The branch runs only when departure exists, and then when the end is missing or
+                // the end lies after departure. Example: end 16:30, departure 16:00
+                // gives end 16:00. If departure is missing, the end is left as it is.
                 PumpEndFinalTimeOffset = ConstructionSiteDepartureFinalTimeOffset;
                 pump.PumpEnd = PumpEndFinalTimeOffset.ToLocalTime().TimeOfDay;
                 dto.PumpEnd = PumpEndFinalTimeOffset.ToLocalTime().TimeOfDay;
