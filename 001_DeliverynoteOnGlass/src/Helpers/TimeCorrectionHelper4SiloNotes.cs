@@ -250,14 +250,14 @@ namespace DeliverynoteOnGlass.Helpers
 			var departureTime = silo.ConstructionSiteDepartureDateTime;
 
 			var tmpArrivalTime = localNote.ConstructionSiteArrivalDateTimeOffset ?? DateTimeOffset.MinValue.Add(arrivalTime);
-			var tmpDepartureTime = localNote.ConstructionSiteDepartureDateTimeOffset ?? DateTimeOffset.MinValue.Add(departureTime);
+			var tmpDepartureTime = departureTime > TimeSpan.Zero ? GetDateTimeOffset(departureTime) : (localNote.ConstructionSiteDepartureDateTimeOffset ?? DateTimeOffset.MinValue.Add(departureTime));
 
 			tmpArrivalTime = AddCurrentDateToOffsetIfNotMinValue(tmpArrivalTime);
 			tmpDepartureTime = AddCurrentDateToOffsetIfNotMinValue(tmpDepartureTime);
 
 			// A missing arrival is also set to the departure time. If departure is missing too,
 			// both stay MinValue.
-			if (isArrivalMinValue || ((tmpArrivalTime > tmpDepartureTime) && isDepartureMinValue == false))
+			if ((isArrivalMinValue && isDepartureMinValue == false) || ((tmpArrivalTime > tmpDepartureTime) && isDepartureMinValue == false))
 			{
 				//set arrivalTime to departureTime
 				tmpArrivalTime = tmpDepartureTime;
@@ -271,6 +271,7 @@ namespace DeliverynoteOnGlass.Helpers
 			if (arrivalTime > departureTime && isArrivalMinValue == false && isDepartureMinValue == false)
 			{
 				tmpArrivalTime = tmpDepartureTime;
+				dto.ConstructionSiteArrivalDateTime = tmpArrivalTime.ToLocalTime().TimeOfDay;
 				localNote.ConstructionSiteArrivalDateTimeOffset = tmpArrivalTime;
 				isChanged = true;
 			}
