@@ -86,6 +86,14 @@ namespace DeliverynoteOnGlass.Helpers
             {
                 dateTimeOffsetDischargeBegin = localNote.ConstructionSiteDischargingDateTimeOffsetBegin.Value;
             }
+            else if (dateTimeOffsetDischargeBegin == default && BeginTime != TimeSpan.Zero)
+            {
+                dateTimeOffsetDischargeBegin = new DateTimeOffset(arrivalDateTimeOffset.Date.Add(BeginTime));
+            }
+            if (dateTimeOffsetEnd == default && endTime != TimeSpan.Zero)
+            {
+                dateTimeOffsetEnd = new DateTimeOffset((localNote.ConstructionSiteDischargingDateTimeOffsetEnd ?? dateTimeOffsetDischargeBegin).Date.Add(endTime));
+            }
 
             // Begin must not come before arrival plus waiting time. If arrival is still before
             // begin, the waiting time shrinks to fill the gap. Otherwise begin moves forward.
@@ -214,10 +222,10 @@ namespace DeliverynoteOnGlass.Helpers
             TimeSpan BeginTime = dto.ConstructionSiteDischargingDateTimeBegin ?? TimeSpan.Zero;
             TimeSpan endTime = dto.ConstructionSiteDischargingDateTimeEnd ?? TimeSpan.Zero;
             DateTimeOffset uOffsetBegin = DateTimeOffsetFromLocalNote(localNote, BeginTime, endTime, arrival, out DateTimeOffset uOffsetEnd, out DateTimeOffset arrivalDateTimeOffset, "CheckDischargeBegin");
-            // Because of operator precedence this reads as (begin before arrival plus wait and
-            // begin set) or arrival unset. In either case arrival becomes begin minus the waiting
-            // time.
-            if ((uOffsetBegin < (arrivalDateTimeOffset.Add(waitingtime))) && !isDischargingDateTimeBegin || arrivalIsMinValue)
+            // For a begin that is set, because of operator precedence this reads as (begin before
+            // arrival plus wait and begin set) or arrival unset. In either case arrival becomes
+            // begin minus the waiting time.
+            if (uOffsetBegin != DateTimeOffset.MinValue && ((uOffsetBegin < (arrivalDateTimeOffset.Add(waitingtime))) && !isDischargingDateTimeBegin || arrivalIsMinValue))
             {
                 arrivalDateTimeOffset = uOffsetBegin.Subtract(waitingtime);
                 // Every DateTimeOffset is at least MinValue, so this test always passes.
