@@ -120,7 +120,7 @@ namespace DeliverynoteOnGlass.Localization
                 // With no saved choice, the device's installed UI language code (e.g. "de") is
                 // used.
                 var savedLanguage = _languageStorage.GetSetting(CultureInfo.InstalledUICulture.TwoLetterISOLanguageName);
-                if (_supportedLanguages.All(x => x.Culture.TwoLetterISOLanguageName.Contains(savedLanguage)))
+                if (!_supportedLanguages.Any(x => x.Culture.Name.ToLower().Contains(savedLanguage.ToLower())))
                 {
                     SetBackupLanguage();
                 }
@@ -158,7 +158,7 @@ namespace DeliverynoteOnGlass.Localization
                 var language = _supportedLanguages.FirstOrDefault(x => x.Culture.Name.ToLower().Contains(twoLetterIso.ToLower()));
                 var languageCi = language?.Culture ?? new CultureInfo(_supportedLanguages.FirstOrDefault(x => x.CultureAttribute.IsParentCulture)?.CultureAttribute.Culture);
                 SetLanguage(languageCi);
-                _currentLanguage = language.LocalizedNames.FirstOrDefault(x => x.DisplayCulture.ToLower().StartsWith(languageCi.TwoLetterISOLanguageName.ToLower()));
+                _currentLanguage = (language ?? _supportedLanguages.FirstOrDefault(x => x.CultureAttribute.IsParentCulture)).LocalizedNames.FirstOrDefault(x => x.DisplayCulture.ToLower().StartsWith(languageCi.TwoLetterISOLanguageName.ToLower()));
             }
             catch (Exception ex)
             {
