@@ -30,7 +30,7 @@ namespace DeliverynoteOnGlass.Repository
 
         /// <summary>
         /// An existing row with the same Id and DeliveryNoteId is updated; otherwise
-        /// InsertAsyncInternal runs, which checks Id alone again.
+        /// InsertAsyncInternal runs, which checks Id and DeliveryNoteId again.
         /// </summary>
         public async Task<int> InsertAsync(LocalNoteActivity localNoteActivity)
         {
@@ -77,12 +77,12 @@ namespace DeliverynoteOnGlass.Repository
         public AsyncTableQuery<LocalNoteActivity> Table => DatabaseConnection.Table<LocalNoteActivity>();
 
         /// <summary>
-        /// Looks up by Id alone. A hit goes through the public UpdateAsync, which throws when that
-        /// row belongs to a different DeliveryNoteId.
+        /// Looks up by Id and DeliveryNoteId. A hit goes through the public UpdateAsync; otherwise
+        /// the entity is inserted.
         /// </summary>
         public async Task<int> InsertAsyncInternal(LocalNoteActivity entity)
         {
-            var existingEntity = await DatabaseConnection.Table<LocalNoteActivity>().FirstOrDefaultAsync(x => x.Id == entity.Id);
+            var existingEntity = await DatabaseConnection.Table<LocalNoteActivity>().FirstOrDefaultAsync(x => x.Id == entity.Id && x.DeliveryNoteId == entity.DeliveryNoteId);
             if (existingEntity != null)
             {
                 return await UpdateAsync(entity);
