@@ -38,6 +38,10 @@ namespace DeliverynoteOnGlass.Repository
             var existignSurcharge = await Table.FirstOrDefaultAsync(x => x.OriginalId == localPriceSupplement.OriginalId && x.DeliveryNoteId==localPriceSupplement.DeliveryNoteId && x.SortOrder == localPriceSupplement.SortOrder && x.ArticleNo == localPriceSupplement.ArticleNo);
             if (existignSurcharge != null)
             {
+                if (localPriceSupplement.Id <= 0)
+                {
+                    localPriceSupplement.Id = existignSurcharge.Id;
+                }
                 return await UpdateAsync(localPriceSupplement);
             }
             return await InsertAsyncInternal(localPriceSupplement);
@@ -45,7 +49,8 @@ namespace DeliverynoteOnGlass.Repository
 
         /// <summary>
         /// A missing row only logs a warning and does not stop the method. The write then goes by
-        /// the argument's Id, so the returned count is 0 when no row has that Id.
+        /// the argument's Id, or by the found row's Id when the argument has none, so the returned
+        /// count is 0 when no row has that Id.
         /// </summary>
         public async Task<int> UpdateAsync(LocalNotePriceSupplement localPriceSupplement)
         {
@@ -53,6 +58,10 @@ namespace DeliverynoteOnGlass.Repository
             if (existingSurcharge == null)
             {
                 MagicLogger.Instance.LogWarn($"The Article with Name {localPriceSupplement?.ArticleNo} for DeliveryNoteId {localPriceSupplement?.DeliveryNoteId} not found with OriginalId {localPriceSupplement?.Id}").SafeFireAndForget();
+            }
+            else if (localPriceSupplement.Id <= 0)
+            {
+                localPriceSupplement.Id = existingSurcharge.Id;
             }
             existingSurcharge = localPriceSupplement;
             return await UpdateAsyncInternal(existingSurcharge);
@@ -94,6 +103,7 @@ namespace DeliverynoteOnGlass.Repository
             var existingArticle = await tableQuery.FirstOrDefaultAsync(x => x.ArticleDescription == entity.ArticleDescription && x.DeliveryNoteId==entity.DeliveryNoteId && x.Quantity==entity.Quantity && x.ChargeType==entity.ChargeType);
             if (existingArticle != null)
             {
+                entity.Id = existingArticle.Id;
                 return await UpdateAsync(entity);
             }
             return await DatabaseConnection.InsertAsync(entity);
