@@ -16,11 +16,11 @@ namespace DeliverynoteOnGlass.Repository
     {
         public NoteFileRepository(string databaseFullPath) : base(databaseFullPath)
         {
-            // Creates the table without awaiting it, so early queries can race the creation.
+            // Creates the table before returning, so queries made right after construction find it.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(LocalNoteFile)))
             {
                 DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNoteFile)).SafeFireAndForget();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNoteFile)).GetAwaiter().GetResult();
             }
         }
 
