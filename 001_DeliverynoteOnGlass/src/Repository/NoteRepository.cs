@@ -18,13 +18,13 @@ namespace DeliverynoteOnGlass.Repository
         public NoteRepository(string databaseFullPath)
             : base(databaseFullPath)
         {
-            // Table creation and WAL are fired without awaiting, so the first queries can run
-            // before the LocalNote table exists; the check keeps a second repository on the same
+            // Table creation and WAL finish before the constructor returns, so the first queries
+            // find the LocalNote table; the check keeps a second repository on the same
             // connection from repeating it.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(LocalNote)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNote)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNote)).GetAwaiter().GetResult();
             }
         }
 
@@ -256,9 +256,10 @@ namespace DeliverynoteOnGlass.Repository
                 {
                     foreach (var selfCollectorNote in selfCollectorNoteCollection)
                     {
-                        // A linked note missing from the database is not checked for null here
-                        // before use.
+                        // A linked note missing from the database is skipped.
                         var correspondingSelfCollectorNote = await GetDeliveryNotesAsync(selfCollectorNote.Id);
+                        if (correspondingSelfCollectorNote == null)
+                            continue;
 
                         var note = correspondingSelfCollectorNote.DeliveryNote;
                         var d = correspondingSelfCollectorNote.DeliveryNoteDetail;
