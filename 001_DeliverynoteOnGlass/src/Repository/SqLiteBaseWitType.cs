@@ -15,12 +15,12 @@ namespace DeliverynoteOnGlass.Repository
         public SqLiteBaseWitType(string databasePath)
         {
             _DatabaseConnection = new SQLite.SQLiteAsyncConnection(databasePath, SQLite.SQLiteOpenFlags.ReadWrite | SQLite.SQLiteOpenFlags.Create | SQLite.SQLiteOpenFlags.SharedCache, true);
-            // The table is created only when T has no mapping yet on this connection; the call is
-            // not awaited, so it can still be running after the constructor returns.
+            // The table is created only when T has no mapping yet on this connection; the call
+            // completes before the constructor returns.
             if (_DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(T)))
             {
-                _DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                _DatabaseConnection.CreateTablesAsync(SQLite.CreateFlags.None, typeof(T)).SafeFireAndForget();
+                _DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                _DatabaseConnection.CreateTablesAsync(SQLite.CreateFlags.None, typeof(T)).GetAwaiter().GetResult();
             }
 
             InitDbConnection(_DatabaseConnection);
