@@ -18,6 +18,7 @@ namespace DeliverynoteOnGlass.Service
         private readonly IRestService _restService;
 
         private readonly System.Timers.Timer _synchronizationTimer;
+        private volatile bool _isStoppedExternally;
 
         public AutomaticKeepSyncWorkaround(ILoginManager loginManager,IContentManager contentManager, IRestService restService)
         {
@@ -30,8 +31,8 @@ namespace DeliverynoteOnGlass.Service
             _synchronizationTimer.Elapsed += OnTimerElapsed;
             _synchronizationTimer.Enabled = true;
         }
-        public void StartTimer() => _synchronizationTimer.Start();
-        public void StopTimer() => _synchronizationTimer.Stop();
+        public void StartTimer() { _isStoppedExternally = false; _synchronizationTimer.Start(); }
+        public void StopTimer() { _isStoppedExternally = true; _synchronizationTimer.Stop(); }
 
         /// <summary>
         /// async void: exceptions must not escape, so everything is caught below and only logged as
@@ -42,8 +43,9 @@ namespace DeliverynoteOnGlass.Service
             try
             {
                 // Stopped first so a slow request cannot let the next Elapsed fire into a running
-                // pass; finally restarts it on every exit path, including the early returns.
-                StopTimer();
+                // pass; finally restarts it on every exit path, including the early returns,
+                // unless StopTimer was called meanwhile.
+                _synchronizationTimer.Stop();
                 var isBackendAvailable = await _restService.IsBackendApiAvailable();
                 if (_loginManager.IsBackendAvailable != isBackendAvailable)
                 {
@@ -106,7 +108,10 @@ namespace DeliverynoteOnGlass.Service
             }
             finally
             {
-                StartTimer();
+                if (!_isStoppedExternally)
+                {
+                    _synchronizationTimer.Start();
+                }
             }
         }
     }
