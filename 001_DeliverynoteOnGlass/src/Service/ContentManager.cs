@@ -550,14 +550,14 @@ namespace DeliverynoteOnGlass.Service
                         DateTime date = DateTime.Today;
                         result = new ViewModels.TransportOrderMaterialSummaryModel()
                         {
-                            OrderFrom = date.AddMilliseconds(transportOrder.DeliveryNoteDetail.ConstructionSiteArrivalDateTime.Value.TotalMilliseconds),
-                            OrderTil = date.AddMilliseconds(transportOrder.DeliveryNoteDetail.ConstructionSiteDischargingDateTimeEnd.Value.TotalMilliseconds),
+                            OrderFrom = date.AddMilliseconds(transportOrder.DeliveryNoteDetail?.ConstructionSiteArrivalDateTime?.TotalMilliseconds ?? 0),
+                            OrderTil = date.AddMilliseconds(transportOrder.DeliveryNoteDetail?.ConstructionSiteDischargingDateTimeEnd?.TotalMilliseconds ?? 0),
                             DeliveryNoteNumber = transportOrder.DeliveryNote.No,
                             DeliveryNoteId = transportOrder.Id,
                             HaveInfo = transportOrder.HaveInfoText,
                             HavePriceSupplements = transportOrder.HavePriceSupplements,
-                            HaveRecipientSignature = transportOrder.DeliveryNoteDetail.RecipientSignature != null && transportOrder.DeliveryNoteDetail.RecipientSignature.Length > 0,
-                            NoteQuantityUnit = transportOrder.DeliveryNoteDetail.QuantityUnit
+                            HaveRecipientSignature = transportOrder.DeliveryNoteDetail?.RecipientSignature?.Length > 0,
+                            NoteQuantityUnit = transportOrder.DeliveryNoteDetail?.QuantityUnit
                         };
                     }
 
