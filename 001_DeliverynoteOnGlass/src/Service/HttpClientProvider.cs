@@ -37,6 +37,10 @@ namespace DeliverynoteOnGlass.Service
             var twoLetterIso = _localizationManager.CurrentCulture.TwoLetterISOLanguageName;
             lock (_lockObject)
             {
+                if (_innerClient == null)
+                {
+                    return;
+                }
                 _innerClient.DefaultRequestHeaders.AcceptLanguage.Clear();
 
                 _innerClient.DefaultRequestHeaders.AcceptLanguage.Add(new StringWithQualityHeaderValue(twoLetterIso));
@@ -73,7 +77,7 @@ namespace DeliverynoteOnGlass.Service
                 }
                 else
                 {
-                    _innerClient = new HttpClient(_handler);
+                    _innerClient = new HttpClient(_handler, false);
                 }
                 AddLanguageHeader();
             }
@@ -156,26 +160,32 @@ namespace DeliverynoteOnGlass.Service
 
         public async Task<HttpResponseMessage> GetResponse(Uri argUri)
         {
+            HttpClient client;
             lock (_lockObject)
             {
-                return InnerClient.GetAsync(argUri).Result;
+                client = InnerClient;
             }
+            return await client.GetAsync(argUri).ConfigureAwait(false);
         }
 
         public async Task<HttpResponseMessage> PostAsJsonAsync(Uri argUri, string argContent)
         {
+            HttpClient client;
             lock (_lockObject)
             {
-                return InnerClient.PostAsJsonAsync(argUri, argContent).Result;
+                client = InnerClient;
             }
+            return await client.PostAsJsonAsync(argUri, argContent).ConfigureAwait(false);
         }
 
         public async Task<HttpResponseMessage> PostAsync(Uri argUri, HttpContent argContent)
         {
+            HttpClient client;
             lock (_lockObject)
             {
-                return InnerClient.PostAsync(argUri, argContent).Result;
+                client = InnerClient;
             }
+            return await client.PostAsync(argUri, argContent).ConfigureAwait(false);
         }
 
         public void UpdateRequestHeader(string token)
