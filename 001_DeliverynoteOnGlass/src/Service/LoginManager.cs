@@ -151,6 +151,7 @@ namespace DeliverynoteOnGlass.Service
             _Preferences.SetPreferences(LAST_LOGGED_IN_TOKEN, token);
             _Preferences.SetPreferences(LAST_LOGGED_IN_REFRESH_TOKEN, refreshToken);
             _Preferences.SetPreferences(LAST_LOGGED_IN_SCANNED, lastLoginScanned.ToString());
+            IsLastLoginScanned = lastLoginScanned;
 
             Token = DeviceInfo.DeviceType == DeviceType.Unknown ? new JwtSecurityToken() : new JwtSecurityTokenHandler().ReadJwtToken(token);
             var emailClaim = Token.Claims.FirstOrDefault(x => x.Type.ToString().Equals("http://schemas.xmlsoap.org/ws/2005/05/identity/claims/emailaddress"));
