@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -122,6 +123,15 @@ namespace DeliverynoteOnGlass.Tests
 
             Assert.Contains(notes, n => n.No == "1001");
             Assert.NotEqual(refused, App.LoginManager.LogedInUser.Token);
+        }
+
+        [Fact]
+        public async Task PostRepeatedWithARenewedTokenGivesTheBackendsAnswer()
+        {
+            await Screen.LoggedInAsync();
+            App.LoginManager.SetTokens(App.LoginManager.LogedInUser.Token + "x", App.LoginManager.LogedInUser.RefreshToken, false);
+
+            Assert.NotNull(await App.RestService.SynchronizeAttachmentsFromBackendAsync(1001, "driver@example.com", new List<int>()));
         }
 
         [Fact]

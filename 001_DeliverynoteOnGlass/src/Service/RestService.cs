@@ -281,9 +281,8 @@ namespace DeliverynoteOnGlass.Service
         /// <returns>True, when data send was fine</returns>
         public async Task<bool> SynchronizeSurchargesToBackendAsync(long noteId, SurchargeDto[] data)
         {
-            // True is returned whenever SendDataAsync did not throw, even when it returned false.
-            await SendDataAsync(data, Routes.Tenant.V1_5.UpdateNoteWithPriceSupplements.Replace("{noteId}",noteId.ToString()));
-            return true;
+            // The result of SendDataAsync is passed on, so false means the data was not accepted.
+            return await SendDataAsync(data, Routes.Tenant.V1_5.UpdateNoteWithPriceSupplements.Replace("{noteId}",noteId.ToString()));
         }
 
         public async Task<bool> SynchronizeActivitiesToBackendAsync(long noteId, ActivityDto[] data)
@@ -693,7 +692,12 @@ namespace DeliverynoteOnGlass.Service
                     return default(argT);
 
                 response = await _Provider.GetResponse(uri);
-                return JsonConvert.DeserializeObject<argT>(await response.Content.ReadAsStringAsync());
+                if (!response.IsSuccessStatusCode)
+                    throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
+                var retryContent = await response.Content.ReadAsStringAsync();
+                if (typeof(argT) == typeof(string))
+                    return (argT)(object)retryContent;
+                return JsonConvert.DeserializeObject<argT>(retryContent);
 
             }
             catch 
@@ -751,10 +755,13 @@ namespace DeliverynoteOnGlass.Service
                 response = await _Provider.PostAsync(uri, content);
                 if (!response.IsSuccessStatusCode)
                     throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
+                var retryResult = await response.Content.ReadAsStringAsync();
+                if (typeof(T) == typeof(string))
+                    return (T)(object)retryResult;
+                return JsonConvert.DeserializeObject<T>(retryResult);
             }
 
-            // Any path that reaches this point returns default, including the one where the retry
-            // after a 401 succeeded.
+            // Any other path that reaches this point returns default.
             return default(T);
         }
 
@@ -795,6 +802,7 @@ namespace DeliverynoteOnGlass.Service
                 response = await _Provider.PostAsync(uri, content);
                 if (!response.IsSuccessStatusCode)
                     throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
+                return bool.Parse(await response.Content.ReadAsStringAsync());
             }
 
             return false;
@@ -837,6 +845,7 @@ namespace DeliverynoteOnGlass.Service
                 response = await _Provider.PostAsync(uri, content);
                 if (!response.IsSuccessStatusCode)
                     throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
+                return true;
             }
 
             // Non-success statuses other than 401 end here as false, without an exception.
