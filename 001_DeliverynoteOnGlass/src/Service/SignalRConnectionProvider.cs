@@ -245,6 +245,13 @@ namespace DeliverynoteOnGlass.Service
                         var worker = await Task.WhenAny(connectionTask, Task.Delay(RECONNECTION_INTERVAL_IN_MS));
                         if (worker == connectionTask)
                         {
+                            if (connectionTask.IsFaulted)
+                            {
+                                MagicLogger.Instance.LogWarn($"Try to connect with SignalR - start failed: {connectionTask.Exception?.GetBaseException()} - try again in {RECONNECTION_INTERVAL_IN_MS} ms", "ConnectWithRetryAsync").SafeFireAndForget(false, null);
+                                await Task.Delay(RECONNECTION_INTERVAL_IN_MS);
+                                continue;
+                            }
+
                             // Reaching this point still returns true even when the state is not
                             // Connected. The method only waits one more interval first.
                             if (connection.State == HubConnectionState.Disconnected || connection.State == HubConnectionState.Connecting)
