@@ -19,6 +19,7 @@ namespace DeliverynoteOnGlass
         /// </summary>
         /// <param name="field">The field that was wrong.</param>
         /// <param name="message">The validation error message.</param>
+        [JsonConstructor]
         public ValidationError(string field, string message)
         {
             // An empty field name is stored as null so it is left out of the JSON, same as no
