@@ -74,7 +74,7 @@ namespace DeliverynoteOnGlass.ViewModels
                         {
                             // Blocks on the template task with .Result. This runs inside a
                             // continuation, not on the UI thread.
-                            var originalSupplement = templates.Result.FirstOrDefault(
+                            var originalSupplement = templates.Result?.FirstOrDefault(
                                 t => t.ArticleNo == supplement.ArticleNo &&
                                      t.ArticleDescription == supplement.ArticleDescription);
 
@@ -108,12 +108,12 @@ namespace DeliverynoteOnGlass.ViewModels
                     // supplement that duplicates an activity is never shown as a surcharge.
                     localAddedSupplementsIds.AddRange(activitesIds);
 
-                    // ArticleDescription.ToLower() is called on every proposed supplement, so an
-                    // entry with a null description here throws inside the continuation.
+                    // A proposed supplement with a null description is kept, because the exclusion
+                    // list holds no null entries.
                     items.AddRange(
                         optimize.Where(
                             y => !localAddedSupplementsIds.Contains(
-                                y.ArticleDescription.ToLower())));
+                                y.ArticleDescription?.ToLower())));
 
 
                     if (resultItems != null)
