@@ -109,7 +109,7 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
             _contentManager.GetSkipTemplatesFromDatabase(null)
                             .ContinueWith(x =>
                                 _skipTemplates = x.Result
-                                .Where(y => y != null && y.TenantName != null && y.TenantName.Equals(_tenant) && y.CompanyNo.Equals(_companyNo))
+                                .Where(y => y != null && y.TenantName != null && y.TenantName.Equals(_tenant) && y.CompanyNo != null && y.CompanyNo.Equals(_companyNo))
                                 .Select(e => e.ToPriceSupplementTemplate()).ToList());
         }
 
@@ -141,12 +141,12 @@ namespace DeliverynoteOnGlass.ViewModels.PriceSupplement
 
         private void ExecuteSearchCommand(object searchObject)
         {
-            // Without a search string the full list is rebuilt; otherwise the current result is
-            // narrowed, so successive searches narrow it further.
+            // The full list is always rebuilt; with a search string it is then narrowed by it.
             string searchString = searchObject.ToString().ToLower();
-            if (searchString.Length == 0)
-                UpdateSearchResultVisibility();
-            else
+            if (ItemsSource == null)
+                return;
+            UpdateSearchResultVisibility();
+            if (searchString.Length > 0)
                 SearchResult = SearchResult.Where(x => x.ArticleNo.ToLower().Contains(searchString) || x.ArticleDescription.ToLower().Contains(searchString)).ToList();
 
             OnPropertyChanged(nameof(SearchResult));
