@@ -6,6 +6,7 @@ using DeliverynoteOnGlass.Args;
 using DeliverynoteOnGlass.Interfaces;
 using DeliverynoteOnGlass.Localization.Interfaces;
 using DeliverynoteOnGlass.Model;
+using DeliverynoteOnGlass.Resources;
 using DeliverynoteOnGlass.Service;
 using DeliveryNoteWebService.Common;
 
@@ -27,7 +28,19 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
 
             SelectedTransportOrder = selectedTransportOrder;
 
-            FillTransportOrders(orders, selectedTransportOrder);
+            StartFillTransportOrders(orders, selectedTransportOrder);
+        }
+
+        private async void StartFillTransportOrders(List<TransportOrderModel> orders, TransportOrderModel selectedTransportOrder)
+        {
+            try
+            {
+                await FillTransportOrders(orders, selectedTransportOrder);
+            }
+            catch (Exception ex)
+            {
+                RaiseDisplayAlert(AppResources.Attention, ex.Message, AppResources.OK);
+            }
         }
 
         public List<TransportOrderModel> TransportOrders { get; set; }

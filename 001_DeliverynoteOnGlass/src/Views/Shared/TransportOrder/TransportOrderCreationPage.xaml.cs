@@ -21,6 +21,7 @@ namespace DeliverynoteOnGlass.Views.Shared.TransportOrder
 			_orders = orders;
 			Model = new TransportOrderCreationViewModel(selectedOrderModel, orders, ConnectionManager.Instance, App.LocalizationManager, ContentManager.Instance);
 			BindingContext = Model;
+			Model.OnDisplayAlert += async (s, e) => await DisplayAlert(e.Title, e.Message, e.ButtonCaption);
 			LayoutChanged += OnLayoutChanged;
 			InitializeComponent();
 		}
