@@ -95,6 +95,8 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => Host.CurrentPage is TransportOrderOverViewPage o && ((TransportOrderOverViewModel)o.BindingContext).TransportOrders?.Count > 0);
             var overview = await Host.InvokeAsync(() => (TransportOrderOverViewPage)Host.CurrentPage);
             var model = (TransportOrderOverViewModel)overview.BindingContext;
+            // The order's loads take a plant signature, so the plant's tab is offered too.
+            await AppFixture.WaitForAsync(() => Screen.Find<Button>(overview, b => b.Text == App.LocalizationManager.GetTranslation("Factory")).IsVisible);
 
             var pad = await Host.InvokeAsync(() =>
             {

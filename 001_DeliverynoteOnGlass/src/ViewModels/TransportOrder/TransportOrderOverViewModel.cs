@@ -44,8 +44,8 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
         /// </summary>
         private List<LocalNote>  _AllRelatedLocalNotes;
         /// <summary>
-        /// Replaced for every note built in GetOrderInformationAsync, so the takeover methods read
-        /// the edit behaviour of the last note processed.
+        /// Replaced for every note built in GetOrderInformationAsync. The takeover methods check
+        /// the edit behaviour of each note they sign.
         /// </summary>
         internal IBehaviorChecker _BehaviorChecker;
 
@@ -88,7 +88,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
         public Func<Task<byte[]>> DriverSignatureFromStream    { get; set; }
         public Func<Task<byte[]>> RecipientSignatureFromStream { get; set; }
 
-        public bool ShowPlantSignature { get; set; }
+        public bool ShowPlantSignature { get; set; } = true;
 
         public bool EnableRecipientTakeOverButton => _RecipientSignature != null && _RecipientSignature.Any();
         public bool EnableDriverTakeOverButton    => _DriverSignature != null && _DriverSignature.Any();
@@ -226,7 +226,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
             foreach (var localNote in _AllRelatedLocalNotes)
             {
                 // Only sign not already signed notes
-                if (localNote.HasCustomerSigned && !_BehaviorChecker.EditBehavior.AllowEditing)
+                if (localNote.HasCustomerSigned && !new BehaviorChecker(localNote, _localizationManager).EditBehavior.AllowEditing)
                 {
                     continue;
                 }
@@ -268,7 +268,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
             foreach (var localNote in _AllRelatedLocalNotes)
             {
                 // Only sign not already signed notes
-                if (localNote.HasCustomerSigned && !_BehaviorChecker.EditBehavior.AllowEditing)
+                if (localNote.HasCustomerSigned && !new BehaviorChecker(localNote, _localizationManager).EditBehavior.AllowEditing)
                 {
                     continue;
                 }
@@ -380,6 +380,7 @@ namespace DeliverynoteOnGlass.ViewModels.TransportOrder
             Device.BeginInvokeOnMainThread(() =>
                                            {
                                                OnPropertyChanged(nameof(TransportOrders));
+                                               OnPropertyChanged(nameof(ShowPlantSignature));
                                            });
         }
 
