@@ -45,9 +45,11 @@ namespace DeliverynoteOnGlass.Views.Shared
                 DetailPageViewModel viewState = (DetailPageViewModel)BindingContext;
                 if (viewState != null)
                 {
-                    // int.Parse throws on non-digit text the numeric keyboard can still allow; the
-                    // flag would then stay set and block further prompts.
-                    viewState.WaitingTimeBehavior.Value = int.Parse(input);
+                    // Non-digit text the numeric keyboard can still allow is ignored.
+                    if (int.TryParse(input, out int minutes))
+                    {
+                        viewState.WaitingTimeBehavior.Value = minutes;
+                    }
                 }
 
                 _DisplayWaitingTimeFlag = false;
@@ -103,8 +105,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             {
                 _DisplayWaterInputFlag = true;
 
-                // The finally releases the flag even if the prompt or parsing throws, unlike the
-                // waiting-time prompt.
+                // The finally releases the flag even if the prompt or parsing throws.
                 try
                 {
                     var input = await Application.Current.MainPage.DisplayPromptAsync(AppResources.WaterAddition + " (" + AppResources.Liter + ")", AppResources.HowMuchWaterWasAdded, "OK", AppResources.Cancel, null, 3, Keyboard.Numeric);
@@ -226,8 +227,8 @@ namespace DeliverynoteOnGlass.Views.Shared
             {
                 _DisplayPumpDurationFlag = true;
 
-                // A telephone keyboard accepts symbols such as + and #, which int.Parse below
-                // rejects with an exception.
+                // A telephone keyboard accepts symbols such as + and #, which the parse below
+                // rejects.
                 var input = await Application.Current.MainPage.DisplayPromptAsync(AppResources.PumpDuration + " (" + AppResources.Minutes + ")", string.Empty, "OK", AppResources.Cancel, null, 3, Keyboard.Telephone);
 
                 if (string.IsNullOrEmpty(input))
@@ -239,10 +240,12 @@ namespace DeliverynoteOnGlass.Views.Shared
                 DetailPageViewModel viewState = (DetailPageViewModel)BindingContext;
                 if (viewState != null)
                 {
-                    viewState.ShowPumpDuration = true;
-                    // The row is shown before parsing, so a parse failure leaves it visible and
-                    // the flag set.
-                    viewState.PumpDurationBehavior.Value = int.Parse(input);
+                    // The row is shown only when the input parses as a whole number.
+                    if (int.TryParse(input, out int duration))
+                    {
+                        viewState.ShowPumpDuration = true;
+                        viewState.PumpDurationBehavior.Value = duration;
+                    }
                 }
 
                 _DisplayPumpDurationFlag = false;
