@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Controls;
+using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Droid;
@@ -148,6 +149,27 @@ namespace DeliverynoteOnGlass.Tests
             await SaveAsync(page);
 
             await BackendNoteAsync(1001, n => !Has(n, "Articles", a => (string)a["No"] == "Z100"));
+        }
+
+        /// <summary>
+        /// The deleted surcharge stays hidden in the list; deleting the same article added again hides the new row, not the old one.
+        /// </summary>
+        [Fact]
+        public async Task SurchargeAddedAgainAfterADeleteIsDeletedToo()
+        {
+            var page = await OpenAsync<DetailMainPageForPumpNote>("1002");
+            foreach (var quantity in new[] { "2", "3" })
+            {
+                await PressAsync(page, "NewSurcharge");
+                await PickAsync<PriceSupplementListPage>("Z100");
+                await EnterAsync<PriceSupplementEntryPage>(quantity);
+                await AppFixture.WaitForAsync(() => Host.CurrentPage is PriceSupplementListPage);
+                await Host.BackAsync();
+                await Host.InvokeAsync(() => Tap(All<View>(All<SwipeView>(page).First(s => s.BindingContext is LocalNotePriceSupplement { ArticleNo: "Z100", IsVisible: true }).RightItems.Cast<SwipeItemView>().First().Content).First(v => v.GestureRecognizers.Any())));
+                await AppFixture.WaitForAsync(() => Model(page).PriceSupplements.Count(p => p.ArticleNo == "Z100" && p.Quantity == -1) == (quantity == "2" ? 1 : 2));
+            }
+            Assert.DoesNotContain(Model(page).PriceSupplements, p => p.ArticleNo == "Z100" && p.IsVisible);
+            await Host.BackAsync();
         }
 
         [Fact]

@@ -293,9 +293,9 @@ namespace DeliverynoteOnGlass.Views.Shared
 
                 model = (DetailPageViewModel)BindingContext;
 
-                // Surcharges are matched by ArticleNo, and only the first match is updated. A
+                // Surcharges are matched by ArticleNo, and only the first visible match is updated. A
                 // second surcharge with the same article number stays unchanged.
-                var lnps = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                var lnps = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
 
                 if (lnps != null) 
                 {                  
@@ -334,7 +334,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             }
 
             DetailPageViewModel model = (DetailPageViewModel)BindingContext;
-            var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
             bool executeDelete = default;
             // The dialog is awaited on the main thread so executeDelete holds the user's answer
