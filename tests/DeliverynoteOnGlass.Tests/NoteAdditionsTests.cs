@@ -202,6 +202,10 @@ namespace DeliverynoteOnGlass.Tests
             var page = await OpenAsync<DirectionsNoteDetailMainPage>("1006");
 
             await Host.InvokeAsync(() => Tap(All<ActivityButtonControl>(page).First()));
+            // The entry page closed with the device's back button leaves the list open to a new pick.
+            await PickAsync<ActivityListPage>("A3");
+            await AppFixture.WaitForAsync(() => Host.CurrentPage is ActivityEntryPage);
+            await Host.BackAsync();
             await PickAsync<ActivityListPage>("A3");
             await EnterAsync<ActivityEntryPage>("Digging", "1.5");
             await AppFixture.WaitForAsync(() => Model(page).Activities?.Any(a => a.ArticleNo == "A3") == true);

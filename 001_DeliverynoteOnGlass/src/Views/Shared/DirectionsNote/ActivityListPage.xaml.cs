@@ -49,8 +49,8 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
 			Model.SelectedItem = item;
 
 			var page = new ActivityEntryPage(Model.SelectedItem);
-			// The flag is cleared only by these two handlers, so if the entry page closes without
-			// raising either, taps stay blocked.
+			// The flag is cleared by these handlers, and also when the entry page disappears without
+			// raising either, so taps are not left blocked.
 			page.ActivityChanged += async (s, arg) =>
 			{
 				Model.SelectItemCommand.Execute(arg.ActivityTemplate.OriginalId);
@@ -65,6 +65,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
 				IsTabbed = false;
 				ActivityAddAbort?.Invoke(s, args);
 			};
+			page.Disappearing += (s, args) => IsTabbed = false;
 			Device.BeginInvokeOnMainThread(async () => await Navigation.PushModalAsync(page));
 		}
 	}
