@@ -81,11 +81,12 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
         async void OnActivityPauseTabbed(object sender, System.EventArgs e)
         {
             // The prompt allows at most 3 characters on a numeric keyboard, so the entry is at
-            // most 999 minutes. Cancel or an empty entry returns before any activity is added. The
+            // most 999 minutes. Cancel, an empty entry or one that is no number returns before any
+            // activity is added. The
             // value is parsed with the current culture.
             string input = await Application.Current.MainPage.DisplayPromptAsync($"{AppResources.PauseTimeCption} ({AppResources.Minutes})", String.Empty, "OK", AppResources.Cancel, null, 3, Keyboard.Numeric, "");
 
-            if (String.IsNullOrEmpty(input))
+            if (String.IsNullOrEmpty(input) || !double.TryParse(input, out double quantity))
             {
                 return;
             }
@@ -102,7 +103,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
                     Timestamp = DateTime.Now,
                     Activity = viewModel.FirstBreakTemplate.ArticleDescription,
                     ActivityType = viewModel.FirstBreakTemplate.ActivityType,
-                    Quantity = double.Parse(input),
+                    Quantity = quantity,
                     Unit = viewModel.FirstBreakTemplate.Unit,
                     ArticleNo = viewModel.FirstBreakTemplate.ArticleNo,
                     ArticleDescription = viewModel.FirstBreakTemplate.ArticleDescription
@@ -113,7 +114,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
         {
             string input = await Application.Current.MainPage.DisplayPromptAsync($"{AppResources.WaitingTimeCaption} ({AppResources.Minutes})", String.Empty, "OK", AppResources.Cancel, null, 3, Keyboard.Numeric, "");
 
-            if (String.IsNullOrEmpty(input))
+            if (String.IsNullOrEmpty(input) || !double.TryParse(input, out double quantity))
             {
                 return;
             }
@@ -130,7 +131,7 @@ namespace DeliverynoteOnGlass.Views.Shared.DirectionsNote
                     Timestamp = DateTime.Now,
                     Activity = viewModel.FirstWaitingTemplate.ArticleDescription,
                     ActivityType = viewModel.FirstWaitingTemplate.ActivityType,
-                    Quantity = double.Parse(input),
+                    Quantity = quantity,
                     Unit = viewModel.FirstWaitingTemplate.Unit,
                     ArticleNo = viewModel.FirstWaitingTemplate.ArticleNo,
                     ArticleDescription = viewModel.FirstWaitingTemplate.ArticleDescription
