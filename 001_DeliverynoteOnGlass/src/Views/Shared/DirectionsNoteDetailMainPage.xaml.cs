@@ -437,8 +437,8 @@ namespace DeliverynoteOnGlass.Views.Shared
             // The prompt allows at most three numeric characters, so at most 999 minutes.
             var time = await Application.Current.MainPage.DisplayPromptAsync(AppResources.PauseTimeCption + " (" + AppResources.Minutes + ")", string.Empty, "OK", AppResources.Cancel, maxLength: 3, keyboard: Keyboard.Numeric);
 
-            // Cancel and an empty entry both add no activity.
-            if (string.IsNullOrEmpty(time))
+            // Cancel, an empty entry and an entry that is not a number add no activity.
+            if (string.IsNullOrEmpty(time) || !double.TryParse(time, out var minutes))
             {
                 return;
             }
@@ -456,7 +456,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                     Timestamp = DateTime.Now,
                     Activity = model.FirstBreakTemplate.ArticleDescription,
                     ActivityType = model.FirstBreakTemplate.ActivityType,
-                    Quantity = double.Parse(time),
+                    Quantity = minutes,
                     Unit = model.FirstBreakTemplate.Unit,
                     ArticleNo = model.FirstBreakTemplate.ArticleNo,
                     ArticleDescription = model.FirstBreakTemplate.ArticleDescription
@@ -468,7 +468,7 @@ namespace DeliverynoteOnGlass.Views.Shared
         {
             var time = await Application.Current.MainPage.DisplayPromptAsync(AppResources.WaitingTimeCaption + " (" + AppResources.Minutes + ")", string.Empty, "OK", AppResources.Cancel, maxLength: 3, keyboard: Keyboard.Numeric);
 
-            if (string.IsNullOrEmpty(time))
+            if (string.IsNullOrEmpty(time) || !double.TryParse(time, out var minutes))
             {
                 return;
             }
@@ -485,7 +485,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                     Timestamp = DateTime.Now,
                     Activity = model.FirstWaitingTemplate.ArticleDescription,
                     ActivityType = model.FirstWaitingTemplate.ActivityType,
-                    Quantity = double.Parse(time),
+                    Quantity = minutes,
                     Unit = model.FirstWaitingTemplate.Unit,
                     ArticleNo = model.FirstWaitingTemplate.ArticleNo,
                     ArticleDescription = model.FirstWaitingTemplate.ArticleDescription
