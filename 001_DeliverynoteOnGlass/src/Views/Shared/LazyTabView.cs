@@ -80,9 +80,10 @@ namespace DeliverynoteOnGlass.Views.Shared
 		private void ShowView(View view)
 		{
 			var collapsableView = view as ILazyView;
-			// Only ILazyView content is made visible; other content stays hidden once hidden.
+			// Content that is not an ILazyView is made visible directly.
 			if (collapsableView == null)
 			{
+				view.IsVisible = true;
 				return;
 			}
 
