@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using DeliveryNoteWebService.Common.Security;
 using DeliverynoteOnGlass.Helpers;
+using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Shared;
 using DeviceHost;
@@ -44,6 +45,19 @@ namespace DeliverynoteOnGlass.Tests
 
             await WaitForAlertAsync("Wrong e-mail or password.");
             Assert.Same(page, await Host.InvokeAsync(() => Host.CurrentPage));
+        }
+
+        [Fact]
+        public async Task RefusedLoginUnderAnotherMailKeepsTheLastUsersNotes()
+        {
+            await Screen.LoggedInAsync();
+            var page = await Screen.LoggedOutAsync();
+            AppFixture.Asked.Clear();
+
+            await Screen.SignInAsync(page, "mixer@example.com", "wrong");
+
+            await WaitForAlertAsync("Wrong e-mail or password.");
+            Assert.NotNull(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(1001));
         }
 
         [Fact]

@@ -65,9 +65,9 @@ namespace DeliverynoteOnGlass.Views.Shared {
                 bool success = await Model.ExecuteLoginCommand(useV2Login);
 
                 // The previous user's mail is read before the login runs, so the comparison is
-                // against who was signed in before, and the local store is cleared on any account
-                // change even when the login fails.
-                if (lastLoggedInUser.ToLower() != _user.Text.ToLower())
+                // against who was signed in before, and the local store is cleared on an account
+                // change only when the login succeeds.
+                if (success && lastLoggedInUser.ToLower() != _user.Text.ToLower())
                     await ContentManager.Instance.DeleteLocalDataStore(AppManager.Instance);
 
                 if (success) {
