@@ -270,9 +270,10 @@ namespace DeliverynoteOnGlass.Views.Shared
             page.PriceSupplementChanged += (s, arg) =>
             {
                 model = (DetailPageViewModel) BindingContext;
-                // The edited entry is found again by ArticleNo in the current list, so the first
-                // surcharge with the same article number receives the change.
-                var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                // The edited entry is found again in the current list, first as the same instance and
+                // otherwise as the first visible surcharge with the same article number.
+                var item = model.PriceSupplements.FirstOrDefault(x => ReferenceEquals(x, selectedItem))
+                           ?? model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo && x.IsVisible);
                 if (item != null)
                 {
                     item.Quantity = arg.Quantity;
@@ -304,7 +305,8 @@ namespace DeliverynoteOnGlass.Views.Shared
                 return;
 
             var model = (DetailPageViewModel) BindingContext;
-            var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            var item = model.PriceSupplements.FirstOrDefault(x => ReferenceEquals(x, selectedItem))
+                       ?? model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo && x.IsVisible);
             
             bool executeDelete = false;
 
