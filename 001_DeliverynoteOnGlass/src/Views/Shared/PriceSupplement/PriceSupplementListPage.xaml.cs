@@ -99,7 +99,7 @@ namespace DeliverynoteOnGlass.Views.Shared.PriceSupplement
                 }
                 else
                 {
-                    var page = new PriceSupplementEntryPage(Model.SelectedItem, quantity, _selectedNote.DeliveryNoteDetail.QuantityUnit);
+                    var page = new PriceSupplementEntryPage(Model.SelectedItem, quantity, _selectedNote.DeliveryNoteDetail?.QuantityUnit);
 
                     page.PriceSupplementChanged += (s, arg) =>
                     {
