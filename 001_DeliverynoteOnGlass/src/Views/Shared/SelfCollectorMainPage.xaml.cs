@@ -108,14 +108,21 @@ namespace DeliverynoteOnGlass.Views.Shared
             // least one point.
             model.SelectedLocalNote.IsMarkedAsDone = model.ShowRecipientSignatureImage || RecipientSignature.Points.Any();
             await model.SaveCommand.ExecuteAsync();
-            // ConfigureAwait(false) means the remaining code may run off the UI thread. That is
-            // why navigation is marshalled back through BeginInvokeOnMainThread.
-            await ContentManager.Instance.SynchronizeDataToBackendAsync().ConfigureAwait(false);
-
-            Device.BeginInvokeOnMainThread(async () =>
+            // The sync is awaited on the UI thread, so the code after it stays on the UI thread.
+            // A sync that throws is logged and the page stays open.
+            try
             {
-                await Navigation.PopAsync();
-            });
+                await ContentManager.Instance.SynchronizeDataToBackendAsync();
+
+                Device.BeginInvokeOnMainThread(async () =>
+                {
+                    await Navigation.PopAsync();
+                });
+            }
+            catch (Exception ex)
+            {
+                ex.LogError();
+            }
             // This runs right after the pop is queued, not after it finishes. The page may still
             // be visible for a moment.
             model.IsBusy = false;
