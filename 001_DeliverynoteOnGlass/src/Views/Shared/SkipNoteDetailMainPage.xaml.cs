@@ -451,8 +451,8 @@ namespace DeliverynoteOnGlass.Views.Shared
             // minutes, up to 999.
             string result = await Application.Current.MainPage.DisplayPromptAsync(AppResources.PauseTimeCption + " (" + AppResources.Minutes + ")", string.Empty, "OK", AppResources.Cancel, null, 3, Keyboard.Numeric, string.Empty);
 
-            // Cancel or empty input adds no activity.
-            if (string.IsNullOrEmpty(result))
+            // Cancel, empty input or input that is no number adds no activity.
+            if (string.IsNullOrEmpty(result) || !double.TryParse(result, out double quantity))
             {
                 return;
             }
@@ -461,14 +461,14 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // The pause is built from the first break template, and the time stamp is the local
             // time at entry.
-            model?.Activities.Add(new LocalNoteActivity { OriginalId = model.FirstBreakTemplate.OriginalId, DeliveryNoteId = model.SelectedLocalNote.Id, Timestamp = DateTime.Now, Activity = model.FirstBreakTemplate.ArticleDescription, ActivityType = model.FirstBreakTemplate.ActivityType, Quantity = double.Parse(result), Unit = model.FirstBreakTemplate.Unit, ArticleNo = model.FirstBreakTemplate.ArticleNo, ArticleDescription = model.FirstBreakTemplate.ArticleDescription });
+            model?.Activities.Add(new LocalNoteActivity { OriginalId = model.FirstBreakTemplate.OriginalId, DeliveryNoteId = model.SelectedLocalNote.Id, Timestamp = DateTime.Now, Activity = model.FirstBreakTemplate.ArticleDescription, ActivityType = model.FirstBreakTemplate.ActivityType, Quantity = quantity, Unit = model.FirstBreakTemplate.Unit, ArticleNo = model.FirstBreakTemplate.ArticleNo, ArticleDescription = model.FirstBreakTemplate.ArticleDescription });
         }
 
         async void OnActivityWaitTabbed(object sender, EventArgs e)
         {
             string result = await Application.Current.MainPage.DisplayPromptAsync(AppResources.WaitingTimeCaption + " (" + AppResources.Minutes + ")", string.Empty, "OK", AppResources.Cancel, null, 3, Keyboard.Numeric, string.Empty);
 
-            if (string.IsNullOrEmpty(result))
+            if (string.IsNullOrEmpty(result) || !double.TryParse(result, out double quantity))
             {
                 return;
             }
@@ -477,7 +477,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             // The same rule applies to waiting time, which is built from the first waiting
             // template.
-            model?.Activities.Add(new LocalNoteActivity { OriginalId = model.FirstWaitingTemplate.OriginalId, DeliveryNoteId = model.SelectedLocalNote.Id, Timestamp = DateTime.Now, Activity = model.FirstWaitingTemplate.ArticleDescription, ActivityType = model.FirstWaitingTemplate.ActivityType, Quantity = double.Parse(result), Unit = model.FirstWaitingTemplate.Unit, ArticleNo = model.FirstWaitingTemplate.ArticleNo, ArticleDescription = model.FirstWaitingTemplate.ArticleDescription });
+            model?.Activities.Add(new LocalNoteActivity { OriginalId = model.FirstWaitingTemplate.OriginalId, DeliveryNoteId = model.SelectedLocalNote.Id, Timestamp = DateTime.Now, Activity = model.FirstWaitingTemplate.ArticleDescription, ActivityType = model.FirstWaitingTemplate.ActivityType, Quantity = quantity, Unit = model.FirstWaitingTemplate.Unit, ArticleNo = model.FirstWaitingTemplate.ArticleNo, ArticleDescription = model.FirstWaitingTemplate.ArticleDescription });
         }
 
         void OnActivityTabbed(object sender, EventArgs e)
