@@ -193,7 +193,7 @@ namespace DeliverynoteOnGlass.Droid
                     OnSwipeDown?.Invoke(this, null);
             }
 
-            if (isHorizontalSwipe && Math.Abs(yDifference) > SWIPE_THRESHOLD_LEFT_RIGHT && Math.Abs(velocityY) > SWIPE_VELOCITY_THRESHOLD)
+            if (isHorizontalSwipe && Math.Abs(xDifference) > SWIPE_THRESHOLD_LEFT_RIGHT && Math.Abs(velocityX) > SWIPE_VELOCITY_THRESHOLD)
             {
                 if (isSwipeToRight)
                     OnSwipeLeft?.Invoke(this, null);
