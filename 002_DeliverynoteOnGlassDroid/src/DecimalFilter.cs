@@ -19,7 +19,7 @@ namespace DeliverynoteOnGlass.Droid
         public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
         {
             // Returning source accepts the edit; returning an empty string rejects it.
-            var input = dest.ToString() + source.ToString();
+            var input = dest.ToString().Substring(0, dstart) + source.ToString().Substring(start, end - start) + dest.ToString().Substring(dend);
             if (input.IndexOf('.') > 0)
             {
                 var occurances = input.ToCharArray().Where(x => x == '.');
