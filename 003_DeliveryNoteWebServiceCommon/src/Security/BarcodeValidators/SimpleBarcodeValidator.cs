@@ -38,6 +38,12 @@ namespace DeliveryNoteWebService.Common.Security.BarcodeValidators
                 }
             }
 
+            var foundKeys = new HashSet<string>(resultObjects.Keys, StringComparer.OrdinalIgnoreCase);
+            if (!foundKeys.Contains("app") || !foundKeys.Contains("user") || !foundKeys.Contains("pass"))
+            {
+                return ValidationResult.Create("BarcodeValidator_Error");
+            }
+
             return ValidationResult.Create(true, resultObjects);
         }
     }
