@@ -287,14 +287,12 @@ namespace DeliverynoteOnGlass.Service
 
         public async Task<bool> SynchronizeActivitiesToBackendAsync(long noteId, ActivityDto[] data)
         {
-            await SendDataAsync(data, Routes.Tenant.V1_8.UpdateNoteWithActivities.Replace("{noteId}", noteId.ToString()));
-            return true;
+            return await SendDataAsync(data, Routes.Tenant.V1_8.UpdateNoteWithActivities.Replace("{noteId}", noteId.ToString()));
         }
 
         public async Task<bool> SynchronizeSkipArticlesToBackendAsync(long noteId, SkipDto[] data)
         {
-            await SendDataAsync(data, Routes.Tenant.V1_8.UpdateNoteWithSkipArticles.Replace("{noteId}", noteId.ToString()));
-            return true;
+            return await SendDataAsync(data, Routes.Tenant.V1_8.UpdateNoteWithSkipArticles.Replace("{noteId}", noteId.ToString()));
         }
 
         /// <summary>
@@ -304,9 +302,7 @@ namespace DeliverynoteOnGlass.Service
         /// <returns>Success</returns>
         public async Task<bool> SynchronizeAttachmentsToBackendAsync(AttachmentDto data)
         {
-            await SendDataAsync(data, Routes.Attachments.V2_3.SaveAttachment);
-
-            return true;
+            return await SendDataAsync(data, Routes.Attachments.V2_3.SaveAttachment);
         }
         
         /// <summary>

@@ -223,7 +223,8 @@ namespace DeliverynoteOnGlass.Service
             foreach (LocalNoteAttachment attachment in newAttachments)
             {
                 AttachmentDto attachmentDto = attachment.ToDto(_loginManager.LogedInUser.Email);
-                await _manager.SynchronizeAttachmentsToBackendAsync(attachmentDto);
+                if (!await _manager.SynchronizeAttachmentsToBackendAsync(attachmentDto))
+                    continue;
                 attachment.IsSyncedToBackend = true;
                 await _attachmentRepository.UpdateAsync(attachment);
             }
