@@ -19,12 +19,12 @@ namespace DeliverynoteOnGlass.Repository
         public ActivityTemplateRepository(string databasePath) : base(databasePath)
         {
             // The table is created only if this connection has no mapping for ActivityTemplate
-            // yet. Both calls run without being awaited, so a query issued right after
-            // construction can run before the table exists.
+            // yet. Both calls finish before the constructor returns, so a query issued right
+            // after construction finds the table.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(ActivityTemplate)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(ActivityTemplate)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(ActivityTemplate)).GetAwaiter().GetResult();
             }
         }
 

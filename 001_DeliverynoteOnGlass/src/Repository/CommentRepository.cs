@@ -17,11 +17,11 @@ namespace DeliverynoteOnGlass.Repository
     {
         public CommentRepository(string databasePath) : base(databasePath)
         {
-            // Creates the table without awaiting it, so early queries can race the creation.
+            // Creates the table before returning, so queries made right after construction find it.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(LocalCommentTemplate)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalCommentTemplate)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalCommentTemplate)).GetAwaiter().GetResult();
             }
         }
 

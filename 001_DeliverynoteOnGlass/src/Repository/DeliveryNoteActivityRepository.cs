@@ -19,11 +19,11 @@ namespace DeliverynoteOnGlass.Repository
 
         public DeliveryNoteActivityRepository(string databasePath) : base(databasePath)
         {
-            // Creates the table without awaiting it, so early queries can race the creation.
+            // Creates the table before returning, so queries made right after construction find it.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(LocalNoteActivity)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNoteActivity)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNoteActivity)).GetAwaiter().GetResult();
             }
         }
 

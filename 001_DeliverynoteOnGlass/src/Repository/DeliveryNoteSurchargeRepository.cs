@@ -18,14 +18,14 @@ namespace DeliverynoteOnGlass.Repository
         private readonly SQLiteAsyncConnection _DatabaseConnection;
 
         /// <summary>
-        /// Creates the table without awaiting it, so early queries can race the creation.
+        /// Creates the table before returning, so queries made right after construction find it.
         /// </summary>
         public DeliveryNoteSurchargeRepository(string databasePath) : base(databasePath)
         {
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(LocalNotePriceSupplement)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNotePriceSupplement)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(LocalNotePriceSupplement)).GetAwaiter().GetResult();
             }
         }
 

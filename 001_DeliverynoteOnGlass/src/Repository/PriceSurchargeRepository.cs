@@ -15,12 +15,12 @@ namespace DeliverynoteOnGlass.Repository
         public PriceSurchargeRepository(string databasePath)
           : base(databasePath)
         {
-            // As with notes, WAL and table creation are not awaited and run only when the type is
-            // not yet mapped.
+            // As with notes, WAL and table creation finish before the constructor returns and run
+            // only when the type is not yet mapped.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(PriceSupplementTemplate)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(PriceSupplementTemplate)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(CreateFlags.None, typeof(PriceSupplementTemplate)).GetAwaiter().GetResult();
             }
         }
 

@@ -15,12 +15,12 @@ namespace DeliverynoteOnGlass.Repository
     {
         public SkipTemplateRepository(string databasePath) : base(databasePath)
         {
-            // Table creation and write-ahead logging are started without awaiting, so a query
-            // issued right after construction can run before the table exists.
+            // Table creation and write-ahead logging finish before the constructor returns, so a
+            // query issued right after construction finds the table.
             if (DatabaseConnection.TableMappings.All(x => x.MappedType != typeof(SkipTemplate)))
             {
-                DatabaseConnection.EnableWriteAheadLoggingAsync().SafeFireAndForget();
-                DatabaseConnection.CreateTablesAsync(SQLite.CreateFlags.None, typeof(SkipTemplate)).SafeFireAndForget();
+                DatabaseConnection.EnableWriteAheadLoggingAsync().GetAwaiter().GetResult();
+                DatabaseConnection.CreateTablesAsync(SQLite.CreateFlags.None, typeof(SkipTemplate)).GetAwaiter().GetResult();
             }
         }
         public async Task<List<SmallNoteDto>> GetSmallArticlesAsync()
