@@ -308,11 +308,11 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             page.PriceSupplementChanged += (s, arg) =>
                                            {
-                                               // The edit is applied to the first list entry whose
+                                               // The edit is applied to the first visible entry whose
                                                // ArticleNo matches. If nothing matches, the edit is
                                                // dropped, and neither the swipe view nor the save
                                                // check is touched.
-                                               LocalNotePriceSupplement modifyItem = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo
+                                               LocalNotePriceSupplement modifyItem = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo
                                                                                                                                 == arg
                                                                                                                                       .PriceSupplement
                                                                                                                                       .ArticleNo);
@@ -353,10 +353,10 @@ namespace DeliverynoteOnGlass.Views.Shared
 
             DetailPageViewModel model = (DetailPageViewModel) BindingContext;
 
-            // The lookup runs before the dialog and matches on ArticleNo only, so it takes the
-            // first surcharge with that article number. If there is no match, only the tapped
+            // The lookup runs before the dialog and matches on ArticleNo, so it takes the first
+            // visible surcharge with that article number. If there is no match, only the tapped
             // object is marked.
-            LocalNotePriceSupplement item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            LocalNotePriceSupplement item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
             bool executeDelete = false;
             // The dialog runs on the main thread. The result is captured in executeDelete and read

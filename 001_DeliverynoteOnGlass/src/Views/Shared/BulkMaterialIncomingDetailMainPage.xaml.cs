@@ -255,7 +255,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             var page = new PriceSupplementEntryPage(selectedItem, model.SelectedLocalNote.DeliveryNoteDetail.DeliveryQuantity, model.SelectedLocalNote.DeliveryNoteDetail.QuantityUnit);
             page.PriceSupplementChanged += (s, arg) =>
             {
-                var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
                 if (item != null)
                 {
                     item.Quantity = arg.Quantity;
@@ -287,7 +287,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             }
 
             var model = (DetailPageViewModel)BindingContext;
-            var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
             bool executeDelete = false;
 

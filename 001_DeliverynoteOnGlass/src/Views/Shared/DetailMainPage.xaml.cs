@@ -316,9 +316,9 @@ namespace DeliverynoteOnGlass.Views.Shared
                 // BindingContext is read again here because the callback fires after the modal
                 // page closes, and the context may have changed since the page was opened.
                 model = (DeliverynoteOnGlass.ViewModels.DetailPageViewModel)BindingContext;
-                // The match is by ArticleNo and only the first match is updated. If nothing
+                // The match is by ArticleNo and only the first visible match is updated. If nothing
                 // matches, nothing happens, including the swipe close and the save check.
-                var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
 
                 if (item != null)
                 {
@@ -357,7 +357,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             }
 
             var model = (DeliverynoteOnGlass.ViewModels.DetailPageViewModel)BindingContext;
-            var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
             var executeDelete = false;
 

@@ -257,9 +257,9 @@ namespace DeliverynoteOnGlass.Views.Shared
                 // The binding context is read again when the entry page reports back, because it
                 // may have changed while the modal page was open.
                 model = (DetailPageViewModel)this.BindingContext;
-                // Items are matched by ArticleNo, so with two surcharges sharing an article number
-                // only the first one is updated.
-                var changedItem = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                // Visible items are matched by ArticleNo, so with two of them sharing an article
+                // number only the first one is updated.
+                var changedItem = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
                 if (changedItem != null)
                 {
                     changedItem.Quantity = arg.Quantity;
@@ -295,9 +295,9 @@ namespace DeliverynoteOnGlass.Views.Shared
             }
 
             var model = (DetailPageViewModel)this.BindingContext;
-            // Looked up by ArticleNo before the dialog, so the list entry is updated even if it is
-            // a different instance from the tapped one.
-            var originalItem = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            // Looked up by ArticleNo among the visible entries before the dialog, so the list
+            // entry is updated even if it is a different instance from the tapped one.
+            var originalItem = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
             // Stays false when the dialog is dismissed or cancelled, so nothing is removed.
             bool executeDelete = false;
 

@@ -237,7 +237,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 				{
 					model = (DetailPageViewModel)this.BindingContext;
 
-					var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+					var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
 					if (item != null)
 					{
 						item.Quantity = arg.Quantity;
@@ -275,7 +275,7 @@ namespace DeliverynoteOnGlass.Views.Shared
 			if (selectedItem.Type != ArticleType.HiddenTextBlock)
 			{
 				var model = (DetailPageViewModel)this.BindingContext;
-				var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+				var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
 				var executeDelete = false;
 				await Device.InvokeOnMainThreadAsync(async () =>

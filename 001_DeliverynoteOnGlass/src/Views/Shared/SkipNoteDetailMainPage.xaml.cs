@@ -224,9 +224,9 @@ namespace DeliverynoteOnGlass.Views.Shared
                     // when the page opened.
                     model = (DetailPageViewModel)BindingContext;
 
-                    // Surcharges are matched by article number only, and only the first match is
+                    // Visible surcharges are matched by article number, and only the first match is
                     // updated.
-                    var existing = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                    var existing = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
 
                     if (existing != null)
                     {
@@ -267,7 +267,7 @@ namespace DeliverynoteOnGlass.Views.Shared
                 {
                     model = (DetailPageViewModel)BindingContext;
 
-                    var existing = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == arg.PriceSupplement.ArticleNo);
+                    var existing = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == arg.PriceSupplement.ArticleNo);
 
                     if (existing != null)
                     {
@@ -307,7 +307,7 @@ namespace DeliverynoteOnGlass.Views.Shared
             }
 
             var model = (DetailPageViewModel)BindingContext;
-            var item = model.PriceSupplements.FirstOrDefault(x => x.ArticleNo == selectedItem.ArticleNo);
+            var item = model.PriceSupplements.FirstOrDefault(x => x.IsVisible && x.ArticleNo == selectedItem.ArticleNo);
 
             bool executeDelete = false;
 
