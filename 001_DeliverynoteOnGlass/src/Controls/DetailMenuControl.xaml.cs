@@ -105,16 +105,14 @@ namespace DeliverynoteOnGlass.Controls
 
                 await vm.SaveCommand.ExecuteAsync();
 
-                // ConfigureAwait(false) lets the rest of the method continue off the UI thread.
-                // Navigation is therefore marshalled back to the main thread.
-                await ContentManager.Instance.SynchronizeDataToBackendAsync().ConfigureAwait(false);
+                // The rest of the method continues on the UI thread.
+                await ContentManager.Instance.SynchronizeDataToBackendAsync();
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     await this.Navigation.PopAsync();
                 });
-                // This runs right after the pop is queued, not after the pop finishes. It may also
-                // run off the main thread because of the ConfigureAwait above.
+                // This runs right after the pop is queued, not after the pop finishes.
                 vm.IsBusy = false;
             }
         }

@@ -185,10 +185,8 @@ namespace DeliverynoteOnGlass.Views.Shared
             model.IsBusy = true;
 
             await model.SaveCommand.ExecuteAsync();
-            // ConfigureAwait(false) lets the rest of this method resume off the UI thread.
-            // CloseView therefore marshals its pop to the main thread, and IsBusy may be set from
-            // a background thread.
-            await ContentManager.Instance.SynchronizeDataToBackendAsync().ConfigureAwait(false);
+            // The rest of this method resumes on the UI thread, so IsBusy is set there.
+            await ContentManager.Instance.SynchronizeDataToBackendAsync();
 
             if (closeView)
             {

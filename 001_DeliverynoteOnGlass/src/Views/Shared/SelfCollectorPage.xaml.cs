@@ -100,10 +100,8 @@ namespace DeliverynoteOnGlass.Views.Shared
 			await model.SaveCommand.ExecuteAsync();
 
 			// Make a synchronization before navigating back (may take some time though. Rather user has to wait than the signature is lost)
-			await Service.ContentManager.Instance.SynchronizeDataToBackendAsync().ConfigureAwait(false);
+			await Service.ContentManager.Instance.SynchronizeDataToBackendAsync();
 
-			// The sync above resumes with ConfigureAwait(false), possibly off the UI thread, so
-			// navigation is marshalled back to the main thread.
 			Device.BeginInvokeOnMainThread(async () =>
 			{
 				await Navigation.PopAsync();
