@@ -537,7 +537,9 @@ namespace DeliverynoteOnGlass.Helpers
             DateTimeOffset PumpEndFinalTimeOffset = localNote.ConstructionSiteDischargingDateTimeOffsetEnd ?? DateTimeOffset.MinValue.Add(PumpEndTime);
 
             //Abfahrtszeit
-            DateTimeOffset ConstructionSiteDepartureFinalTimeOffset = localNote.ConstructionSiteDepartureDateTimeOffset ?? DateTimeOffset.MinValue.Add(ConstructionSiteDepartureTime);
+            DateTimeOffset ConstructionSiteDepartureFinalTimeOffset = (ConstructionSiteDepartureTime > TimeSpan.Zero)
+                                                                      ? GetDateTimeOffset(ConstructionSiteDepartureTime)
+                                                                      : localNote.ConstructionSiteDepartureDateTimeOffset ?? DateTimeOffset.MinValue.Add(ConstructionSiteDepartureTime);
 
             //Datumsüberprüfung Veränderungen der Zeiten sind immer am aktuellen Datum durchzuführen
             PumpEndFinalTimeOffset = AddCurrentDateToOffsetIfNotMinValue(PumpEndFinalTimeOffset);
