@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using DeliverynoteOnGlass.Service;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Shared.ItemTemplates;
+using DeliveryNoteWebService.Common.Enums;
 using DeviceHost;
 using Microsoft.AspNetCore.SignalR.Client;
 using Newtonsoft.Json.Linq;
@@ -55,7 +56,7 @@ namespace DeliverynoteOnGlass.Tests
             AddNote("2021");
             await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2021"));
 
-            _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = 89);
+            _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = (int)DeliveryNoteType.MarkNoteToDelete);
 
             await AppFixture.WaitForAsync(() => !Screen.Lists(shell, "2021"));
             Assert.Null(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2021));
