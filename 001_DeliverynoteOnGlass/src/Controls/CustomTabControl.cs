@@ -37,9 +37,7 @@ namespace DeliverynoteOnGlass.Controls
                 // it is applied here again.
                 if (SelectedIndex == value)
                 {
-                    SetContent(value);
-                    SetIndicator(value);
-                    SelectionChanged?.Invoke(this, value);
+                    ApplySelection(value);
                 }
                 SetValue(SelectedIndexProperty, value);
             }
@@ -99,12 +97,15 @@ namespace DeliverynoteOnGlass.Controls
 
             if (oldValue != newValue && newValue is int)
             {
-                int value = (int)newValue;
-
-                tabControl.SetIndicator(value);
-                tabControl.SetContent(value);
-                tabControl.SelectionChanged?.Invoke(tabControl, value);
+                tabControl.ApplySelection((int)newValue);
             }
+        }
+
+        private void ApplySelection(int value)
+        {
+            SetIndicator(value);
+            SetContent(value);
+            SelectionChanged?.Invoke(this, value);
         }
 
         private static void OnTabControlTapStripHeaderHeightPropertyChanged(BindableObject bindable, object oldValue, object newValue)
