@@ -662,16 +662,7 @@ namespace DeliverynoteOnGlass.Service
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var content = await response.Content.ReadAsStringAsync();
-                    // A string result is handed back as the raw body. Otherwise a plain text body
-                    // would go through the JSON parser.
-                    if (typeof(argT) == typeof(string))
-                    {
-                        // The cast through object is needed because a generic type cannot be cast
-                        // directly from string.
-                        return (argT)(object)content;
-                    }
-                    return JsonConvert.DeserializeObject<argT>(content);
+                    return await ReadResultAsync<argT>(response);
                 }
 
                 if (response.StatusCode == HttpStatusCode.NotFound)
@@ -690,16 +681,29 @@ namespace DeliverynoteOnGlass.Service
                 response = await _Provider.GetResponse(uri);
                 if (!response.IsSuccessStatusCode)
                     throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
-                var retryContent = await response.Content.ReadAsStringAsync();
-                if (typeof(argT) == typeof(string))
-                    return (argT)(object)retryContent;
-                return JsonConvert.DeserializeObject<argT>(retryContent);
+                return await ReadResultAsync<argT>(response);
 
             }
             catch 
             {
                 throw;
             }
+        }
+
+        /// <summary>
+        /// A string result is handed back as the raw body. Otherwise a plain text body would go
+        /// through the JSON parser.
+        /// </summary>
+        private static async Task<T> ReadResultAsync<T>(HttpResponseMessage response)
+        {
+            var content = await response.Content.ReadAsStringAsync();
+            if (typeof(T) == typeof(string))
+            {
+                // The cast through object is needed because a generic type cannot be cast
+                // directly from string.
+                return (T)(object)content;
+            }
+            return JsonConvert.DeserializeObject<T>(content);
         }
 
         /// <summary>
@@ -733,12 +737,7 @@ namespace DeliverynoteOnGlass.Service
 
             if (response.IsSuccessStatusCode)
             {
-                var result = await response.Content.ReadAsStringAsync();
-                if (typeof(T) == typeof(string))
-                {
-                    return (T)(object)result;
-                }
-                return JsonConvert.DeserializeObject<T>(result);
+                return await ReadResultAsync<T>(response);
             }
 
             if (response.StatusCode == HttpStatusCode.Unauthorized)
@@ -751,10 +750,7 @@ namespace DeliverynoteOnGlass.Service
                 response = await _Provider.PostAsync(uri, content);
                 if (!response.IsSuccessStatusCode)
                     throw new Exception(response.StatusCode.ToString() + response.ReasonPhrase + response?.ToString());
-                var retryResult = await response.Content.ReadAsStringAsync();
-                if (typeof(T) == typeof(string))
-                    return (T)(object)retryResult;
-                return JsonConvert.DeserializeObject<T>(retryResult);
+                return await ReadResultAsync<T>(response);
             }
 
             // Any other path that reaches this point returns default.
