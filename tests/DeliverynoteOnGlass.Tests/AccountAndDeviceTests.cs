@@ -33,6 +33,7 @@ namespace DeliverynoteOnGlass.Tests
 
         [Theory]
         [InlineData("driver@example.com", "ResetPasswordEmailSent")]
+        [InlineData("nobody@example.com", "ResetPasswordNotPossible")]
         [InlineData("driver@site", "Error:EmailAdressIsInvalid")]
         [InlineData(" ", "EmailNotGiven")]
         public async Task PasswordResetTellsWhetherTheMailIsOnItsWay(string email, string message)

@@ -132,7 +132,7 @@ namespace DeliverynoteOnGlass.ViewModels
             ForgottenPasswordCommand = new Xamarin.Forms.Command(x => ExecuteForgottenPasswordCommand(), x => true);
         }
 
-        private void ExecuteForgottenPasswordCommand()
+        private async Task ExecuteForgottenPasswordCommand()
         {
             // Whitespace is rejected here before IsValidEmail sees the value.
             if (string.IsNullOrWhiteSpace(Email))
@@ -151,9 +151,9 @@ namespace DeliverynoteOnGlass.ViewModels
 
             try
             {
-                // The returned task is not awaited, so the success alert appears before the
-                // request finishes.
-                App.Manager.ResetPasswordAsync(Email);
+                // The request is awaited, so the success alert appears only once the backend has
+                // accepted it; a refused or failed request lands in the catch.
+                await App.Manager.ResetPasswordAsync(Email);
 
                 FireDisplayAlert(new DisplayAlertEventArgs(AppResources.ResetPassword,
                     AppResources.ResetPasswordEmailSent, AppResources.OK));
