@@ -203,8 +203,8 @@ namespace DeliverynoteOnGlass.ViewModels
 
             try
             {
-                // Offline there is no server check and the login relies on stored preferences, so
-                // true is returned without verifying the password.
+                // Offline there is no server check; the login relies on stored preferences, whose
+                // lookup throws for an unknown user or a password other than the stored one.
                 if (IsConnectedToInternet)
                 {
                     try
