@@ -53,6 +53,17 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         [Fact]
+        public async Task GeneratedLoginCodeReadsBackUserAndPasswordWithBracketsUnderscoresAndHyphens()
+        {
+            var values = new System.Collections.Generic.Dictionary<string, string> { ["App"] = new AppInformation().PackageName, ["User"] = "max_muster-mann@example.com", ["Pass"] = "se[c]ret_-1" };
+            var plain = await new SimpleBarcodeGenerator().GetBarcodeAsStringAsync(values);
+
+            var common = await BarcodeType.SimpleAppBarcode.Validator.ValidateRegexAsync(BarcodeType.SimpleAppBarcode.Regex, plain);
+
+            Assert.Equal(values, common.ResultObjects);
+        }
+
+        [Fact]
         public async Task SavedNoteIsReadBackByMailAndDoneFlag()
         {
             var note = LocalNote.Create("store@example.com", new SiloNoteDto { Id = 4711, No = "S-4711" });

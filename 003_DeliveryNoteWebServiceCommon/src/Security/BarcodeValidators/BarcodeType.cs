@@ -11,6 +11,6 @@ namespace DeliveryNoteWebService.Common.Security.BarcodeValidators
         public string Regex { get; }
         public IRegexValidator Validator { get; }
 
-        public static BarcodeType SimpleAppBarcode = new BarcodeType(@"([A-Za-z:0-9.@!<>""§$% &\/ ()\[]*)", new SimpleBarcodeValidator());
+        public static BarcodeType SimpleAppBarcode = new BarcodeType(@"([A-Za-z]+\[.*?)(?=\](?:App|User|Pass)\[|\]$)", new SimpleBarcodeValidator());
     }
 }

@@ -15,7 +15,7 @@ namespace DeliveryNoteWebService.Common.Security.BarcodeValidators
             {
                 if (!String.IsNullOrEmpty(match.Value))
                 {
-                    var splitArray = match.Value.Split(new[] { '[' });
+                    var splitArray = match.Value.Split(new[] { '[' }, 2);
                     if (splitArray.Length < 2)
                     {
                         return ValidationResult.Create("BarcodeValidator_Error");
