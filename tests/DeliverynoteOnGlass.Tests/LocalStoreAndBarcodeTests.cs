@@ -59,8 +59,11 @@ namespace DeliverynoteOnGlass.Tests
             var plain = await new SimpleBarcodeGenerator().GetBarcodeAsStringAsync(values);
 
             var common = await BarcodeType.SimpleAppBarcode.Validator.ValidateRegexAsync(BarcodeType.SimpleAppBarcode.Regex, plain);
+            var app = await ValidateAsync(_enigma.EncryptString(plain));
 
             Assert.Equal(values, common.ResultObjects);
+            Assert.True(app.IsValid);
+            Assert.Equal(values, app.ResultObjects);
         }
 
         [Fact]

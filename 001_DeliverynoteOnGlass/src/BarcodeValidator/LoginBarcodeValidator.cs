@@ -39,8 +39,8 @@ namespace DeliverynoteOnGlass.BarcodeValidator
             {
                 if (!string.IsNullOrEmpty(item.Value))
                 {
-                    // Only the first two pieces are kept; text after a second "[" is dropped.
-                    var parts = item.Value.Split('[');
+                    // The value is everything after the first "[", so a "[" inside it stays.
+                    var parts = item.Value.Split(new[] { '[' }, 2);
                     if (parts.Length < 2)
                         return ValidationResult.Create("BarcodeValidator_Error", null);
 
@@ -66,7 +66,7 @@ namespace DeliverynoteOnGlass.BarcodeValidator
                 // result objects.
                 var decodedBarCode = _enigma.DecryptString(barcodeResult);
 
-                var checkResult = await ValidateRegexAsync("([A-Za-z:0-9.@!<>_\"§$% &-\\/ ()\\[]*)", decodedBarCode);
+                var checkResult = await ValidateRegexAsync("([A-Za-z]+\\[.*?)(?=\\](?:App|User|Pass)\\[|\\]$)", decodedBarCode);
 
                 if(!checkResult.IsValid)
                     return LoginBarcodeValidationResult.Create(_localizationManager.GetTranslation("BarcodeValidator_Error"), checkResult.ResultObjects);
