@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliveryNoteWebService.Common.Dtos;
@@ -66,6 +67,24 @@ namespace DeliverynoteOnGlass.Tests
             Assert.Equal(DeliveryNoteType.Silo, open.Single().NoteType);
             Assert.Empty(done);
             Assert.Empty(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync("other@example.com", false));
+        }
+
+        /// <summary>
+        /// The driver added the same surcharge twice to a note; deleting one row keeps the other.
+        /// </summary>
+        [Fact]
+        public async Task DeletedSurchargeLeavesTheOtherOfItsTemplateOnTheNote()
+        {
+            var rows = new List<LocalNotePriceSupplement>
+            {
+                new LocalNotePriceSupplement { DeliveryNoteId = 4712, OriginalId = 11, ArticleNo = "Z100", ArticleDescription = "Waiting time", Quantity = 2, SortOrder = 1 },
+                new LocalNotePriceSupplement { DeliveryNoteId = 4712, OriginalId = 11, ArticleNo = "Z100", ArticleDescription = "Waiting time", Quantity = 3, SortOrder = 2 },
+            };
+            await ContentManager.Instance.UpdateSurcharge(rows, new List<LocalNotePriceSupplement>());
+
+            await ContentManager.Instance.DeleteSurcharge(rows[0]);
+
+            Assert.Equal(3, (await ContentManager.Instance.GetAllSurchargesForNoteWith(4712)).Single().Quantity);
         }
     }
 }

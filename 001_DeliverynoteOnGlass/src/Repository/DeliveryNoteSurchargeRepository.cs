@@ -11,7 +11,7 @@ namespace DeliverynoteOnGlass.Repository
 {
     /// <summary>
     /// Surcharges are matched by OriginalId, DeliveryNoteId, SortOrder and ArticleNo on insert, but
-    /// only by OriginalId and DeliveryNoteId on update and delete.
+    /// only by OriginalId and DeliveryNoteId on update; delete goes by the local Id.
     /// </summary>
     public class DeliveryNoteSurchargeRepository : SqLiteBase
     {
@@ -68,8 +68,8 @@ namespace DeliverynoteOnGlass.Repository
         }
 
         /// <summary>
-        /// With no local Id, the match is narrowed by ArticleNo and Quantity so that other
-        /// surcharges under the same OriginalId on this note are kept.
+        /// With a local Id only that row is deleted. With none, the match is narrowed by ArticleNo
+        /// and Quantity so that other surcharges under the same OriginalId on this note are kept.
         /// </summary>
         public async Task<int> DeleteAsync(LocalNotePriceSupplement localPriceSupplement)
         {
@@ -79,7 +79,7 @@ namespace DeliverynoteOnGlass.Repository
                 return await Table.Where(x => x.OriginalId == localPriceSupplement.OriginalId && x.DeliveryNoteId == localPriceSupplement.DeliveryNoteId && x.ArticleNo == localPriceSupplement.ArticleNo && x.Quantity == localPriceSupplement.Quantity).DeleteAsync();
             }
 
-            return await Table.Where(x => x.OriginalId == localPriceSupplement.OriginalId && x.DeliveryNoteId == localPriceSupplement.DeliveryNoteId).DeleteAsync();
+            return await Table.Where(x => x.Id == localPriceSupplement.Id).DeleteAsync();
         }
 
         #region Basic Commands
