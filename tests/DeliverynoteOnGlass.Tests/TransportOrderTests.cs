@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -80,6 +81,20 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => shell.Model.HaveOrders);
             Assert.Equal("TO-4711", shell.Model.TransportOrders.Single().OrderNumber);
             Assert.Equal(1, shell.Model.OrderQuantity);
+
+            // A later order for the same site and truck that overlaps it counts once; the first keeps its times.
+            var order = shell.Model.TransportOrders.Single();
+            var (from, til) = (order.OrderFrom, order.OrderTil);
+            var later = new TransportOrderModel { OrderNumber = "TO-4712", ConstructionSiteNo = order.ConstructionSiteNo, VehicleSignPlate = order.VehicleSignPlate, OrderFrom = til.AddHours(-1), OrderTil = til.AddHours(2) };
+            var count = await Host.InvokeAsync(() =>
+            {
+                shell.Model.TransportOrders = new ObservableCollection<TransportOrderModel> { order, later };
+                var quantity = shell.Model.OrderQuantity;
+                shell.Model.TransportOrders = new ObservableCollection<TransportOrderModel> { order };
+                return quantity;
+            });
+            Assert.Equal(1, count);
+            Assert.Equal((from, til), (order.OrderFrom, order.OrderTil));
         }
 
         [Fact]

@@ -726,8 +726,8 @@ namespace DeliverynoteOnGlass.ViewModels
 
         /// <summary>
         /// Orders for the same construction site and vehicle whose time ranges overlap count as
-        /// one. The kept order's range is widened to cover them all. For example, 8–10 and 9–12 for
-        /// one site and plate count as 1, and the kept order becomes 8–12.
+        /// one. A copy of the kept order's range is widened to cover them all. For example, 8–10 and
+        /// 9–12 for one site and plate count as 1, and the copy becomes 8–12.
         /// </summary>
         private int GetTransportOrderCount(List<TransportOrderModel> orders)
         {
@@ -751,12 +751,12 @@ namespace DeliverynoteOnGlass.ViewModels
                 });
                 if (added == null)
                 {
-                    singles.Add(order);
+                    singles.Add(new TransportOrderModel { ConstructionSiteNo = order.ConstructionSiteNo, VehicleSignPlate = order.VehicleSignPlate, OrderFrom = order.OrderFrom, OrderTil = order.OrderTil });
                 }
                 else
                 {
-                    // This widens the stored order object itself, so the caller's
-                    // TransportOrderModel instances are changed.
+                    // This widens the copy kept in singles, so the caller's TransportOrderModel
+                    // instances keep their own times.
                     if (added.OrderFrom > order.OrderFrom)
                         added.OrderFrom = order.OrderFrom;
                     if (added.OrderTil < order.OrderTil)
