@@ -64,6 +64,29 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         /// <summary>
+        /// The dispatcher changes a field the app doesn't keep on 2031 and the quantity of 2032; the
+        /// unchanged 2031 comes first in the answer.
+        /// </summary>
+        [Fact]
+        public async Task ChangeAfterAnUnchangedNoteInTheSameAnswerIsStored()
+        {
+            static void WithMaterials(JObject note) => (note["Admixtures"], note["CementAndAdditives"]) = (new JArray(), new JArray());
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            AddNote("2031", WithMaterials);
+            AddNote("2032", WithMaterials);
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2031") && Screen.Lists(shell, "2032"));
+
+            _fixture.ChangeData(data =>
+            {
+                data["Notes"].First(n => (string)n["No"] == "2031")["PlantName"] = "Quarry West";
+                data["Notes"].First(n => (string)n["No"] == "2032")["DeliveryQuantity"] = 14;
+            });
+
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2032" && n.DeliveryNote.DeliveryQuantity == 14));
+        }
+
+        /// <summary>
         /// The user pulls (again while a pull finds nothing new) until the note is listed.
         /// </summary>
         private static async Task PullUntilListedAsync(AppShell shell, string no)

@@ -392,8 +392,8 @@ namespace DeliverynoteOnGlass.Service
                         }
                     }
 
-                    // One NoteChangedEventArgs is raised for every entry, including deleted and
-                    // unknown types, in which case it holds only the modification date.
+                    // One NoteChangedEventArgs is raised for every entry not skipped below, including
+                    // deleted and unknown types, in which case it holds only the modification date.
                     NoteChangedEventArgs args = new NoteChangedEventArgs { LastModificationDate = dto.ModifiedDate };
 
                     if (dto.NoteType == DeliveryNoteType.Pump)
@@ -405,12 +405,10 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            // A count of 0 from HandleIncomingNote leaves the whole loop, not just
-                            // the current entry. A note that is unchanged, or that was changed
-                            // locally, therefore stops the processing of every entry after it in
-                            // this response, and no NoteChanged is raised for the note that caused
-                            // the stop.
-                            break;
+                            // A count of 0 from HandleIncomingNote skips only the current entry:
+                            // a note that is unchanged, or that was changed locally, raises no
+                            // NoteChanged, and the entries after it are still processed.
+                            continue;
                         }
                         else
                         {
@@ -437,7 +435,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -460,7 +458,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -483,7 +481,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -509,7 +507,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -532,7 +530,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -555,7 +553,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -602,8 +600,8 @@ namespace DeliverynoteOnGlass.Service
             // everything fetched for the archived list counts as done.
             note.IsMarkedAsDone = workType == WorkType.Finished;
 
-            // The same user check as the caller makes. Returning 0 here also makes the caller stop
-            // its loop.
+            // The same user check as the caller makes. Returning 0 here makes the caller skip the
+            // entry.
             if (!mailAddress.ToLowerInvariant().Equals(App.UserMail.ToLowerInvariant()))
             {
                 return result;
@@ -633,8 +631,7 @@ namespace DeliverynoteOnGlass.Service
                 }
                 else
                 {
-                    // When nothing changed, 0 is returned, and the caller treats that as a reason
-                    // to stop the whole loop.
+                    // When nothing changed, 0 is returned, and the caller skips the entry.
                     if (localNote.EqualsInternally(note))
                     {
                         //do not update if nothing changed
@@ -676,7 +673,7 @@ namespace DeliverynoteOnGlass.Service
                         if (result2 == null)
                         {
                             // Returns 0 when the summary JSON cannot be read, which leaves the
-                            // note unchanged and stops the caller's loop.
+                            // note unchanged and makes the caller skip the entry.
                             return result;
                         }
 
