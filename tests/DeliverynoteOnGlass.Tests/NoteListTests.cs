@@ -86,6 +86,21 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2032" && n.DeliveryNote.DeliveryQuantity == 14));
         }
 
+        [Fact]
+        public async Task NoteWithAPictureKeepsItAfterTheDispatcherChangesTheNote()
+        {
+            const string png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==";
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            AddNote("2041", note => note["Attachments"] = JArray.FromObject(new[] { new { BackendId = 901, CustomerSystemId = "DEMO", DeliverynoteNo = "2041", ThumbnailData = png, AttachmentData = png, UserMail = "driver@example.com", FileName = "site-2041.png" } }));
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.HavePictures));
+
+            _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2041")["DeliveryQuantity"] = 9);
+
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.DeliveryNote.DeliveryQuantity == 9));
+            Assert.True((await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2041)).HavePictures);
+        }
+
         /// <summary>
         /// The user pulls (again while a pull finds nothing new) until the note is listed.
         /// </summary>

@@ -774,11 +774,10 @@ namespace DeliverynoteOnGlass.Service
                 }
             }
 
-            // HavePictures is set from what this download brought in. It is true only when new
-            // attachments were inserted now, so a note whose attachments were all already stored
-            // gets false here.
+            // HavePictures becomes true when this download inserted new attachments; otherwise
+            // the value copied from the stored note is kept.
             bool hasAttachments = await SynchronizeMissingAttachmentsFromBackend(localNote.BackendId, _loginManager.LogedInUser.Email);
-            localNote.HavePictures = hasAttachments;
+            localNote.HavePictures = hasAttachments || localNote.HavePictures;
 
             int result;
             if (actionType == ActionType.Update)
