@@ -132,6 +132,31 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         [Fact]
+        public async Task ReconnectOfAVersionWithoutBuildNumberPullsANoteAddedWhileTheAppSlept()
+        {
+            var shell = await Screen.LoggedInAsync();
+            await Host.SleepAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
+            AddNote("2051");
+            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == "2051") != true; i++)
+            {
+                await Task.Delay(200);
+            }
+            Environment.SetEnvironmentVariable("DNOG_APP_VERSION", "3.0.0");
+            try
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.None);
+                Connectivity.SetNetworkAccess(null);
+                await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2051"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DNOG_APP_VERSION", null);
+                await Host.ResumeAsync();
+            }
+        }
+
+        [Fact]
         public async Task PullAfterAnOfflineLoginListsTheNotesAddedMeanwhile()
         {
             await Screen.LoggedInAsync();

@@ -146,11 +146,9 @@ namespace DeliverynoteOnGlass.Service
             // notes.
             var version11023Android = Version.Parse("2.1.13");
 
-            // Version comparison and the Build number are checked together. An Android build that
-            // is below 2.1.13 with Build 12 or higher, or one that is at or above 2.1.13 with
-            // Build below 12, matches no branch and ends in NoDataAvailable. On iOS the Build
-            // threshold is 1.
-            if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version < version11023Android && AppInfo.Version.Build < 12)
+            // On Android the whole version is compared, so every build falls into one of the two
+            // branches. On iOS the Build number is checked as well, with threshold 1.
+            if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version < version11023Android)
             {
                 return await SynchronizationDataAsync();
             }
@@ -158,7 +156,7 @@ namespace DeliverynoteOnGlass.Service
             {
                 return await SynchronizationDataAsync();
             }
-            else if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 12)
+            else if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version >= version11023Android)
             {
                 return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
