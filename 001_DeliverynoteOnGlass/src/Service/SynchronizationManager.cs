@@ -146,13 +146,13 @@ namespace DeliverynoteOnGlass.Service
             // notes.
             var version11023Android = Version.Parse("2.1.13");
 
-            // On Android the whole version is compared, so every build falls into one of the two
-            // branches. On iOS the Build number is checked as well, with threshold 1.
+            // The whole version is compared, so every Android or iOS build falls into one of the
+            // two branches.
             if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version < version11023Android)
             {
                 return await SynchronizationDataAsync();
             }
-            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version < version11023Android && AppInfo.Version.Build < 1)
+            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version < version11023Android)
             {
                 return await SynchronizationDataAsync();
             }
@@ -160,7 +160,7 @@ namespace DeliverynoteOnGlass.Service
             {
                 return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
-            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 1)
+            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version >= version11023Android)
             {
                 return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
