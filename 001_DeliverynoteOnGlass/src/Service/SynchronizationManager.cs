@@ -193,10 +193,9 @@ namespace DeliverynoteOnGlass.Service
                     List<LocalNoteActivity> activities = await _deliveryNoteActivityRepository.QueryAsyncInternal(x => x.DeliveryNoteId == note.Id);
                     await SynchronizeActivitiesToBackendAsync(note.Id, activities);
 
-                    // This call is not awaited, so attachment upload runs alongside the note
-                    // update below and any exception it raises never reaches the catch in this
-                    // method.
-                    SynchronizeAttachmentsToBackendAsync(note.Id).ConfigureAwait(false);
+                    // Attachments are uploaded before the note update; an exception here reaches
+                    // the catch below, so the note keeps IsChangedLocally.
+                    await SynchronizeAttachmentsToBackendAsync(note.Id);
 
                     await SynchronizeSingleNote(note);
                 }
