@@ -276,18 +276,17 @@ namespace DeliverynoteOnGlass.Service
                     // upload faulted. In that case every note keeps IsChangedLocally and is
                     // uploaded again next time. The awaited continuation itself completes
                     // normally, so a failed upload still ends with this method returning true.
+                    // Unwrap makes the await wait until the cleared flags are written, and a
+                    // failed write reaches the catch below.
                     await SynchronizeDataFromDatabaseToServer(allChangedNotesFromDb)
-                        .ContinueWith((x) =>
+                        .ContinueWith(async (x) =>
                         {
                             if (x.Exception != null)
                             {
                                 return;
                             }
 
-                            // List.ForEach with an async lambda does not wait for the updates, so
-                            // the method can return before the cleared flags are written to the
-                            // database.
-                            allChangedNotesFromDb.ForEach(async (y) =>
+                            foreach (LocalNote y in allChangedNotesFromDb)
                             {
                                 // Clearing IsChangedLocally lets later incoming updates overwrite
                                 // the note again, because HandleIncomingNote and
@@ -295,8 +294,8 @@ namespace DeliverynoteOnGlass.Service
                                 // flag.
                                 y.IsChangedLocally = false;
                                 await _noteRepository.UpdateAsync(y);
-                            });
-                        });
+                            }
+                        }).Unwrap();
                 }
             }
             catch (Exception ex)
