@@ -261,8 +261,8 @@ namespace DeliverynoteOnGlass.Service
                 }
             }
 
-            // These branches write straight into ut. If no earlier step created it, ut is null
-            // here and the assignment throws.
+            // Silo notes always have ut from the silo branch above; incoming bulk notes create it
+            // here when no earlier step did, so their quantity is still sent.
             if (localNote?.NoteType == DeliveryNoteType.Silo)
             {
                 ut.ConstructionSiteIdleTime = localNote.ConstructionSiteIdleTime;
@@ -278,6 +278,7 @@ namespace DeliverynoteOnGlass.Service
             {
                 if (localNote?.DeliveryDirection == DeliveryDirection.Incoming)
                 {
+                    ut ??= new UpdateDateTimesInDeliveryNoteDto();
                     ut.DeliveryQuantity = localNote.DeliveryNote.DeliveryQuantity;
                 }
 
