@@ -64,6 +64,44 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         /// <summary>
+        /// The dispatcher changes a field the app doesn't keep on 2031 and the quantity of 2032; the
+        /// unchanged 2031 comes first in the answer.
+        /// </summary>
+        [Fact]
+        public async Task ChangeAfterAnUnchangedNoteInTheSameAnswerIsStored()
+        {
+            static void WithMaterials(JObject note) => (note["Admixtures"], note["CementAndAdditives"]) = (new JArray(), new JArray());
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            AddNote("2031", WithMaterials);
+            AddNote("2032", WithMaterials);
+            await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2031") && Screen.Lists(shell, "2032"));
+
+            _fixture.ChangeData(data =>
+            {
+                data["Notes"].First(n => (string)n["No"] == "2031")["PlantName"] = "Quarry West";
+                data["Notes"].First(n => (string)n["No"] == "2032")["DeliveryQuantity"] = 14;
+            });
+
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2032" && n.DeliveryNote.DeliveryQuantity == 14));
+        }
+
+        [Fact]
+        public async Task NoteWithAPictureKeepsItAfterTheDispatcherChangesTheNote()
+        {
+            const string png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg==";
+            var shell = await Screen.LoggedInAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection?.State == HubConnectionState.Connected);
+            AddNote("2041", note => note["Attachments"] = JArray.FromObject(new[] { new { BackendId = 901, CustomerSystemId = "DEMO", DeliverynoteNo = "2041", ThumbnailData = png, AttachmentData = png, UserMail = "driver@example.com", FileName = "site-2041.png" } }));
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.HavePictures));
+
+            _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2041")["DeliveryQuantity"] = 9);
+
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.DeliveryNote.DeliveryQuantity == 9));
+            Assert.True((await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2041)).HavePictures);
+        }
+
+        /// <summary>
         /// The user pulls (again while a pull finds nothing new) until the note is listed.
         /// </summary>
         private static async Task PullUntilListedAsync(AppShell shell, string no)
@@ -91,6 +129,31 @@ namespace DeliverynoteOnGlass.Tests
             await Host.ResumeAsync();
 
             await PullUntilListedAsync(shell, "2002");
+        }
+
+        [Fact]
+        public async Task ReconnectOfAVersionWithoutBuildNumberPullsANoteAddedWhileTheAppSlept()
+        {
+            var shell = await Screen.LoggedInAsync();
+            await Host.SleepAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
+            AddNote("2051");
+            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == "2051") != true; i++)
+            {
+                await Task.Delay(200);
+            }
+            Environment.SetEnvironmentVariable("DNOG_APP_VERSION", "3.0.0");
+            try
+            {
+                Connectivity.SetNetworkAccess(NetworkAccess.None);
+                Connectivity.SetNetworkAccess(null);
+                await AppFixture.WaitForAsync(() => Screen.Lists(shell, "2051"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DNOG_APP_VERSION", null);
+                await Host.ResumeAsync();
+            }
         }
 
         [Fact]

@@ -146,23 +146,21 @@ namespace DeliverynoteOnGlass.Service
             // notes.
             var version11023Android = Version.Parse("2.1.13");
 
-            // Version comparison and the Build number are checked together. An Android build that
-            // is below 2.1.13 with Build 12 or higher, or one that is at or above 2.1.13 with
-            // Build below 12, matches no branch and ends in NoDataAvailable. On iOS the Build
-            // threshold is 1.
-            if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version < version11023Android && AppInfo.Version.Build < 12)
+            // The whole version is compared, so every Android or iOS build falls into one of the
+            // two branches.
+            if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version < version11023Android)
             {
                 return await SynchronizationDataAsync();
             }
-            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version < version11023Android && AppInfo.Version.Build < 1)
+            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version < version11023Android)
             {
                 return await SynchronizationDataAsync();
             }
-            else if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 12)
+            else if (DeviceInfo.Platform == DevicePlatform.Android && AppInfo.Version >= version11023Android)
             {
                 return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
-            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version >= version11023Android && AppInfo.Version.Build >= 1)
+            else if (DeviceInfo.Platform == DevicePlatform.iOS && AppInfo.Version >= version11023Android)
             {
                 return await SynchronizationDataAsync(AppShellViewModel.DeliveryNoteIds, AppShellViewModel.ShowActiveNotes ? WorkType.Ongoing : WorkType.Finished, _loginManager.LogedInUser.Email);
             }
@@ -195,10 +193,9 @@ namespace DeliverynoteOnGlass.Service
                     List<LocalNoteActivity> activities = await _deliveryNoteActivityRepository.QueryAsyncInternal(x => x.DeliveryNoteId == note.Id);
                     await SynchronizeActivitiesToBackendAsync(note.Id, activities);
 
-                    // This call is not awaited, so attachment upload runs alongside the note
-                    // update below and any exception it raises never reaches the catch in this
-                    // method.
-                    SynchronizeAttachmentsToBackendAsync(note.Id).ConfigureAwait(false);
+                    // Attachments are uploaded before the note update; an exception here reaches
+                    // the catch below, so the note keeps IsChangedLocally.
+                    await SynchronizeAttachmentsToBackendAsync(note.Id);
 
                     await SynchronizeSingleNote(note);
                 }
@@ -279,18 +276,17 @@ namespace DeliverynoteOnGlass.Service
                     // upload faulted. In that case every note keeps IsChangedLocally and is
                     // uploaded again next time. The awaited continuation itself completes
                     // normally, so a failed upload still ends with this method returning true.
+                    // Unwrap makes the await wait until the cleared flags are written, and a
+                    // failed write reaches the catch below.
                     await SynchronizeDataFromDatabaseToServer(allChangedNotesFromDb)
-                        .ContinueWith((x) =>
+                        .ContinueWith(async (x) =>
                         {
                             if (x.Exception != null)
                             {
                                 return;
                             }
 
-                            // List.ForEach with an async lambda does not wait for the updates, so
-                            // the method can return before the cleared flags are written to the
-                            // database.
-                            allChangedNotesFromDb.ForEach(async (y) =>
+                            foreach (LocalNote y in allChangedNotesFromDb)
                             {
                                 // Clearing IsChangedLocally lets later incoming updates overwrite
                                 // the note again, because HandleIncomingNote and
@@ -298,8 +294,8 @@ namespace DeliverynoteOnGlass.Service
                                 // flag.
                                 y.IsChangedLocally = false;
                                 await _noteRepository.UpdateAsync(y);
-                            });
-                        });
+                            }
+                        }).Unwrap();
                 }
             }
             catch (Exception ex)
@@ -392,8 +388,8 @@ namespace DeliverynoteOnGlass.Service
                         }
                     }
 
-                    // One NoteChangedEventArgs is raised for every entry, including deleted and
-                    // unknown types, in which case it holds only the modification date.
+                    // One NoteChangedEventArgs is raised for every entry not skipped below, including
+                    // deleted and unknown types, in which case it holds only the modification date.
                     NoteChangedEventArgs args = new NoteChangedEventArgs { LastModificationDate = dto.ModifiedDate };
 
                     if (dto.NoteType == DeliveryNoteType.Pump)
@@ -405,12 +401,10 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            // A count of 0 from HandleIncomingNote leaves the whole loop, not just
-                            // the current entry. A note that is unchanged, or that was changed
-                            // locally, therefore stops the processing of every entry after it in
-                            // this response, and no NoteChanged is raised for the note that caused
-                            // the stop.
-                            break;
+                            // A count of 0 from HandleIncomingNote skips only the current entry:
+                            // a note that is unchanged, or that was changed locally, raises no
+                            // NoteChanged, and the entries after it are still processed.
+                            continue;
                         }
                         else
                         {
@@ -437,7 +431,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -460,7 +454,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -483,7 +477,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -509,7 +503,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -532,7 +526,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -555,7 +549,7 @@ namespace DeliverynoteOnGlass.Service
                         int tempModifiedCount = await HandleIncomingNote(localNote, dto, mailAddress, workType);
                         if (tempModifiedCount == 0)
                         {
-                            break;
+                            continue;
                         }
                         else
                         {
@@ -602,8 +596,8 @@ namespace DeliverynoteOnGlass.Service
             // everything fetched for the archived list counts as done.
             note.IsMarkedAsDone = workType == WorkType.Finished;
 
-            // The same user check as the caller makes. Returning 0 here also makes the caller stop
-            // its loop.
+            // The same user check as the caller makes. Returning 0 here makes the caller skip the
+            // entry.
             if (!mailAddress.ToLowerInvariant().Equals(App.UserMail.ToLowerInvariant()))
             {
                 return result;
@@ -633,8 +627,7 @@ namespace DeliverynoteOnGlass.Service
                 }
                 else
                 {
-                    // When nothing changed, 0 is returned, and the caller treats that as a reason
-                    // to stop the whole loop.
+                    // When nothing changed, 0 is returned, and the caller skips the entry.
                     if (localNote.EqualsInternally(note))
                     {
                         //do not update if nothing changed
@@ -676,7 +669,7 @@ namespace DeliverynoteOnGlass.Service
                         if (result2 == null)
                         {
                             // Returns 0 when the summary JSON cannot be read, which leaves the
-                            // note unchanged and stops the caller's loop.
+                            // note unchanged and makes the caller skip the entry.
                             return result;
                         }
 
@@ -777,11 +770,10 @@ namespace DeliverynoteOnGlass.Service
                 }
             }
 
-            // HavePictures is set from what this download brought in. It is true only when new
-            // attachments were inserted now, so a note whose attachments were all already stored
-            // gets false here.
+            // HavePictures becomes true when this download inserted new attachments; otherwise
+            // the value copied from the stored note is kept.
             bool hasAttachments = await SynchronizeMissingAttachmentsFromBackend(localNote.BackendId, _loginManager.LogedInUser.Email);
-            localNote.HavePictures = hasAttachments;
+            localNote.HavePictures = hasAttachments || localNote.HavePictures;
 
             int result;
             if (actionType == ActionType.Update)
