@@ -56,7 +56,7 @@ namespace DeliverynoteOnGlass.Tests
         [Fact]
         public async Task GeneratedLoginCodeReadsBackUserAndPasswordWithBracketsUnderscoresAndHyphens()
         {
-            var values = new System.Collections.Generic.Dictionary<string, string> { ["App"] = new AppInformation().PackageName, ["User"] = "max_muster-mann@example.com", ["Pass"] = "se[c]ret_-1" };
+            var values = new Dictionary<string, string> { ["App"] = new AppInformation().PackageName, ["User"] = "max_muster-mann@example.com", ["Pass"] = "se[c]ret_-1" };
             var plain = await new SimpleBarcodeGenerator().GetBarcodeAsStringAsync(values);
 
             var common = await BarcodeType.SimpleAppBarcode.Validator.ValidateRegexAsync(BarcodeType.SimpleAppBarcode.Regex, plain);
