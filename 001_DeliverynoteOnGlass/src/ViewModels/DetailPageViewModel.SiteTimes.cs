@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.ViewModels
                     TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaisePumpPropertyChanges();
                 }
-                else if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                 {
                     TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaiseSiloPropertyChanges();
