@@ -84,7 +84,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 {
                     // For silo notes the value is stored, but no correction, refresh or save check
                     // happens. There is no silo case for discharge begin here.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                    if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.Begin, SelectedLocalNote);
@@ -114,7 +114,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 else
                 {
                     // For silo notes, as with discharge begin, only the raw value is stored.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                    if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.End, SelectedLocalNote);
