@@ -444,12 +444,10 @@ namespace DeliverynoteOnGlass.ViewModels
                 SelectedLocalNote.IsDriverSignatureChanged |= !SelectedDeliveryNote.DriverSignature
                     .SequenceEqual(driverSignatureStream);
 
-                // A driver signature neither changed nor taken over leaves the whole method, so
-                // the operator and recipient pads are not read in that call.
-                if (!SelectedLocalNote.IsDriverSignatureChanged)
-                    return;
-
-                SelectedDeliveryNote.DriverSignature = driverSignatureStream;
+                // A driver signature neither changed nor taken over stays as stored; the operator
+                // and recipient pads are still read.
+                if (SelectedLocalNote.IsDriverSignatureChanged)
+                    SelectedDeliveryNote.DriverSignature = driverSignatureStream;
             }
 
             // Operator
