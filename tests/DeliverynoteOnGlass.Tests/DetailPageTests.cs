@@ -123,6 +123,35 @@ namespace DeliverynoteOnGlass.Tests
             Assert.NotEmpty(sent.RecipientSignature);
         }
 
+        /// <summary>
+        /// Signs the pads on the signatures tab, each with the same stroke.
+        /// </summary>
+        private static async Task SignAsync(Page page, params string[] pads)
+        {
+            var signatures = await TabAsync<DetailSignaturePage>(page, -1);
+            await Host.InvokeAsync(() =>
+            {
+                foreach (var pad in pads)
+                {
+                    signatures.FindByName<SignaturePadView>(pad).AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
+                }
+            });
+        }
+
+        [Fact]
+        public async Task RecipientSignatureIsSavedAfterTheOperatorSignsAgain()
+        {
+            var page = await OpenAsync("1005");
+            await SignAsync(page, "OperatorSignature");
+            await SaveAsync(page);
+
+            page = await OpenAsync("1005");
+            await SignAsync(page, "OperatorSignature", "RecipientSignature");
+            await SaveAsync(page);
+
+            Assert.NotEmpty((await App.RestService.GetDeliveryNoteDataAsync(1005)).RecipientSignature);
+        }
+
         [Theory]
         [InlineData("1004")]
         [InlineData("1006")]

@@ -456,14 +456,14 @@ namespace DeliverynoteOnGlass.ViewModels
             {
                 SelectedDeliveryNote.OperatorSignature ??= new byte[0];
                 // Once the operator signature is flagged as changed, later calls leave the stored
-                // signature and the flag as they are.
-                if (SelectedLocalNote.IsFactorySignatureChanged)
-                    return;
+                // signature and the flag as they are, and go on to the recipient.
+                if (!SelectedLocalNote.IsFactorySignatureChanged)
+                {
+                    SelectedLocalNote.IsFactorySignatureChanged =
+                        !SelectedDeliveryNote.OperatorSignature.SequenceEqual(operatorSignatureStream);
 
-                SelectedLocalNote.IsFactorySignatureChanged =
-                    !SelectedDeliveryNote.OperatorSignature.SequenceEqual(operatorSignatureStream);
-
-                SelectedDeliveryNote.OperatorSignature = operatorSignatureStream;
+                    SelectedDeliveryNote.OperatorSignature = operatorSignatureStream;
+                }
             }
 
             // Recipient
