@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Controls;
+using DeliverynoteOnGlass.Dtos;
+using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Droid;
@@ -10,6 +12,7 @@ using DeliverynoteOnGlass.Views.Droid.DetailLandingPages;
 using DeliverynoteOnGlass.Views.Shared;
 using DeliverynoteOnGlass.Views.Shared.Controls;
 using DeviceHost;
+using Newtonsoft.Json;
 using SignaturePad.Forms;
 using Xamarin.Forms;
 using Xunit;
@@ -98,6 +101,35 @@ namespace DeliverynoteOnGlass.Tests
             // The waiting time moves the arrival back before the discharge begin.
             Assert.Equal(TimeSpan.FromMinutes(12), await Host.InvokeAsync(() => vm.ConstructionSiteDischargingDateTimeBegin - vm.ConstructionSiteArrivalDateTime));
             await BackAsync();
+        }
+
+        /// <summary>
+        /// Yesterday's concrete note as the driver left it: discharge tapped at 23:30 and its end at 00:30 today.
+        /// </summary>
+        private static (LocalNote, DeliveryNoteDetailDto) DischargedOverMidnight(bool endStored)
+        {
+            var today = DateTime.Now.Date;
+            var note = new LocalNote
+            {
+                DeliveryNoteDetailAsJson = JsonConvert.SerializeObject(new DeliveryNoteDetailDto { ProductionDateTime = today.AddHours(-4) }),
+                ConstructionSiteDischargingDateTimeOffsetBegin = today.AddMinutes(-30),
+                ConstructionSiteDischargingDateTimeOffsetEnd = endStored ? today.AddMinutes(30) : null,
+            };
+            var dto = note.DeliveryNoteDetail;
+            dto.ConstructionSiteDischargingDateTimeBegin = TimeSpan.FromHours(23.5);
+            dto.ConstructionSiteDischargingDateTimeEnd = TimeSpan.FromMinutes(30);
+            return (note, dto);
+        }
+
+        [Fact]
+        public void DischargeEndAfterMidnightStaysWhenTheBeginIsChecked()
+        {
+            var (note, dto) = DischargedOverMidnight(true);
+
+            TimeCorrectionHelper4ConcreteNotes.CheckDates(dto, SwitchState.Begin, note);
+
+            Assert.Equal(TimeSpan.FromMinutes(30), dto.ConstructionSiteDischargingDateTimeEnd);
+            Assert.Equal(DateTime.Now.Date.AddMinutes(30), note.ConstructionSiteDischargingDateTimeOffsetEnd);
         }
 
         [Fact]

@@ -238,10 +238,13 @@ namespace DeliverynoteOnGlass.Helpers
                 }
             }
 
-            // Only the time of day is compared, so an end on a later date can still look earlier
-            // and be pulled up to begin. The flag is set even when endTime is zero and nothing was
-            // written.
-            if (uOffsetBegin.TimeOfDay > endTime && !isDischargingDateTimeEnd)
+            // A stored end keeps its date, so an end after midnight is compared as a whole moment
+            // and stays after a late begin; without one only the time of day is compared. The flag
+            // is set even when endTime is zero and nothing was written.
+            if ((localNote.ConstructionSiteDischargingDateTimeOffsetEnd.HasValue
+                 && localNote.ConstructionSiteDischargingDateTimeOffsetEnd.Value.Date != DateTime.MinValue
+                    ? uOffsetBegin > new DateTimeOffset(localNote.ConstructionSiteDischargingDateTimeOffsetEnd.Value.Date.Add(endTime))
+                    : uOffsetBegin.TimeOfDay > endTime) && !isDischargingDateTimeEnd)
             {
                 if (endTime != TimeSpan.Zero)
                 {
