@@ -133,6 +133,17 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         [Fact]
+        public void DischargeBeginBeforeMidnightStaysWhenTheEndIsTappedAfterIt()
+        {
+            var (note, dto) = DischargedOverMidnight(false);
+
+            TimeCorrectionHelper4ConcreteNotes.CheckDates(dto, SwitchState.End, note);
+
+            Assert.Equal(TimeSpan.FromHours(23.5), dto.ConstructionSiteDischargingDateTimeBegin);
+            Assert.Equal(DateTime.Now.Date.AddMinutes(30), note.ConstructionSiteDischargingDateTimeOffsetEnd);
+        }
+
+        [Fact]
         public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
         {
             var page = await OpenAsync("1004");

@@ -464,9 +464,16 @@ namespace DeliverynoteOnGlass.Helpers
             TimeSpan endTime = dto.ConstructionSiteDischargingDateTimeEnd ?? TimeSpan.Zero;
             DateTimeOffset uOffsetBegin = DateTimeOffsetFromLocalNote(localNote, BeginTime, endTime, arrival, out DateTimeOffset uOffsetEnd, out DateTimeOffset arrivalDateTimeOffset, "CheckDischargeEnd");
 
+            // A stored begin keeps its date, so a late begin is compared as a whole moment with an
+            // end after midnight; without one only the times of day are compared.
+            DateTimeOffset? storedBegin = localNote.ConstructionSiteDischargingDateTimeOffsetBegin.HasValue
+                                          && localNote.ConstructionSiteDischargingDateTimeOffsetBegin.Value.Date != DateTime.MinValue
+                ? new DateTimeOffset(localNote.ConstructionSiteDischargingDateTimeOffsetBegin.Value.Date.Add(BeginTime))
+                : (DateTimeOffset?)null;
+
             // With no begin time, or a begin later than end, begin is set equal to end. If begin's
             // date is after end's date, end is first moved onto begin's date.
-            if (isDischargingDateTimeBegin || BeginTime > uOffsetEnd.TimeOfDay)
+            if (isDischargingDateTimeBegin || (storedBegin.HasValue ? storedBegin > uOffsetEnd : BeginTime > uOffsetEnd.TimeOfDay))
             {
                 if (uOffsetBegin.Date > uOffsetEnd.Date)
                 {
@@ -476,9 +483,9 @@ namespace DeliverynoteOnGlass.Helpers
                 dto.ConstructionSiteDischargingDateTimeBegin = uOffsetBegin.ToLocalTime().TimeOfDay;
                 localNote.ConstructionSiteDischargingDateTimeOffsetBegin = uOffsetBegin;
             }
-            // End is written back only when it is strictly later than the begin time of day
-            // entered in the dto.
-            if (uOffsetEnd.TimeOfDay > BeginTime)
+            // End is written back only when it is strictly later than the begin entered in the
+            // dto, on the stored begin's date when there is one.
+            if (storedBegin.HasValue ? uOffsetEnd > storedBegin : uOffsetEnd.TimeOfDay > BeginTime)
             {
                 dto.ConstructionSiteDischargingDateTimeEnd = uOffsetEnd.ToLocalTime().TimeOfDay;
                 localNote.ConstructionSiteDischargingDateTimeOffsetEnd = uOffsetEnd;
