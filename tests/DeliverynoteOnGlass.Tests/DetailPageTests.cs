@@ -11,6 +11,7 @@ using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Droid.DetailLandingPages;
 using DeliverynoteOnGlass.Views.Shared;
 using DeliverynoteOnGlass.Views.Shared.Controls;
+using DeliveryNoteWebService.Common.Dtos;
 using DeviceHost;
 using Newtonsoft.Json;
 using SignaturePad.Forms;
@@ -141,6 +142,20 @@ namespace DeliverynoteOnGlass.Tests
 
             Assert.Equal(TimeSpan.FromHours(23.5), dto.ConstructionSiteDischargingDateTimeBegin);
             Assert.Equal(DateTime.Now.Date.AddMinutes(30), note.ConstructionSiteDischargingDateTimeOffsetEnd);
+        }
+
+        [Fact]
+        public void PumpEndAfterMidnightKeepsTheLateArrivalAndBegin()
+        {
+            var today = DateTime.Now.Date;
+            var note = new LocalNote { ConstructionSiteArrivalDateTimeOffset = today.AddHours(-1), ConstructionSiteDischargingDateTimeOffsetBegin = today.AddMinutes(-30) };
+            var dto = new DeliveryNoteDetailDto { ConstructionSiteArrivalDateTime = TimeSpan.FromHours(23) };
+            var pump = new PumpDeliveryNoteDto { PumpBegin = TimeSpan.FromHours(23.5), PumpEnd = TimeSpan.FromMinutes(30), PumpDurationTime = TimeSpan.Zero };
+
+            TimeCorrectionHelper4PumpNotes.CheckDates(pump, dto, SwitchState.End, note);
+
+            Assert.Equal(TimeSpan.FromMinutes(30), pump.PumpEnd);
+            Assert.Equal(TimeSpan.FromHours(23), dto.ConstructionSiteArrivalDateTime);
         }
 
         [Fact]

@@ -290,13 +290,19 @@ namespace DeliverynoteOnGlass.Helpers
 
             //Berechnung von Zeiten bei Angabe der Ablaufzeit vom Disponenten überschreibt 
             //Ankunftszeit
+            // Arrival and begin keep the date of their stored offsets, so a late evening that
+            // this check reaches after midnight is not moved onto today.
             DateTimeOffset ArrivalFinalTimeOffset = (ArrivalTime > TimeSpan.Zero)
-                                                    ? GetDateTimeOffset(ArrivalTime)
+                                                    ? localNote.ConstructionSiteArrivalDateTimeOffset is DateTimeOffset storedArrival && storedArrival != DateTimeOffset.MinValue
+                                                        ? storedArrival.Add(ArrivalTime - storedArrival.TimeOfDay)
+                                                        : GetDateTimeOffset(ArrivalTime)
                                                     : localNote.ConstructionSiteArrivalDateTimeOffset ?? DateTimeOffset.MinValue.Add(ArrivalTime);
             //Startzeit
             DateTimeOffset PumpBeginFinalTimeOffset =
                                          (PumpBeginTime > TimeSpan.Zero)
-                ? GetDateTimeOffset(PumpBeginTime)
+                ? localNote.ConstructionSiteDischargingDateTimeOffsetBegin is DateTimeOffset storedBegin && storedBegin != DateTimeOffset.MinValue
+                    ? storedBegin.Add(PumpBeginTime - storedBegin.TimeOfDay)
+                    : GetDateTimeOffset(PumpBeginTime)
                 : localNote.ConstructionSiteDischargingDateTimeOffsetBegin ?? DateTimeOffset.MinValue.Add(PumpBeginTime);
             //Endzeit
             DateTimeOffset PumpEndFinalTimeOffset = localNote.ConstructionSiteDischargingDateTimeOffsetEnd ?? DateTimeOffset.MinValue.Add(PumpEndTime);
@@ -305,8 +311,8 @@ namespace DeliverynoteOnGlass.Helpers
 
             //Datumsüberprüfung Veränderungen der Zeiten sind immer am aktuellen Datum durchzuführen
             ArrivalFinalTimeOffset = AddCurrentDateToOffsetIfNotMinValue(ArrivalFinalTimeOffset);
-            // Begin here prefers the pump field over the local offset, because that field is the
-            // value just entered. The other checks read the local offset first.
+            // Begin here prefers the pump field's time over the local offset's, because that field
+            // is the value just entered. The other checks read the local offset first.
             PumpBeginFinalTimeOffset = AddCurrentDateToOffsetIfNotMinValue(PumpBeginFinalTimeOffset);
             PumpEndFinalTimeOffset = AddCurrentDateToOffsetIfNotMinValue(PumpEndFinalTimeOffset);
             ConstructionSiteDepartureFinalTimeOffset = AddCurrentDateToOffsetIfNotMinValue(ConstructionSiteDepartureFinalTimeOffset);
