@@ -159,6 +159,19 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         [Fact]
+        public void SiloDepartureAfterMidnightKeepsTheLateArrival()
+        {
+            var note = new LocalNote { ConstructionSiteArrivalDateTimeOffset = DateTime.Now.Date.AddMinutes(-30) };
+            var dto = new DeliveryNoteDetailDto { ConstructionSiteArrivalDateTime = TimeSpan.FromHours(23.5) };
+            var silo = new SiloNoteDto { ConstructionSiteDepartureDateTime = TimeSpan.FromMinutes(30) };
+
+            TimeCorrectionHelper4SiloNotes.CheckDates(silo, dto, SwitchState.Departure, note);
+
+            Assert.Equal(TimeSpan.FromHours(23.5), dto.ConstructionSiteArrivalDateTime);
+            Assert.Equal(TimeSpan.FromHours(1), silo.ConstructionSiteIdleTime);
+        }
+
+        [Fact]
         public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
         {
             var page = await OpenAsync("1004");

@@ -266,9 +266,10 @@ namespace DeliverynoteOnGlass.Helpers
 				isChanged = true;
 			}
 
-			// This compares bare times of day, so it also catches the case where the stored
-			// offsets agree but the UI values do not.
-			if (arrivalTime > departureTime && isArrivalMinValue == false && isDepartureMinValue == false)
+			// This compares the UI arrival time on the stored arrival's date, so it also catches the
+			// case where the stored offsets agree but the UI values do not, while an arrival before
+			// midnight stays before a departure after it.
+			if (tmpArrivalTime.Add(arrivalTime - tmpArrivalTime.TimeOfDay) > tmpDepartureTime && isArrivalMinValue == false && isDepartureMinValue == false)
 			{
 				tmpArrivalTime = tmpDepartureTime;
 				dto.ConstructionSiteArrivalDateTime = tmpArrivalTime.ToLocalTime().TimeOfDay;
