@@ -3,13 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DeliverynoteOnGlass.Controls;
+using DeliverynoteOnGlass.Dtos;
+using DeliverynoteOnGlass.Helpers;
 using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.ViewModels;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Droid.DetailLandingPages;
 using DeliverynoteOnGlass.Views.Shared;
 using DeliverynoteOnGlass.Views.Shared.Controls;
+using DeliveryNoteWebService.Common.Dtos;
 using DeviceHost;
+using Newtonsoft.Json;
 using SignaturePad.Forms;
 using Xamarin.Forms;
 using Xunit;
@@ -100,6 +104,73 @@ namespace DeliverynoteOnGlass.Tests
             await BackAsync();
         }
 
+        /// <summary>
+        /// Yesterday's concrete note as the driver left it: discharge tapped at 23:30 and its end at 00:30 today.
+        /// </summary>
+        private static (LocalNote, DeliveryNoteDetailDto) DischargedOverMidnight(bool endStored)
+        {
+            var today = DateTime.Now.Date;
+            var note = new LocalNote
+            {
+                DeliveryNoteDetailAsJson = JsonConvert.SerializeObject(new DeliveryNoteDetailDto { ProductionDateTime = today.AddHours(-4) }),
+                ConstructionSiteDischargingDateTimeOffsetBegin = today.AddMinutes(-30),
+                ConstructionSiteDischargingDateTimeOffsetEnd = endStored ? today.AddMinutes(30) : null,
+            };
+            var dto = note.DeliveryNoteDetail;
+            dto.ConstructionSiteDischargingDateTimeBegin = TimeSpan.FromHours(23.5);
+            dto.ConstructionSiteDischargingDateTimeEnd = TimeSpan.FromMinutes(30);
+            return (note, dto);
+        }
+
+        [Fact]
+        public void DischargeEndAfterMidnightStaysWhenTheBeginIsChecked()
+        {
+            var (note, dto) = DischargedOverMidnight(true);
+
+            TimeCorrectionHelper4ConcreteNotes.CheckDates(dto, SwitchState.Begin, note);
+
+            Assert.Equal(TimeSpan.FromMinutes(30), dto.ConstructionSiteDischargingDateTimeEnd);
+            Assert.Equal(DateTime.Now.Date.AddMinutes(30), note.ConstructionSiteDischargingDateTimeOffsetEnd);
+        }
+
+        [Fact]
+        public void DischargeBeginBeforeMidnightStaysWhenTheEndIsTappedAfterIt()
+        {
+            var (note, dto) = DischargedOverMidnight(false);
+
+            TimeCorrectionHelper4ConcreteNotes.CheckDates(dto, SwitchState.End, note);
+
+            Assert.Equal(TimeSpan.FromHours(23.5), dto.ConstructionSiteDischargingDateTimeBegin);
+            Assert.Equal(DateTime.Now.Date.AddMinutes(30), note.ConstructionSiteDischargingDateTimeOffsetEnd);
+        }
+
+        [Fact]
+        public void PumpEndAfterMidnightKeepsTheLateArrivalAndBegin()
+        {
+            var today = DateTime.Now.Date;
+            var note = new LocalNote { ConstructionSiteArrivalDateTimeOffset = today.AddHours(-1), ConstructionSiteDischargingDateTimeOffsetBegin = today.AddMinutes(-30) };
+            var dto = new DeliveryNoteDetailDto { ConstructionSiteArrivalDateTime = TimeSpan.FromHours(23) };
+            var pump = new PumpDeliveryNoteDto { PumpBegin = TimeSpan.FromHours(23.5), PumpEnd = TimeSpan.FromMinutes(30), PumpDurationTime = TimeSpan.Zero };
+
+            TimeCorrectionHelper4PumpNotes.CheckDates(pump, dto, SwitchState.End, note);
+
+            Assert.Equal(TimeSpan.FromMinutes(30), pump.PumpEnd);
+            Assert.Equal(TimeSpan.FromHours(23), dto.ConstructionSiteArrivalDateTime);
+        }
+
+        [Fact]
+        public void SiloDepartureAfterMidnightKeepsTheLateArrival()
+        {
+            var note = new LocalNote { ConstructionSiteArrivalDateTimeOffset = DateTime.Now.Date.AddMinutes(-30) };
+            var dto = new DeliveryNoteDetailDto { ConstructionSiteArrivalDateTime = TimeSpan.FromHours(23.5) };
+            var silo = new SiloNoteDto { ConstructionSiteDepartureDateTime = TimeSpan.FromMinutes(30) };
+
+            TimeCorrectionHelper4SiloNotes.CheckDates(silo, dto, SwitchState.Departure, note);
+
+            Assert.Equal(TimeSpan.FromHours(23.5), dto.ConstructionSiteArrivalDateTime);
+            Assert.Equal(TimeSpan.FromHours(1), silo.ConstructionSiteIdleTime);
+        }
+
         [Fact]
         public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
         {
@@ -121,6 +192,35 @@ namespace DeliverynoteOnGlass.Tests
             Assert.NotEmpty(sent.OperatorSignature);
             Assert.NotEmpty(sent.DriverSignature);
             Assert.NotEmpty(sent.RecipientSignature);
+        }
+
+        /// <summary>
+        /// Signs the pads on the signatures tab, each with the same stroke.
+        /// </summary>
+        private static async Task SignAsync(Page page, params string[] pads)
+        {
+            var signatures = await TabAsync<DetailSignaturePage>(page, -1);
+            await Host.InvokeAsync(() =>
+            {
+                foreach (var pad in pads)
+                {
+                    signatures.FindByName<SignaturePadView>(pad).AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
+                }
+            });
+        }
+
+        [Fact]
+        public async Task RecipientSignatureIsSavedAfterTheOperatorSignsAgain()
+        {
+            var page = await OpenAsync("1005");
+            await SignAsync(page, "OperatorSignature");
+            await SaveAsync(page);
+
+            page = await OpenAsync("1005");
+            await SignAsync(page, "OperatorSignature", "RecipientSignature");
+            await SaveAsync(page);
+
+            Assert.NotEmpty((await App.RestService.GetDeliveryNoteDataAsync(1005)).RecipientSignature);
         }
 
         [Theory]

@@ -50,7 +50,7 @@ namespace DeliverynoteOnGlass.ViewModels
                     TimeCorrectionHelper4PumpNotes.CheckDates(SelectedPumpNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaisePumpPropertyChanges();
                 }
-                else if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                else if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                 {
                     TimeCorrectionHelper4SiloNotes.CheckDates(SelectedSiloNote, SelectedDeliveryNote, SwitchState.Arrival, SelectedLocalNote);
                     RaiseSiloPropertyChanges();
@@ -84,7 +84,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 {
                     // For silo notes the value is stored, but no correction, refresh or save check
                     // happens. There is no silo case for discharge begin here.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                    if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.Begin, SelectedLocalNote);
@@ -114,7 +114,7 @@ namespace DeliverynoteOnGlass.ViewModels
                 else
                 {
                     // For silo notes, as with discharge begin, only the raw value is stored.
-                    if (SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
+                    if (SelectedLocalNote != null && SelectedLocalNote.NoteType == DeliveryNoteType.Silo)
                         return;
 
                     TimeCorrectionHelper4ConcreteNotes.CheckDates(SelectedDeliveryNote, SwitchState.End, SelectedLocalNote);
@@ -444,12 +444,10 @@ namespace DeliverynoteOnGlass.ViewModels
                 SelectedLocalNote.IsDriverSignatureChanged |= !SelectedDeliveryNote.DriverSignature
                     .SequenceEqual(driverSignatureStream);
 
-                // A driver signature neither changed nor taken over leaves the whole method, so
-                // the operator and recipient pads are not read in that call.
-                if (!SelectedLocalNote.IsDriverSignatureChanged)
-                    return;
-
-                SelectedDeliveryNote.DriverSignature = driverSignatureStream;
+                // A driver signature neither changed nor taken over stays as stored; the operator
+                // and recipient pads are still read.
+                if (SelectedLocalNote.IsDriverSignatureChanged)
+                    SelectedDeliveryNote.DriverSignature = driverSignatureStream;
             }
 
             // Operator
@@ -458,14 +456,14 @@ namespace DeliverynoteOnGlass.ViewModels
             {
                 SelectedDeliveryNote.OperatorSignature ??= new byte[0];
                 // Once the operator signature is flagged as changed, later calls leave the stored
-                // signature and the flag as they are.
-                if (SelectedLocalNote.IsFactorySignatureChanged)
-                    return;
+                // signature and the flag as they are, and go on to the recipient.
+                if (!SelectedLocalNote.IsFactorySignatureChanged)
+                {
+                    SelectedLocalNote.IsFactorySignatureChanged =
+                        !SelectedDeliveryNote.OperatorSignature.SequenceEqual(operatorSignatureStream);
 
-                SelectedLocalNote.IsFactorySignatureChanged =
-                    !SelectedDeliveryNote.OperatorSignature.SequenceEqual(operatorSignatureStream);
-
-                SelectedDeliveryNote.OperatorSignature = operatorSignatureStream;
+                    SelectedDeliveryNote.OperatorSignature = operatorSignatureStream;
+                }
             }
 
             // Recipient
