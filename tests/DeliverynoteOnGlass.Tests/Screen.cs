@@ -71,7 +71,7 @@ namespace DeliverynoteOnGlass.Tests
             {
                 shell = await LoggedInAsync();
             }
-            await AppFixture.WaitForAsync(() => Lists(shell, no));
+            await AppFixture.WaitForAsync(() => Lists(shell, no) && Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes) != null);
             await Host.InvokeAsync(() =>
             {
                 var list = Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes);
