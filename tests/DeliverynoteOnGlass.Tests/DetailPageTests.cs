@@ -171,31 +171,13 @@ namespace DeliverynoteOnGlass.Tests
             Assert.Equal(TimeSpan.FromHours(1), silo.ConstructionSiteIdleTime);
         }
 
-        [Fact]
-        public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
-        {
-            var page = await OpenAsync("1004");
-            var signatures = await TabAsync<DetailSignaturePage>(page, -1);
-            await Host.InvokeAsync(() =>
-            {
-                var pads = new[] { "OperatorSignature", "DriverSignature", "RecipientSignature" };
-                for (int tab = 0; tab < pads.Length; tab++)
-                {
-                    Screen.Find<CustomTabControl>(signatures).SelectedIndex = tab;
-                    signatures.FindByName<SignaturePadView>(pads[tab]).AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
-                }
-            });
-
-            await SaveAsync(page);
-
-            var sent = await App.RestService.GetDeliveryNoteDataAsync(1004);
-            Assert.NotEmpty(sent.OperatorSignature);
-            Assert.NotEmpty(sent.DriverSignature);
-            Assert.NotEmpty(sent.RecipientSignature);
-        }
+        /// <summary>
+        /// The signature pads in the order of the signatures tab's own tabs.
+        /// </summary>
+        private static readonly string[] Pads = { "OperatorSignature", "DriverSignature", "RecipientSignature" };
 
         /// <summary>
-        /// Signs the pads on the signatures tab, each with the same stroke.
+        /// Signs the pads on the signatures tab, each on its own tab and with the same stroke.
         /// </summary>
         private static async Task SignAsync(Page page, params string[] pads)
         {
@@ -204,9 +186,24 @@ namespace DeliverynoteOnGlass.Tests
             {
                 foreach (var pad in pads)
                 {
+                    Screen.Find<CustomTabControl>(signatures).SelectedIndex = Array.IndexOf(Pads, pad);
                     signatures.FindByName<SignaturePadView>(pad).AddStroke(Enumerable.Range(0, 20).Select(i => new Point(20 + 4 * i, 60 + 10 * Math.Sin(i))));
                 }
             });
+        }
+
+        [Fact]
+        public async Task SignedNoteSavedReachesTheBackendWithTheThreeSignatures()
+        {
+            var page = await OpenAsync("1004");
+            await SignAsync(page, Pads);
+
+            await SaveAsync(page);
+
+            var sent = await App.RestService.GetDeliveryNoteDataAsync(1004);
+            Assert.NotEmpty(sent.OperatorSignature);
+            Assert.NotEmpty(sent.DriverSignature);
+            Assert.NotEmpty(sent.RecipientSignature);
         }
 
         [Fact]

@@ -102,6 +102,20 @@ namespace DeliverynoteOnGlass.Tests
         }
 
         /// <summary>
+        /// Asleep, the app misses the push of the added note; it returns once the backend serves the note.
+        /// </summary>
+        private async Task AddWhileAsleepAsync(string no)
+        {
+            await Host.SleepAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
+            AddNote(no);
+            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == no) != true; i++)
+            {
+                await Task.Delay(200);
+            }
+        }
+
+        /// <summary>
         /// The user pulls (again while a pull finds nothing new) until the note is listed.
         /// </summary>
         private static async Task PullUntilListedAsync(AppShell shell, string no)
@@ -119,13 +133,7 @@ namespace DeliverynoteOnGlass.Tests
         {
             // Asleep, the app misses the push; the backend serves the note before the app resumes.
             var shell = await Screen.LoggedInAsync();
-            await Host.SleepAsync();
-            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
-            AddNote("2002");
-            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == "2002") != true; i++)
-            {
-                await Task.Delay(200);
-            }
+            await AddWhileAsleepAsync("2002");
             await Host.ResumeAsync();
 
             await PullUntilListedAsync(shell, "2002");
@@ -135,13 +143,7 @@ namespace DeliverynoteOnGlass.Tests
         public async Task ReconnectOfAVersionWithoutBuildNumberPullsANoteAddedWhileTheAppSlept()
         {
             var shell = await Screen.LoggedInAsync();
-            await Host.SleepAsync();
-            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
-            AddNote("2051");
-            for (int i = 0; i < 50 && (await App.RestService.RefreshDataAsync(false))?.Any(n => n.No == "2051") != true; i++)
-            {
-                await Task.Delay(200);
-            }
+            await AddWhileAsleepAsync("2051");
             Environment.SetEnvironmentVariable("DNOG_APP_VERSION", "3.0.0");
             try
             {
