@@ -66,7 +66,7 @@ namespace DeliverynoteOnGlass.BarcodeValidator
                 // result objects.
                 var decodedBarCode = _enigma.DecryptString(barcodeResult);
 
-                var checkResult = await ValidateRegexAsync("([A-Za-z]+\\[.*?)(?=\\](?:App|User|Pass)\\[|\\]$)", decodedBarCode);
+                var checkResult = await ValidateRegexAsync(barcodeType.Regex, decodedBarCode);
 
                 if(!checkResult.IsValid)
                     return LoginBarcodeValidationResult.Create(_localizationManager.GetTranslation("BarcodeValidator_Error"), checkResult.ResultObjects);
