@@ -95,7 +95,8 @@ namespace DeviceHost
                 try
                 {
                     action();
-                    if (_queue.Count == 0)
+                    // A page shown or closed is synced at once, as the renderers do with the navigation.
+                    if (_queue.Count == 0 || CurrentPage != _shownPage)
                     {
                         SyncPages();
                     }

@@ -80,9 +80,19 @@ namespace DeliverynoteOnGlass.Tests
             await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Disconnected);
             Assert.False(timer.Enabled);
 
+            // Resumed offline, the app waits for the network. Back online, a sleep and a resume
+            // connect, and so does a resume after that first wait is over.
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.None);
+            await Host.ResumeAsync();
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(null);
+            await Host.SleepAsync();
             await Host.ResumeAsync();
             await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Connected);
             Assert.True(timer.Enabled);
+            await Host.SleepAsync();
+            await Task.Delay(21000);
+            await Host.ResumeAsync();
+            await AppFixture.WaitForAsync(() => SignalRConnectionProvider.Instance.Connection.State == HubConnectionState.Connected);
         }
 
         /// <summary>

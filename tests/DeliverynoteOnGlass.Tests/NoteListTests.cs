@@ -22,6 +22,12 @@ namespace DeliverynoteOnGlass.Tests
         public NoteListTests(AppFixture fixture) => _fixture = fixture;
 
         /// <summary>
+        /// Seconds for a later change to arrive: the app drops a push that comes while a sync runs,
+        /// and its one-minute sync brings the change then.
+        /// </summary>
+        private const int PushOrTimer = 70;
+
+        /// <summary>
         /// The dispatcher adds a copy of the driver's note 1004, changed as given, to the backend's data file.
         /// </summary>
         private void AddNote(string no, Action<JObject> change = null)
@@ -58,7 +64,7 @@ namespace DeliverynoteOnGlass.Tests
 
             _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2021")["NoteType"] = (int)DeliveryNoteType.MarkNoteToDelete);
 
-            await AppFixture.WaitForAsync(() => !Screen.Lists(shell, "2021"));
+            await AppFixture.WaitForAsync(() => !Screen.Lists(shell, "2021"), PushOrTimer);
             Assert.Null(await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2021));
             Assert.True(Screen.Lists(shell, "1004"));
         }
@@ -83,7 +89,7 @@ namespace DeliverynoteOnGlass.Tests
                 data["Notes"].First(n => (string)n["No"] == "2032")["DeliveryQuantity"] = 14;
             });
 
-            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2032" && n.DeliveryNote.DeliveryQuantity == 14));
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2032" && n.DeliveryNote.DeliveryQuantity == 14), PushOrTimer);
         }
 
         [Fact]
@@ -97,7 +103,7 @@ namespace DeliverynoteOnGlass.Tests
 
             _fixture.ChangeData(data => data["Notes"].First(n => (string)n["No"] == "2041")["DeliveryQuantity"] = 9);
 
-            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.DeliveryNote.DeliveryQuantity == 9));
+            await AppFixture.WaitForAsync(() => shell.Model.ActiveDeliveryNotes.Any(n => n.DeliveryNote?.No == "2041" && n.DeliveryNote.DeliveryQuantity == 9), PushOrTimer);
             Assert.True((await ContentManager.Instance.GetDeliveryNoteFromDatabaseAsync(2041)).HavePictures);
         }
 
@@ -198,7 +204,7 @@ namespace DeliverynoteOnGlass.Tests
             Assert.Null(await Host.InvokeAsync(() => list.Header));
 
             AddNote("2005", Limited);
-            await AppFixture.WaitForAsync(() => list.Header is WarningHeaderViewTemplate);
+            await AppFixture.WaitForAsync(() => list.Header is WarningHeaderViewTemplate, PushOrTimer);
             await Screen.LoggedInAsync();
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DeliverynoteOnGlass.Model;
 using DeliverynoteOnGlass.Views.Droid;
 using DeliverynoteOnGlass.Views.Shared;
 using DeviceHost;
@@ -71,13 +72,16 @@ namespace DeliverynoteOnGlass.Tests
             {
                 shell = await LoggedInAsync();
             }
-            await AppFixture.WaitForAsync(() => Lists(shell, no) && Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes) != null);
+            // The list and the note are taken as the wait sees them; a sync may rebuild the list after it.
+            ItemsView list = null;
+            LocalNote note = null;
+            await AppFixture.WaitForAsync(() => (note = shell.Model.ActiveDeliveryNotes.FirstOrDefault(n => n.DeliveryNote?.No == no)) != null
+                && (list = Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes)) != null);
             await Host.InvokeAsync(() =>
             {
-                var list = Find<ItemsView>(shell, v => v.ItemsSource == shell.Model.ActiveDeliveryNotes);
                 var card = (View)list.ItemTemplate.CreateContent();
                 card.Parent = list;
-                card.BindingContext = shell.Model.ActiveDeliveryNotes.First(n => n.DeliveryNote?.No == no);
+                card.BindingContext = note;
                 var tapped = All<View>(card).Where(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()).ElementAt(area);
                 tapped.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(tapped);
             });

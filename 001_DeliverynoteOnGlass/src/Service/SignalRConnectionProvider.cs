@@ -210,6 +210,10 @@ namespace DeliverynoteOnGlass.Service
             // Keep trying until we can start.
             while (true)
             {
+                // A later Start has replaced this connection; starting it too would keep a second one.
+                if (connection != Connection)
+                    return false;
+
                 // if there is no valid token wait
                 if (!App.LoginManager.IsTokenValid)
                 {
@@ -253,7 +257,9 @@ namespace DeliverynoteOnGlass.Service
                             }
 
                             // Reaching this point still returns true even when the state is not
-                            // Connected. The method only waits one more interval first.
+                            // Connected. The method only waits one more interval first, and the flag
+                            // then keeps the real state, so a connection stopped while it started is
+                            // started again by the next Start.
                             if (connection.State == HubConnectionState.Disconnected || connection.State == HubConnectionState.Connecting)
                             {
                                 MagicLogger.Instance.LogWarn($"Try to connect with SignalR - state 1 is not connected - try again in {RECONNECTION_INTERVAL_IN_MS} ms", "ConnectWithRetryAsync").SafeFireAndForget(false, null);
@@ -262,7 +268,7 @@ namespace DeliverynoteOnGlass.Service
 
                             // Succeeded: return true.
                             MagicLogger.Instance.LogInfo("Try to connect with SignalR -connected", "ConnectWithRetryAsync").SafeFireAndForget(false, null);
-                            _IsConnected = true;
+                            _IsConnected = connection.State == HubConnectionState.Connected;
                             return true;
                         }
                         else
@@ -283,7 +289,7 @@ namespace DeliverynoteOnGlass.Service
 
                     // Succeeded: return true.
                     MagicLogger.Instance.LogInfo("Try to connect with SignalR -connected", "ConnectWithRetryAsync").SafeFireAndForget(false, null);
-                    _IsConnected = true;
+                    _IsConnected = connection.State == HubConnectionState.Connected;
                     return true;
                 }
                 catch (System.IO.IOException)
